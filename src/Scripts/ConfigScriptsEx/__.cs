@@ -1,0 +1,116 @@
+namespace ConfigTables
+{
+	public static class 特效
+	{
+		public static System.Collections.Generic.Dictionary<int, ConfigData.特效Data> Items;
+
+		static 特效()
+		{
+			Items = new System.Collections.Generic.Dictionary<int, ConfigData.特效Data>();
+			Items.Add(1011, new ConfigData.特效Data(1011, "Buff_1001", "101", "攻击提升（固定值）", "lv*0.05", "Buff_TXT_1001"));
+			Items.Add(1012, new ConfigData.特效Data(1012, "Buff_1002", "101", "免伤提升（固定值）", "lv*0.5", "Buff_TXT_1002"));
+			Items.Add(1013, new ConfigData.特效Data(1013, "Buff_1003", "101", "生命提升（固定值）", "lv*1.2", "Buff_TXT_1003"));
+			Items.Add(1014, new ConfigData.特效Data(1014, "Buff_1004", "101", "力量提升（固定值）", "lv*0.17", "Buff_TXT_1004"));
+			Items.Add(1015, new ConfigData.特效Data(1015, "Buff_1005", "101", "敏捷提升（固定值）", "lv*1", "Buff_TXT_1005"));
+			Items.Add(1016, new ConfigData.特效Data(1016, "Buff_1011", "101", "盾牌格挡触发几率", "lv*0.005+0.05", "Buff_TXT_1011"));
+			Items.Add(1017, new ConfigData.特效Data(1017, "Buff_1012", "101", "击飞训练附加力量", "lv*0.12+1.2", "Buff_TXT_1012"));
+			Items.Add(1018, new ConfigData.特效Data(1018, "Buff_1013", "101", "哥布林狂热触发几率", "lv*0.003+0.03", "Buff_TXT_1013"));
+			Items.Add(1021, new ConfigData.特效Data(1021, "Buff_1001", "102", "攻击提升（固定值）", "lv*0.045", "Buff_TXT_1001"));
+			Items.Add(1022, new ConfigData.特效Data(1022, "Buff_1002", "102", "免伤提升（固定值）", "lv*0.5", "Buff_TXT_1002"));
+			Items.Add(1023, new ConfigData.特效Data(1023, "Buff_1003", "102", "生命提升（固定值）", "lv*1.2", "Buff_TXT_1003"));
+			Items.Add(1024, new ConfigData.特效Data(1024, "Buff_1004", "102", "力量提升（固定值）", "lv*0.16", "Buff_TXT_1004"));
+			Items.Add(1025, new ConfigData.特效Data(1025, "Buff_1005", "102", "敏捷提升（固定值）", "lv*1", "Buff_TXT_1005"));
+			Items.Add(1026, new ConfigData.特效Data(1026, "Buff_1021", "102", "瞄准训练瞄准精度", "lv*0.5+5", "Buff_TXT_1021"));
+			Items.Add(1027, new ConfigData.特效Data(1027, "Buff_1022", "102", "双重射击触发几率", "lv*0.003+0.03", "Buff_TXT_1022"));
+			Items.Add(1028, new ConfigData.特效Data(1028, "Buff_1023", "102", "要害射击触发几率", "lv*0.006+0.06", "Buff_TXT_1023"));
+			Items.Add(1031, new ConfigData.特效Data(1031, "Buff_1001", "103", "攻击提升（固定值）", "lv*0.04", "Buff_TXT_1001"));
+			Items.Add(1032, new ConfigData.特效Data(1032, "Buff_1002", "103", "免伤提升（固定值）", "lv*0.5", "Buff_TXT_1002"));
+			Items.Add(1033, new ConfigData.特效Data(1033, "Buff_1003", "103", "生命提升（固定值）", "lv*4.8", "Buff_TXT_1003"));
+			Items.Add(1034, new ConfigData.特效Data(1034, "Buff_1004", "103", "力量提升（固定值）", "lv*0.3", "Buff_TXT_1004"));
+			Items.Add(1035, new ConfigData.特效Data(1035, "Buff_1005", "103", "敏捷提升（固定值）", "lv*1", "Buff_TXT_1005"));
+			Items.Add(1036, new ConfigData.特效Data(1036, "Buff_1031", "103", "优化养殖生命提升（固定值）", "lv*2", "Buff_TXT_1031"));
+			Items.Add(1037, new ConfigData.特效Data(1037, "Buff_1032", "103", "超强耐力触发几率", "lv*0.006+0.06", "Buff_TXT_1032"));
+			Items.Add(1038, new ConfigData.特效Data(1038, "Buff_1033", "103", "狂野之击撞击力提升比例", "lv*0.002", "Buff_TXT_1033"));
+			Items.Add(1111, new ConfigData.特效Data(1111, "Buff_1101", "111", "攻击提升（固定值）", "lv*0.04", "Buff_TXT_1101"));
+			Items.Add(1112, new ConfigData.特效Data(1112, "Buff_1102", "111", "免伤提升（固定值）", "lv*0.5", "Buff_TXT_1102"));
+			Items.Add(1113, new ConfigData.特效Data(1113, "Buff_1103", "111", "生命提升（固定值）", "lv*8", "Buff_TXT_1103"));
+			Items.Add(1114, new ConfigData.特效Data(1114, "Buff_1104", "111", "力量提升（固定值）", "lv*0.45", "Buff_TXT_1104"));
+			Items.Add(1115, new ConfigData.特效Data(1115, "Buff_1105", "111", "敏捷提升（固定值）", "lv*0.2", "Buff_TXT_1105"));
+			Items.Add(1116, new ConfigData.特效Data(1116, "Buff_1111", "111", "美食白日梦触发几率", "lv*0.003+0.03", "Buff_TXT_1111"));
+			Items.Add(1117, new ConfigData.特效Data(1117, "Buff_1112", "111", "全垒打触发几率", "lv*0.006+0.06", "Buff_TXT_1112"));
+			Items.Add(1121, new ConfigData.特效Data(1121, "Buff_1101", "112", "攻击提升（固定值）", "lv*0.035", "Buff_TXT_1101"));
+			Items.Add(1122, new ConfigData.特效Data(1122, "Buff_1102", "112", "免伤提升（固定值）", "lv*0.5", "Buff_TXT_1102"));
+			Items.Add(1123, new ConfigData.特效Data(1123, "Buff_1103", "112", "生命提升（固定值）", "lv*8", "Buff_TXT_1103"));
+			Items.Add(1124, new ConfigData.特效Data(1124, "Buff_1104", "112", "力量提升（固定值）", "lv*0.4", "Buff_TXT_1104"));
+			Items.Add(1125, new ConfigData.特效Data(1125, "Buff_1105", "112", "敏捷提升（固定值）", "lv*0.2", "Buff_TXT_1105"));
+			Items.Add(1126, new ConfigData.特效Data(1126, "Buff_1121", "112", "地震波穿透几率提升", "lv*0.01+0.1", "Buff_TXT_1121"));
+			Items.Add(1127, new ConfigData.特效Data(1127, "Buff_1122", "112", "走开！附加力量", "lv*0.2+2", "Buff_TXT_1122"));
+			Items.Add(1211, new ConfigData.特效Data(1211, "Buff_1201", "121", "攻击提升（固定值）", "lv*0.05", "Buff_TXT_1201"));
+			Items.Add(1212, new ConfigData.特效Data(1212, "Buff_1202", "121", "免伤提升（固定值）", "lv*0.5", "Buff_TXT_1202"));
+			Items.Add(1213, new ConfigData.特效Data(1213, "Buff_1203", "121", "生命提升（固定值）", "lv*6", "Buff_TXT_1203"));
+			Items.Add(1214, new ConfigData.特效Data(1214, "Buff_1204", "121", "力量提升（固定值）", "lv*0.28", "Buff_TXT_1204"));
+			Items.Add(1215, new ConfigData.特效Data(1215, "Buff_1205", "121", "敏捷提升（固定值）", "lv*0.6", "Buff_TXT_1205"));
+			Items.Add(1216, new ConfigData.特效Data(1216, "Buff_1021", "121", "狂战士技能1", "lv*0.01", "Buff_TXT_1211"));
+			Items.Add(1217, new ConfigData.特效Data(1217, "Buff_1022", "121", "狂战士技能2", "lv*0.2", "Buff_TXT_1212"));
+			Items.Add(1221, new ConfigData.特效Data(1221, "Buff_1201", "122", "攻击提升（固定值）", "lv*0.06", "Buff_TXT_1201"));
+			Items.Add(1222, new ConfigData.特效Data(1222, "Buff_1202", "122", "免伤提升（固定值）", "lv*0.5", "Buff_TXT_1202"));
+			Items.Add(1223, new ConfigData.特效Data(1223, "Buff_1203", "122", "生命提升（固定值）", "lv*5.8", "Buff_TXT_1203"));
+			Items.Add(1224, new ConfigData.特效Data(1224, "Buff_1204", "122", "力量提升（固定值）", "lv*0.3", "Buff_TXT_1204"));
+			Items.Add(1225, new ConfigData.特效Data(1225, "Buff_1205", "122", "敏捷提升（固定值）", "lv*0.7", "Buff_TXT_1205"));
+			Items.Add(1226, new ConfigData.特效Data(1226, "Buff_1221", "122", "战略转移触发几率提升", "lv*0.005+0.05", "Buff_TXT_1221"));
+			Items.Add(1227, new ConfigData.特效Data(1227, "Buff_1222", "122", "嘿！精度提升", "lv*0.4+4", "Buff_TXT_1222"));
+			Items.Add(101011, new ConfigData.特效Data(101011, "Buff_1001", "10101", "攻击提升（固定值）", "lv*0.05", "Buff_TXT_1001"));
+			Items.Add(101012, new ConfigData.特效Data(101012, "Buff_1002", "10101", "免伤提升（固定值）", "lv*0.5", "Buff_TXT_1002"));
+			Items.Add(101013, new ConfigData.特效Data(101013, "Buff_1003", "10101", "生命提升（固定值）", "lv*1.2", "Buff_TXT_1003"));
+			Items.Add(101014, new ConfigData.特效Data(101014, "Buff_1004", "10101", "力量提升（固定值）", "lv*0.17", "Buff_TXT_1004"));
+			Items.Add(101015, new ConfigData.特效Data(101015, "Buff_1005", "10101", "敏捷提升（固定值）", "lv*1", "Buff_TXT_1005"));
+			Items.Add(101016, new ConfigData.特效Data(101016, "Buff_1011", "10101", "盾牌格挡触发几率", "lv*0.005+0.05", "Buff_TXT_1011"));
+			Items.Add(101017, new ConfigData.特效Data(101017, "Buff_1012", "10101", "击飞训练附加力量", "lv*0.12+1.2", "Buff_TXT_1012"));
+			Items.Add(101018, new ConfigData.特效Data(101018, "Buff_1013", "10101", "哥布林狂热触发几率", "lv*0.003+0.03", "Buff_TXT_1013"));
+			Items.Add(101021, new ConfigData.特效Data(101021, "Buff_1001", "10102", "攻击提升（固定值）", "lv*0.045", "Buff_TXT_1001"));
+			Items.Add(101022, new ConfigData.特效Data(101022, "Buff_1002", "10102", "免伤提升（固定值）", "lv*0.5", "Buff_TXT_1002"));
+			Items.Add(101023, new ConfigData.特效Data(101023, "Buff_1003", "10102", "生命提升（固定值）", "lv*1.2", "Buff_TXT_1003"));
+			Items.Add(101024, new ConfigData.特效Data(101024, "Buff_1004", "10102", "力量提升（固定值）", "lv*0.16", "Buff_TXT_1004"));
+			Items.Add(101025, new ConfigData.特效Data(101025, "Buff_1005", "10102", "敏捷提升（固定值）", "lv*1", "Buff_TXT_1005"));
+			Items.Add(101026, new ConfigData.特效Data(101026, "Buff_1021", "10102", "瞄准训练瞄准精度", "lv*0.5+5", "Buff_TXT_1021"));
+			Items.Add(101027, new ConfigData.特效Data(101027, "Buff_1022", "10102", "双重射击触发几率", "lv*0.003+0.03", "Buff_TXT_1022"));
+			Items.Add(101028, new ConfigData.特效Data(101028, "Buff_1023", "10102", "要害射击触发几率", "lv*0.006+0.06", "Buff_TXT_1023"));
+			Items.Add(101031, new ConfigData.特效Data(101031, "Buff_1001", "10103", "攻击提升（固定值）", "lv*0.04", "Buff_TXT_1001"));
+			Items.Add(101032, new ConfigData.特效Data(101032, "Buff_1002", "10103", "免伤提升（固定值）", "lv*0.5", "Buff_TXT_1002"));
+			Items.Add(101033, new ConfigData.特效Data(101033, "Buff_1003", "10103", "生命提升（固定值）", "lv*4.8", "Buff_TXT_1003"));
+			Items.Add(101034, new ConfigData.特效Data(101034, "Buff_1004", "10103", "力量提升（固定值）", "lv*0.3", "Buff_TXT_1004"));
+			Items.Add(101035, new ConfigData.特效Data(101035, "Buff_1005", "10103", "敏捷提升（固定值）", "lv*1", "Buff_TXT_1005"));
+			Items.Add(101036, new ConfigData.特效Data(101036, "Buff_1031", "10103", "优化养殖生命提升（固定值）", "lv*2", "Buff_TXT_1031"));
+			Items.Add(101037, new ConfigData.特效Data(101037, "Buff_1032", "10103", "超强耐力触发几率", "lv*0.006+0.06", "Buff_TXT_1032"));
+			Items.Add(101038, new ConfigData.特效Data(101038, "Buff_1033", "10103", "狂野之击撞击力提升比例", "lv*0.002", "Buff_TXT_1033"));
+			Items.Add(101111, new ConfigData.特效Data(101111, "Buff_1101", "10111", "攻击提升（固定值）", "lv*0.04", "Buff_TXT_1101"));
+			Items.Add(101112, new ConfigData.特效Data(101112, "Buff_1102", "10111", "免伤提升（固定值）", "lv*0.5", "Buff_TXT_1102"));
+			Items.Add(101113, new ConfigData.特效Data(101113, "Buff_1103", "10111", "生命提升（固定值）", "lv*8", "Buff_TXT_1103"));
+			Items.Add(101114, new ConfigData.特效Data(101114, "Buff_1104", "10111", "力量提升（固定值）", "lv*0.45", "Buff_TXT_1104"));
+			Items.Add(101115, new ConfigData.特效Data(101115, "Buff_1105", "10111", "敏捷提升（固定值）", "lv*0.2", "Buff_TXT_1105"));
+			Items.Add(101116, new ConfigData.特效Data(101116, "Buff_1111", "10111", "美食白日梦触发几率", "lv*0.003+0.03", "Buff_TXT_1111"));
+			Items.Add(101117, new ConfigData.特效Data(101117, "Buff_1112", "10111", "全垒打触发几率", "lv*0.006+0.06", "Buff_TXT_1112"));
+			Items.Add(101121, new ConfigData.特效Data(101121, "Buff_1101", "10112", "攻击提升（固定值）", "lv*0.035", "Buff_TXT_1101"));
+			Items.Add(101122, new ConfigData.特效Data(101122, "Buff_1102", "10112", "免伤提升（固定值）", "lv*0.5", "Buff_TXT_1102"));
+			Items.Add(101123, new ConfigData.特效Data(101123, "Buff_1103", "10112", "生命提升（固定值）", "lv*8", "Buff_TXT_1103"));
+			Items.Add(101124, new ConfigData.特效Data(101124, "Buff_1104", "10112", "力量提升（固定值）", "lv*0.4", "Buff_TXT_1104"));
+			Items.Add(101125, new ConfigData.特效Data(101125, "Buff_1105", "10112", "敏捷提升（固定值）", "lv*0.2", "Buff_TXT_1105"));
+			Items.Add(101126, new ConfigData.特效Data(101126, "Buff_1121", "10112", "地震波穿透几率提升", "lv*0.01+0.1", "Buff_TXT_1121"));
+			Items.Add(101127, new ConfigData.特效Data(101127, "Buff_1122", "10112", "走开！附加力量", "lv*0.2+2", "Buff_TXT_1122"));
+			Items.Add(101211, new ConfigData.特效Data(101211, "Buff_1201", "10121", "攻击提升（固定值）", "lv*0.05", "Buff_TXT_1201"));
+			Items.Add(101212, new ConfigData.特效Data(101212, "Buff_1202", "10121", "免伤提升（固定值）", "lv*0.5", "Buff_TXT_1202"));
+			Items.Add(101213, new ConfigData.特效Data(101213, "Buff_1203", "10121", "生命提升（固定值）", "lv*6", "Buff_TXT_1203"));
+			Items.Add(101214, new ConfigData.特效Data(101214, "Buff_1204", "10121", "力量提升（固定值）", "lv*0.28", "Buff_TXT_1204"));
+			Items.Add(101215, new ConfigData.特效Data(101215, "Buff_1205", "10121", "敏捷提升（固定值）", "lv*0.6", "Buff_TXT_1205"));
+			Items.Add(101216, new ConfigData.特效Data(101216, "Buff_1021", "10121", "获得狂野效果几率提升", "lv*0.01", "Buff_TXT_1211"));
+			Items.Add(101217, new ConfigData.特效Data(101217, "Buff_1022", "10121", "吸血几率提升", "lv*0.2", "Buff_TXT_1212"));
+			Items.Add(101221, new ConfigData.特效Data(101221, "Buff_1201", "10122", "攻击提升（固定值）", "lv*0.06", "Buff_TXT_1201"));
+			Items.Add(101222, new ConfigData.特效Data(101222, "Buff_1202", "10122", "免伤提升（固定值）", "lv*0.5", "Buff_TXT_1202"));
+			Items.Add(101223, new ConfigData.特效Data(101223, "Buff_1203", "10122", "生命提升（固定值）", "lv*5.8", "Buff_TXT_1203"));
+			Items.Add(101224, new ConfigData.特效Data(101224, "Buff_1204", "10122", "力量提升（固定值）", "lv*0.3", "Buff_TXT_1204"));
+			Items.Add(101225, new ConfigData.特效Data(101225, "Buff_1205", "10122", "敏捷提升（固定值）", "lv*0.7", "Buff_TXT_1205"));
+			Items.Add(101226, new ConfigData.特效Data(101226, "Buff_1221", "10122", "战略转移触发几率提升", "lv*0.005+0.05", "Buff_TXT_1221"));
+			Items.Add(101227, new ConfigData.特效Data(101227, "Buff_1222", "10122", "嘿！精度提升", "lv*0.4+4", "Buff_TXT_1222"));
+		}
+	}
+}
