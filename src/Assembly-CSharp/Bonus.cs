@@ -6,6 +6,7 @@ public class Bonus : MonoBehaviour {
 		Gold = 0,
 		Weapon = 1,
 		Barrel = 2,
+		Airdrop = 3,
 	}
 
 	public enum BonusStates

@@ -98,6 +98,21 @@ namespace WarriorStatus
 		}
 	}
 
+	public enum WarriorStates
+	{
+		Create,
+		Idle,
+		Stand,
+		Walk,
+		Run,
+		Attack,
+		GotHit,
+		Dead,
+		GoBack,
+		PickUp,
+		Jump
+	}
+
 	public class CreateStatus: WarriorStatus
 	{
 		private bool isGrounded;
@@ -219,6 +234,65 @@ namespace WarriorStatus
 		public void StandOver()
 		{
 			GotHitOver ();
+		}
+	}
+
+	public class WalkStatus: WarriorStatus
+	{
+		private float speed;
+
+		public WalkStatus(Warrior _warrior): base(_warrior, WarriorStates.Walk)
+		{
+		}
+
+		/// <summary>
+		/// Enter the status.
+		/// </summary>
+		/// <param name="param">Parameter.</param>
+		public override void Enter(object param)
+		{
+			Warrior.SkeletonAnimation.AnimationState.SetAnimation(0, Warrior.m_Walk, true);
+			Warrior.SkeletonAnimation.Skeleton.ScaleX = Warrior.Side == Side.Player ? 1 : -1;
+			Warrior.SkeletonAnimation.timeScale = Warrior.GetActionTimeScale(1f);
+
+			speed = Warrior.Speed;
+			if (Warrior.Side == Side.Player && speed > Warrior.StageManager.CameraController.Speed) {
+				speed = Warrior.StageManager.CameraController.Speed;
+				if (speed == 0) {
+					Warrior.SkeletonAnimation.AnimationState.SetAnimation(0, Warrior.m_Idle, true);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Update this instance.
+		/// </summary>
+		public override void Update()
+		{
+			if (Warrior.IsGameOver) {
+				return;
+			}
+			base.Update();
+
+			if (Warrior.Side == Side.Player) {
+				if (Warrior.CheckBonus()) {
+					return;
+				}
+
+				if (Warrior.IsFallBehind(true)) {
+					return;
+				}
+			}
+
+			Warrior.FindTargets(true, 0f, 1);
+			AttackableObject _target = Warrior.GetTarget (0);
+			if (_target != null && !_target.dead) {
+				Warrior.ChangeStatus (WarriorStates.Run);
+				return;
+			}
+
+			CorrectPosition();
+			Warrior.CharacterController.Move(MoveVector * speed * Time.deltaTime);
 		}
 	}
 

@@ -67,7 +67,7 @@ public class ObjectPool : MonoBehaviour
             Bonus bonus = bonusPool[i];
             if (bonus.Id == _id && bonus.States == Bonus.BonusStates.Unused)
             {
-                if (bonus.Type != BonusTypes.Airdrop)
+                if (bonus.Type != Bonus.BonusType.Airdrop)
                     stageManager.Bonuses.Add(bonus);
                 return bonus;
             }
@@ -75,7 +75,7 @@ public class ObjectPool : MonoBehaviour
         GameObject go = GameObject.Instantiate<GameObject>(stageManager.BonusPrefabs[_id]);
         Bonus newBonus = go.GetComponent<Bonus>();
         bonusPool.Add(newBonus);
-        if (newBonus.Type != BonusTypes.Airdrop)
+        if (newBonus.Type != Bonus.BonusType.Airdrop)
             stageManager.Bonuses.Add(newBonus);
         return newBonus;
     }

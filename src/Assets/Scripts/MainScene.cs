@@ -100,7 +100,8 @@ public class MainScene : MonoBehaviour
 
     public void OnOpenShop(int page)
     {
-        
+        m_Shop.GetComponent<Panel_Shop>().TargetPage = page;
+        m_Shop.GetComponent<Panel_Shop>().Show(0.2f);
     }
 
     public void OnOpenSubPanel()

@@ -2,7 +2,7 @@ using UnityEngine;
 /// <summary>
 /// 机库
 /// </summary>
-public class PanelHanger : MonoBehaviour
+public class PanelHanger : FadeUI
 {
     public UnityEngine.UI.Text TextGold;
     public GameObject Preview;

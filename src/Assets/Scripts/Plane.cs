@@ -36,6 +36,13 @@ public class Plane : AttackableObject
         Fire = 1 << 3,
         Broken = 1 << 4,
         LoseControl = 1 << 5,
+        // 故障界面(FaultPanel)中的部件名
+        FuelPump = LeakOil,
+        LongHorizontalTail = WingSmoke,
+        RadarDomeOcclusion = WeaponSmoke,
+        IgnitionCoil = Fire,
+        BlandPipe = Broken,
+        PrimaryFlightController = LoseControl,
     }
 
     public class PlaneFault
@@ -637,7 +644,7 @@ public class Plane : AttackableObject
                 target.ApplyDamage((uint) (Owner.Attack * weaponForce), Owner, weaponForce);
 
                 float bodyForce = target.Weight * 0.15f;
-                Owner.ApplyDamage((uint) (target.AtkValue * bodyForce), target, bodyForce);
+                Owner.ApplyDamage((uint) (((Actor)target).AtkValue * bodyForce), target, bodyForce);
 
                 AudioManager.Instance.PlaySound(Owner.m_Hit);
             }
@@ -1353,7 +1360,7 @@ public class Plane : AttackableObject
         currStatus.Update();
     }
 
-    public void ChangeStatus(PlaneStates states, object param)
+    public void ChangeStatus(PlaneStates states, object param = null)
     {
         switch (states)
         {
@@ -1581,7 +1588,7 @@ public class Plane : AttackableObject
         {
             Bonus b = bonusList[i];
 
-            if (b.Type == Bonus.BonusTypes.Ordinary)
+            if (b.Type == Bonus.BonusType.Gold)
             {
                 continue;
             }
@@ -1855,6 +1862,7 @@ public class Plane : AttackableObject
 
         if (currentFault > 0)
         {
+            totalWeight = 0;
             faultWeightsTmp = new Dictionary<FaultTypes, int>();
 
             foreach (FaultTypes t in faultWeights.Keys)
@@ -2217,7 +2225,7 @@ public class Plane : AttackableObject
             int activeCnt = 0;
             for (int i = 0; i < m_SkillIcons.Length; i++)
             {
-                if (m_SkillIcons[i].State != PlaneSkillIcon.PlaneSkillIconStates.None)
+                if (m_SkillIcons[i].State != PlaneSkillIcon.States.idle)
                 {
                     activeCnt += 1;
                 }
@@ -2227,7 +2235,7 @@ public class Plane : AttackableObject
             {
                 PlaneSkillIcon icon = m_SkillIcons[i];
 
-                if (icon.State == PlaneSkillIcon.PlaneSkillIconStates.None)
+                if (icon.State == PlaneSkillIcon.States.idle)
                 {
                     icon.Show(m_SkillSprites[skillIdIndexDict[id]], activeCnt);
                     break;

@@ -884,6 +884,8 @@ public class StageManager : MonoBehaviour
                                                 Debug.LogError("掉落组配置错误, id = " + dropGroupId + ", 道具id无法解析 = " + temp[0]);
                                                 continue;
                                             }
+                                            // 2~10是金币个数, 掉落时生成的都是1号金币 (Actor.CreateBonus)
+                                            if (bonusId > 1 && bonusId <= 10) bonusId = 1;
                                             if (bonusId != 0 && !loadingStatus.StageManager.bonusPrefabsDict.ContainsKey(bonusId))
                                             {
                                                 loadingStatus.StageManager.bonusPrefabsDict.Add(bonusId, null);

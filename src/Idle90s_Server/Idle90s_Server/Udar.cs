@@ -499,7 +499,7 @@ public static class FormulaExcuter
             {
                 if (c == '.')
                 {
-                    token = new Token(0);
+                    token = new Token(0d);
                     return true;
                 }
 

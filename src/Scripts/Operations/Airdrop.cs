@@ -570,6 +570,7 @@ public class Airdrop : MonoBehaviour
         Soldiers,
         Enemies,
         All,
+        My = Soldiers,
     }
 
 }

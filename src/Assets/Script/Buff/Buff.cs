@@ -8,7 +8,8 @@ public enum BuffTypes
     IncreaseAgility,    // 加攻速
     MoraleUp,           // 士气增加
     Recover,            // 在一段时间内回复掉最大血量的百分之多少
-    Unknown
+    Unknown,
+    None = Unknown
 };
 
 public class Buff

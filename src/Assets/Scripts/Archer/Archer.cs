@@ -204,7 +204,7 @@ public class Archer : Actor {
 
 	#region *** Public Method ***
 
-	public void ChangeStatus(ArcherStates states, object param) {
+	public void ChangeStatus(ArcherStates states, object param = null) {
 		if (dead) {
 			return;
 		}

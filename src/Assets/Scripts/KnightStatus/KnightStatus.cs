@@ -337,4 +337,215 @@ namespace KnightStatus
             }
         }
     }
+
+    /// <summary>
+    /// 冲锋结束状态
+    /// </summary>
+    public class ChargeOverStatus : KnightStatus
+    {
+        public ChargeOverStatus(Knight knight) : base(knight, KnightStates.ChargeOver)
+        {
+        }
+
+        public override void Enter(object param)
+        {
+            Knight.ChangeStatus(KnightStates.Breath);
+        }
+    }
+
+    /// <summary>
+    /// 死亡状态
+    /// </summary>
+    public class DeadStatus : KnightStatus
+    {
+        bool isEntered;
+        bool isGrounded;
+        bool isCreateGold;
+        Vector3 velocity;
+        public DeadStatus(Knight knight) : base(knight, KnightStates.Dead)
+        {
+        }
+
+        public override void Enter(object param)
+        {
+            // 尸体再被击中时不重新进入
+            if (isEntered)
+                return;
+            isEntered = true;
+
+            Knight.StopSmokeParticle();
+            Knight.SkeletonAnimation.AnimationState.SetAnimation(0, Knight.m_Dead, false);
+            float radian = Knight.HitData.radian == 0 ? (Knight.HitData.force > 0 ? Mathf.PI / 4 : Mathf.PI * 3 / 4) : Knight.HitData.radian;
+            float force = Mathf.Abs(Knight.GetHitForce(Knight.HitData.force) * 40f * 2f);
+            velocity = new Vector3(Mathf.Cos(radian) * force, Mathf.Abs(Mathf.Sin(radian) * force), 0);
+            AudioManager.Instance.PlaySound(Knight.DeadClip);
+        }
+
+        public override void Update()
+        {
+            if (!isGrounded)
+            {
+                float G = -100f * Time.deltaTime;
+                Knight.CharacterController.Move(new Vector3(velocity.x, velocity.y + G * 0.5f, velocity.z) * Time.deltaTime);
+                velocity.y += G;
+                isGrounded = Knight.CharacterController.isGrounded;
+            }
+            else if (!isCreateGold && Knight.mSide == Side.Evil)
+            {
+                isCreateGold = true;
+                Knight.CreateBonus();
+            }
+            else
+            {
+                Knight.transform.Translate(Vector3.down * Time.deltaTime);
+            }
+        }
+    }
+
+    /// <summary>
+    /// 归队状态
+    /// </summary>
+    public class GoBackStatus : KnightStatus
+    {
+        float endX;
+        float speed;
+        float timeScale;
+        float direction;
+        public GoBackStatus(Knight knight) : base(knight, KnightStates.GoBack)
+        {
+        }
+
+        public override void Enter(object param)
+        {
+            Knight.SkeletonAnimation.AnimationState.SetAnimation(0, Knight.m_Walk, true);
+            timeScale = Knight.GetActionTimeScale(1.5f);
+            speed = Knight.Speed;
+            endX = Knight.ActorGroup.GetRandomPointX();
+            direction = Knight.transform.position.x > Knight.GetCameraPosition.x - endX ? -1 : 1;
+            Knight.SkeletonAnimation.Skeleton.ScaleX = direction;
+        }
+
+        public override void Update()
+        {
+            base.Update();
+            speed = Mathf.Min(speed + 0.2f, Knight.MaxSpeed);
+            Knight.SkeletonAnimation.timeScale = timeScale * (speed / Knight.Speed);
+
+            MovePos = new Vector3(direction, 0, 0);
+            CorrectPosition();
+            Knight.CharacterController.Move(MovePos * speed * Time.deltaTime);
+
+            if (direction == 1 && Knight.transform.position.x > Knight.GetCameraPosition.x - endX)
+            {
+                Knight.ChangeStatus(KnightStates.Walk);
+            }
+            else if (direction == -1 && Knight.transform.position.x < Knight.GetCameraPosition.x - endX)
+            {
+                Knight.ChangeStatus(KnightStates.Idle);
+            }
+        }
+    }
+
+    /// <summary>
+    /// 行走状态
+    /// </summary>
+    public class WalkStatus : KnightStatus
+    {
+        public WalkStatus(Knight knight) : base(knight, KnightStates.Walk)
+        {
+        }
+
+        public override void Enter(object param)
+        {
+            Knight.SkeletonAnimation.AnimationState.SetAnimation(0, Knight.m_Walk, true);
+            Knight.SkeletonAnimation.Skeleton.ScaleX = Knight.Side == Side.Good ? 1 : -1;
+        }
+
+        public override void Update()
+        {
+            if (Knight.IsGameOver)
+                return;
+
+            base.Update();
+            if (Knight.Side == Side.Good && Knight.IsFallBehind(true))
+                return;
+
+            MovePos = new Vector3(Knight.SkeletonAnimation.Skeleton.ScaleX, 0, Mathf.Clamp(Knight.PointZ - Knight.transform.position.z, -1f, 1f));
+            CorrectPosition();
+            Knight.CharacterController.Move(MovePos * Knight.Speed * Time.deltaTime);
+
+            // 技能时间到了且有目标则蓄力冲锋
+            Knight.Engage();
+        }
+    }
+
+    /// <summary>
+    /// 被撞飞状态
+    /// </summary>
+    public class GotHitStatus : KnightStatus
+    {
+        bool isGrounded;
+        Vector3 velocity;
+        public GotHitStatus(Knight knight) : base(knight, KnightStates.GotHit)
+        {
+        }
+
+        public override void Enter(object param)
+        {
+            if (Knight.CurrentHp <= 0)
+            {
+                Knight.ChangeStatus(KnightStates.Dead);
+                return;
+            }
+
+            Knight.SkeletonAnimation.AnimationState.SetAnimation(0, Knight.m_Idle, false);
+            float radian = Knight.HitData.radian == 0 ? (Knight.HitData.force > 0 ? Mathf.PI / 4 : Mathf.PI * 3 / 4) : Knight.HitData.radian;
+            float force = Mathf.Abs(Knight.GetHitForce(Knight.HitData.force) * 40f);
+            velocity = new Vector3(Mathf.Cos(radian) * force, Mathf.Abs(Mathf.Sin(radian)) * force, 0);
+            isGrounded = false;
+        }
+
+        public override void Update()
+        {
+            if (!isGrounded)
+            {
+                float G = -100f * Time.deltaTime;
+                Knight.CharacterController.Move(new Vector3(velocity.x, velocity.y + G * 0.5f, velocity.z) * Time.deltaTime);
+                velocity.y += G;
+                isGrounded = Knight.CharacterController.isGrounded;
+            }
+            else
+            {
+                Knight.ChangeStatus(KnightStates.Walk);
+            }
+        }
+    }
+
+    /// <summary>
+    /// 喘气状态
+    /// </summary>
+    public class BreathStatus : KnightStatus
+    {
+        float timeOut;
+        public BreathStatus(Knight knight) : base(knight, KnightStates.Breath)
+        {
+        }
+
+        public override void Enter(object param)
+        {
+            Knight.StopSmokeParticle();
+            Knight.SkeletonAnimation.AnimationState.SetAnimation(0, Knight.m_Idle, true);
+            timeOut = Time.time + Knight.GetRangeWaitTime();
+        }
+
+        public override void Update()
+        {
+            base.Update();
+            if (Knight.Side == Side.Good && Knight.IsFallBehind(true))
+                return;
+
+            if (Time.time >= timeOut)
+                Knight.ChangeStatus(KnightStates.Walk);
+        }
+    }
 }

@@ -161,7 +161,7 @@ public class Warrior : Actor
 
     #region ----Public Method--------------------------------------------------
     //change
-    public void ChangeStatus(WarriorStates states, object param)
+    public void ChangeStatus(WarriorStates states, object param = null)
     {
         if (dead)
         {

@@ -590,7 +590,7 @@ public class Actor : AttackableObject
         for (int i = bonuses.Count - 1; i >= 0; --i)
         {
             Bonus bonus = bonuses[i];
-            if (bonus.Type == BonusTypes.DropMoney || bonus.States == Bonus.BonusStates.Unused)
+            if (bonus.Type == Bonus.BonusType.Gold || bonus.States == Bonus.BonusStates.Unused)
             {
                 continue;
             }
@@ -1492,7 +1492,7 @@ public class Actor : AttackableObject
     /// </summary>
     /// <param name="_index">所读取的数组位置</param>
     /// <returns></returns>
-    public virtual AttackableObject GetTarget(int _index)
+    public virtual AttackableObject GetTarget(int _index = 0)
     {
         if (mTargetObjs == null || mTargetObjs.Count == 0 || _index >= mTargetObjs.Count)
         {

@@ -119,7 +119,7 @@ public static class Helper
         }
     }
 
-    public static int GetTotalTroopNum(bool includeReserve)
+    public static int GetTotalTroopNum(bool includeReserve = false)
     {
         int totalNums = 0;
         var group1 = PlayerData.Battle.Group1;

@@ -150,4 +150,19 @@ namespace ArcherStatus {
 			return isGrounded;
 		}
 	}
+
+	public enum ArcherStates {
+		Create,
+		Idle,
+		Stand,
+		Walk,
+		Aim,
+		Shoot,
+		GotHit,
+		Dead,
+		GoBack,
+		PickUp,
+		Jump,
+		MoveDown
+	}
 }

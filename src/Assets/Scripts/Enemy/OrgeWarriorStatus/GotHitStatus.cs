@@ -19,6 +19,7 @@ namespace OrgeWarriorStatus
 
         public override void Enter(object param)
         {
+            OrgeWarrior.SkeletonAnimation.AnimationState.SetAnimation(0, OrgeWarrior.m_Idle, false);
             if (OrgeWarrior.HitData.radian == 0)
             {
                 OrgeWarrior.HitData.radian = OrgeWarrior.HitData.force > 0 ? (float) Math.PI/4:(float) Math.PI*3/4;
@@ -46,6 +47,10 @@ namespace OrgeWarriorStatus
                 
                 isGrounded = OrgeWarrior.CharacterController.isGrounded;
                 
+            }
+            else if (!OrgeWarrior.dead)
+            {
+                OrgeWarrior.ChangeStatus(OrgeWarriorState.Walk, null);
             }
             else if(!isCreateGold&&OrgeWarrior.mSide==Side.Evil)
             {

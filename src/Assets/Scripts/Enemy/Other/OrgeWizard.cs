@@ -106,7 +106,7 @@ public class OrgeWizard : Actor
     }
 
     #region Status相关
-    public void ChangeStatus(OrgeWizardStatus.OrgeWizardStates states, object param)
+    public void ChangeStatus(OrgeWizardStatus.OrgeWizardStates states, object param = null)
     {
         if (dead)
         {

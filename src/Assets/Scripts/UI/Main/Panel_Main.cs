@@ -149,11 +149,11 @@ public class Panel_Main : FadeUI {
     }
 
     public void OnAddGoldClick() {
-        
+        transform.parent.GetComponent<MainScene>().OnOpenShop(2);
     }
 
     public void OnAddDiamondClick() {
-        
+        transform.parent.GetComponent<MainScene>().OnOpenShop(1);
     }
 
     public void OnCurrencyChange() {

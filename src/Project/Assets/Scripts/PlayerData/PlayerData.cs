@@ -56,7 +56,7 @@ public static class PlayerData
         //비행기
         Planes = new PlaneInfo();
         Planes.Items.Clear();
-        Planes.Items.Add(1, new Plane(1));
+        Planes.Items.Add(1, new PlayerDataClass.Plane(1));
 
         //광고 데이터
         Reward = new RewardInfo();

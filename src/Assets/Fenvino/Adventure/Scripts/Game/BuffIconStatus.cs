@@ -65,3 +65,17 @@ public class WorkingStatus : BuffIconStatus
         BuffIcon.ChangeStatus(BuffIconStates.Unused, null);
     }
 }
+
+public class UnusedStatus : BuffIconStatus
+{
+    public UnusedStatus(BuffIcon _buffIcon)
+        : base(_buffIcon, BuffIconStates.Unused)
+    {
+    }
+
+    public override void Enter(object param)
+    {
+        BuffIcon.transform.SetParent(null);
+        BuffIcon.gameObject.SetActive(false);
+    }
+}

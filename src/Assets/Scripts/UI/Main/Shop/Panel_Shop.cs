@@ -89,7 +89,7 @@ public class Panel_Shop : FadeUI {
             });
         }
 
-        OpenPage(1);
+        if(CurrentPageId == 0) OpenPage(1);
     }
 
 	public override void BeforeShow() {

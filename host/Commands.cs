@@ -1,0 +1,101 @@
+// The typed commands: click, hold, drag, key, wait, show, quit.
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static class Commands
+    {
+        /// <summary>Runs one command line; false once the program should exit.</summary>
+        public static bool Run(string line)
+        {
+            string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            switch (w.Length == 0 ? "" : w[0])
+            {
+                case "click": Click(w[1]); break;
+                case "hold": Hold(w[1], Seconds(w[2])); break;
+                case "drag": Drag(w[1], w[2]); break;
+                case "key": Key(w[1], Seconds(w[2])); break;
+                case "wait": Engine.Run(Seconds(w[1])); break;
+                case "show": Show(); break;
+                case "quit": Engine.Quit(); return false;
+                default: Console.WriteLine("Unknown command: " + line); break;
+            }
+            return true;
+        }
+
+        static float Seconds(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+        public static GameObject Find(string name)
+        {
+            GameObject go = Engine.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+            if (go == null) Console.WriteLine("No active object named " + name);
+            return go;
+        }
+
+        public static void Click(string name)
+        {
+            Button button = Find(name)?.GetComponent<Button>();
+            if (button == null) return;
+            button.OnPointerClick(new PointerEventData());
+            Engine.Step();
+        }
+
+        static void Hold(string name, float seconds)
+        {
+            GameObject go = Find(name);
+            if (go == null) return;
+            PointerEventData data = new PointerEventData { position = go.transform.position };
+            foreach (IPointerDownHandler h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+            Engine.Run(seconds);
+            foreach (IPointerUpHandler h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+            Engine.Step();
+        }
+
+        // The UI is a screen-space overlay: a UI object's world position is its screen position.
+        static void Drag(string name, string onto)
+        {
+            GameObject go = Find(name), target = Find(onto);
+            if (go == null || target == null) return;
+            PointerEventData data = new PointerEventData { position = go.transform.position };
+            foreach (IBeginDragHandler h in go.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(data);
+            data.position = target.transform.position;
+            foreach (IDragHandler h in go.GetComponents<IDragHandler>()) h.OnDrag(data);
+            foreach (IEndDragHandler h in go.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
+            Engine.Step();
+        }
+
+        static void Key(string key, float seconds)
+        {
+            KeyCode code = (KeyCode)Enum.Parse(typeof(KeyCode), key, true);
+            Input.SetKey(code, true);
+            Engine.Run(seconds);
+            Input.SetKey(code, false);
+        }
+
+        public static void Show()
+        {
+            Console.WriteLine("Scene: " + Engine.ActiveScene);
+            foreach (GameObject go in Engine.Objects.Where(o => o.activeInHierarchy))
+            {
+                if (go.GetComponent<FadeUI>() != null) Console.WriteLine("Panel: " + go.name);
+                Text text = go.GetComponent<Text>();
+                if (text != null && text.text.Length > 0) Console.WriteLine("  " + go.name + ": " + text.text.Replace("\n", " / "));
+            }
+            if (PlayerData.Account == null) return;
+            Console.WriteLine(string.Format("Player: gold {0}, diamonds {1}, stage {2}, groups [{3}] [{4}] [{5}], reserve [{6}]",
+                PlayerData.Account.Gold, PlayerData.Account.Diamond, PlayerData.Account.StageLv,
+                Troops(PlayerData.Battle.Group1), Troops(PlayerData.Battle.Group2), Troops(PlayerData.Battle.Group3),
+                Troops(PlayerData.Battle.ReserveUnits)));
+        }
+
+        static string Troops(System.Collections.Generic.IDictionary<int, int> group)
+        {
+            return string.Join(", ", group.Select(kv => kv.Value + "x" + kv.Key));
+        }
+    }
+}

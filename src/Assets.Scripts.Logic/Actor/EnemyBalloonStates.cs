@@ -1,0 +1,8 @@
+namespace EnemyBalloonStatus {
+    public enum EnemyBalloonStates {
+        Idle,
+        Move,
+        GotHit,
+        Dead
+    }
+}

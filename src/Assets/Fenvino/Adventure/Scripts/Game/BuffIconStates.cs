@@ -1,0 +1,5 @@
+public enum BuffIconStates
+{
+    Working,
+    Unused,
+}

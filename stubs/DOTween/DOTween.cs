@@ -1,0 +1,35 @@
+// Stand-in for DOTween's DOTween class: creates tweens and sequences and advances the running ones once a frame.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public static class DOTween
+    {
+        internal static readonly List<Tween> s_Tweens = new List<Tween>();
+
+        static DOTween() { Engine.Ticked += Update; }
+
+        public static Sequence Sequence() { return Add(new Sequence()); }
+
+        public static Tweener To(Action<float> setter, float startValue, float endValue, float duration)
+        {
+            return Add(new Tweener { m_Duration = duration, m_Setter = p => setter(Mathf.LerpUnclamped(startValue, endValue, p)) });
+        }
+
+        internal static T Add<T>(T t) where T : Tween { s_Tweens.Add(t); return t; }
+
+        // Exceptions in callbacks are logged and kept like those of the game's own messages; the other tweens go on.
+        static void Update()
+        {
+            foreach (Tween t in s_Tweens.ToArray())
+                if (t.m_Active && t.m_Playing)
+                {
+                    try { t.Goto(t.m_Position + Time.deltaTime); }
+                    catch (Exception e) { Engine.Exceptions.Add(e); Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
+                }
+            s_Tweens.RemoveAll(t => !t.m_Active);
+        }
+    }
+}
