@@ -9,6 +9,7 @@ namespace Host
         {
             Engine.RegisterScene("Loading", BuildLoading);
             Engine.RegisterScene("MainScene", BuildMainScene);
+            Engine.RegisterScene("Battle", BuildBattle);
             Engine.RegisterScene("AfterBattle", BuildAfterBattle);
         }
 

@@ -9,7 +9,11 @@ namespace DG.Tweening
     {
         internal static readonly List<Tween> s_Tweens = new List<Tween>();
 
-        static DOTween() { Engine.Ticked += Update; }
+        static DOTween()
+        {
+            Engine.Ticked += Update;
+            Engine.Resetting += s_Tweens.Clear;
+        }
 
         public static Sequence Sequence() { return Add(new Sequence()); }
 

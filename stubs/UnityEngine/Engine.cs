@@ -32,6 +32,8 @@ namespace UnityEngine
 
         /// <summary>Runs after every script's Update and the coroutines, before LateUpdate (tweens subscribe here).</summary>
         public static event Action Ticked;
+        /// <summary>Raised by Reset, for stand-ins that keep state of their own (running tweens).</summary>
+        internal static event Action Resetting;
         /// <summary>Exceptions thrown by the game's messages, logged and kept (Unity logs and goes on).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
         public static string ResourcesRoot = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -84,6 +86,7 @@ namespace UnityEngine
             s_PendingDestroy.Clear(); s_Prefabs.Clear(); Exceptions.Clear();
             s_PendingScene = null; s_PendingOp = null; s_Suspend = 0; s_Asset = 0; ActiveScene = "";
             Time.Reset();
+            Resetting?.Invoke();
         }
 
         static void Frame()

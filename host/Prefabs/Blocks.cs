@@ -1,0 +1,10 @@
+// Placeholder.
+namespace Host
+{
+    public static partial class Prefabs
+    {
+        static void RegisterBlocksAndGroups()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Placeholder.
+namespace Host
+{
+    public static partial class Scenes
+    {
+        static void BuildBattle()
+        {
+        }
+    }
+}
