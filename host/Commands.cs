@@ -86,6 +86,18 @@ namespace Host
                 Text text = go.GetComponent<Text>();
                 if (text != null && text.text.Length > 0) Console.WriteLine("  " + go.name + ": " + text.text.Replace("\n", " / "));
             }
+            StageManager sm = UnityEngine.Object.FindObjectOfType<StageManager>();
+            if (sm != null && sm.Plane != null)
+            {
+                Plane p = sm.Plane;
+                Console.WriteLine(string.Format("Battle: stage {0} {1}, camera {2} at x {3:0}, gold {4}, kills {5} of {6}, soldiers {7}, enemies {8}",
+                    sm.StageId, sm.States, sm.CameraController.States, sm.CameraController.transform.position.x, sm.GoldValue,
+                    sm.KillEnemyCount, sm.AllEnemyCount, sm.ActorGroupManager.GetActorList().Count, sm.Enemies.Count(e => !e.dead)));
+                Console.WriteLine(string.Format("Plane: {0} at ({1:0}, {2:0}), HP {3:0}/{4:0}, oil {5:0}/{6}, weapon {7}{8}; buttons [{9}]",
+                    p.states, p.transform.position.x, p.transform.position.y, p.CurrentHp, p.Hp, p.Oil, p.MaxOil, p.CurrentAttackType,
+                    p.ShootAmount < 0 ? "" : " x" + p.ShootAmount, string.Join(", ", sm.BattlePanel.GetComponentsInChildren<Button>()
+                        .Where(b => b.enabled && b.name != "Pause").Select(b => b.name + " " + b.GetComponent<Image>().sprite?.name))));
+            }
             if (PlayerData.Account == null) return;
             Console.WriteLine(string.Format("Player: gold {0}, diamonds {1}, stage {2}, groups [{3}] [{4}] [{5}], reserve [{6}]",
                 PlayerData.Account.Gold, PlayerData.Account.Diamond, PlayerData.Account.StageLv,

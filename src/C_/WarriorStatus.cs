@@ -502,6 +502,7 @@ namespace WarriorStatus
 				Warrior.Activation(false);
 			} else if(value >= Warrior.Weight / 5f){
 				Warrior.SkeletonAnimation.AnimationState.SetAnimation(0, Warrior.m_Idle, false);
+				Warrior.Activation(false);
 			} else {
 				return;
 			}

@@ -41,7 +41,7 @@ public class EnemyInfoPanel : MonoBehaviour
       return;
     }
     mEnemyID = _enemyId;
-    string enemyName = ConfigTables.角色.Items[_enemyId].角色;
+    string enemyName = Language.GetValue(ConfigTables.角色.Items[_enemyId].角色);
     string enemyIDString = _enemyId.ToString();
     m_EnemyName.text = enemyName;
     m_AttributesCountLabel.text = "0";

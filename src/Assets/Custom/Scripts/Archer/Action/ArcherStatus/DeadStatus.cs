@@ -55,7 +55,7 @@ namespace ArcherStatus
 
 
 
-            if (isGrounded && !isCreateGold && Archer.mSide == Side.Evil)
+            else if (!isCreateGold && Archer.mSide == Side.Evil)
             {
                 isCreateGold = true;
                 Archer.CreateBonus();

@@ -45,6 +45,7 @@ namespace ArcherStatus
             else if (force >= Archer.Weight / 5)
             {
                 Archer.SkeletonAnimation.AnimationState.SetAnimation(0, Archer.m_Idle, false);
+                Archer.Activation(false);
             }
             else
             {
