@@ -21,8 +21,6 @@ namespace Host
             BuildPool(Build.Add<ObjectPool>(manager));
 
             Camera camera = Build.Add<Camera>(Build.Go("Main Camera"));
-            camera.orthographic = true;
-            camera.orthographicSize = Cfg.HalfScreenUnitsHeight;
             camera.transform.position = new Vector3(0f, 0f, -10f);
             CameraController cameraController = Fields(Build.Add<CameraController>(camera.gameObject), "m_StageManager", sm, "m_Speed", 20f, "m_Distance", 0f);
 

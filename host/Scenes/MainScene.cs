@@ -11,7 +11,6 @@ namespace Host
         static void BuildMainScene()
         {
             Camera camera = Build.Add<Camera>(Build.Go("Main Camera"));
-            camera.orthographic = true;
             camera.transform.position = new Vector3(0f, 0f, -10f);
             Build.Add<AdManager>(Build.Go("AdManager"));
 

@@ -24,14 +24,14 @@ namespace DG.Tweening
 
         internal static T Add<T>(T t) where T : Tween { s_Tweens.Add(t); return t; }
 
-        // Exceptions in callbacks are logged and kept like those of the game's own messages; the other tweens go on.
+        // Like DOTween's safe mode, a tween whose setter or callback throws (its target is gone) is killed with a warning.
         static void Update()
         {
             foreach (Tween t in s_Tweens.ToArray())
                 if (t.m_Active && t.m_Playing)
                 {
                     try { t.Goto(t.m_Position + Time.deltaTime); }
-                    catch (Exception e) { Engine.Exceptions.Add(e); Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
+                    catch (Exception e) { t.m_Active = false; Debug.LogWarning("Tween killed: " + e.GetType().Name + ": " + e.Message); }
                 }
             s_Tweens.RemoveAll(t => !t.m_Active);
         }

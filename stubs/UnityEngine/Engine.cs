@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: the frame, the MonoBehaviour messages, coroutines, Invoke, destruction and
+// Stand-in for the Unity player loop: the frame, the MonoBehaviour messages, coroutines, destruction and
 // scene/prefab registration. This class is not Unity API: the host and the tests drive the engine through it.
 using System;
 using System.Collections;
@@ -17,7 +17,6 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         static readonly List<MonoBehaviour> s_PendingStart = new List<MonoBehaviour>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
         static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
         static readonly Dictionary<string, Func<Object>> s_PrefabFactories = new Dictionary<string, Func<Object>>();
@@ -27,8 +26,6 @@ namespace UnityEngine
         static int s_Asset;
         static string s_PendingScene;
         static AsyncOperation s_PendingOp;
-
-        class InvokeEntry { public MonoBehaviour owner; public string method; public float time; public float repeat; }
 
         /// <summary>Runs after every script's Update and the coroutines, before LateUpdate (tweens subscribe here).</summary>
         public static event Action Ticked;
@@ -82,7 +79,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in s_Objects.ToArray()) if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyNow(go);
-            s_Objects.Clear(); s_Behaviours.Clear(); s_PendingStart.Clear(); s_Coroutines.Clear(); s_Invokes.Clear();
+            s_Objects.Clear(); s_Behaviours.Clear(); s_PendingStart.Clear(); s_Coroutines.Clear();
             s_PendingDestroy.Clear(); s_Prefabs.Clear(); Exceptions.Clear();
             s_PendingScene = null; s_PendingOp = null; s_Suspend = 0; s_Asset = 0; ActiveScene = "";
             Time.Reset();
@@ -106,12 +103,10 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (mb.m_Started && mb.m_EnabledNow && Alive(mb)) Send(mb, "Update");
-            RunInvokes();
-            RunCoroutines(false);
+            RunCoroutines();
             Ticked?.Invoke();
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (mb.m_Started && mb.m_EnabledNow && Alive(mb)) Send(mb, "LateUpdate");
-            RunCoroutines(true);
             foreach (var pair in s_PendingDestroy.ToArray())
                 if (pair.Value <= Time.time)
                 {
@@ -195,7 +190,7 @@ namespace UnityEngine
             {
                 mb.m_EnabledNow = false;
                 Send(mb, "OnDisable");
-                if (!active) StopCoroutines(mb, null);
+                if (!active) StopCoroutines(mb);
             }
         }
 
@@ -239,8 +234,7 @@ namespace UnityEngine
         {
             if (mb.m_EnabledNow) { mb.m_EnabledNow = false; Send(mb, "OnDisable"); }
             if (mb.m_Awoken) Send(mb, "OnDestroy");
-            StopCoroutines(mb, null);
-            CancelInvoke(mb, null);
+            StopCoroutines(mb);
         }
 
         internal static MethodInfo FindMethod(Type type, string name)
@@ -278,7 +272,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine { m_Owner = owner, m_Routine = routine, m_Name = routine.GetType().Name };
+            Coroutine co = new Coroutine { m_Owner = owner, m_Routine = routine };
             s_Coroutines.Add(co);
             Advance(co);
             return co;
@@ -289,68 +283,25 @@ namespace UnityEngine
             bool more = false;
             try { more = co.m_Routine.MoveNext(); }
             catch (Exception e) { Report(e); }
-            if (!more) { co.m_Done = true; return; }
-            object w = co.m_Routine.Current;
-            co.m_Wait = w;
-            if (w is WaitForSeconds ws) co.m_WaitUntil = Time.time + ws.m_Seconds;
-            else if (w is WaitForSecondsRealtime wr) co.m_WaitUntil = Time.realtimeSinceStartup + wr.m_Seconds;
+            if (more) co.m_Wait = co.m_Routine.Current;
+            else co.m_Done = true;
         }
 
-        static void RunCoroutines(bool endOfFrame)
+        // Like Unity's, a coroutine stops with its object; it resumes after Update, or once the operation it waits for is done.
+        static void RunCoroutines()
         {
             foreach (Coroutine co in s_Coroutines.ToArray())
             {
-                if (co.m_Done || !Alive(co.m_Owner) || !co.m_Owner.gameObject.activeInHierarchy)
-                {
-                    co.m_Done = true;
-                    s_Coroutines.Remove(co);
-                    continue;
-                }
-                object w = co.m_Wait;
-                bool ready = w is WaitForEndOfFrame ? endOfFrame
-                    : endOfFrame ? false
-                    : w is WaitForSeconds ? Time.time >= co.m_WaitUntil
-                    : w is WaitForSecondsRealtime ? Time.realtimeSinceStartup >= co.m_WaitUntil
-                    : w is AsyncOperation op ? op.isDone
-                    : w is Coroutine inner ? inner.m_Done
-                    : true;
-                if (ready) Advance(co);
-                if (co.m_Done) s_Coroutines.Remove(co);
+                if (!co.m_Done && Alive(co.m_Owner) && co.m_Owner.gameObject.activeInHierarchy
+                    && !(co.m_Wait is AsyncOperation op && !op.isDone)) Advance(co);
+                if (co.m_Done || !Alive(co.m_Owner)) s_Coroutines.Remove(co);
             }
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string name)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in s_Coroutines)
-                if (co.m_Owner == owner && (name == null || co.m_Name.Contains("<" + name + ">"))) co.m_Done = true;
-        }
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            s_Invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            s_Invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Exists(i => i.owner == owner && i.method == method);
-        }
-
-        static void RunInvokes()
-        {
-            foreach (InvokeEntry e in s_Invokes.ToArray())
-            {
-                if (!s_Invokes.Contains(e) || e.time > Time.time) continue;
-                if (!Alive(e.owner)) { s_Invokes.Remove(e); continue; }
-                if (e.repeat > 0f) e.time += e.repeat;
-                else s_Invokes.Remove(e);
-                MethodInfo m = FindMethod(e.owner.GetType(), e.method);
-                if (m != null) Call(() => m.Invoke(e.owner, null));
-            }
+                if (co.m_Owner == owner) co.m_Done = true;
         }
     }
 }

@@ -84,11 +84,6 @@ namespace UnityEngine
                 if (c is T t && !c.m_Destroyed) list.Add(t);
             return list.ToArray();
         }
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
-        }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> list = new List<T>();
@@ -100,43 +95,6 @@ namespace UnityEngine
             if (!includeInactive && !t.gameObject.activeInHierarchy) return;
             list.AddRange(t.gameObject.GetComponents<T>());
             foreach (Transform child in t.m_Children) Collect(child, includeInactive, list);
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.Objects)
-                if (go.activeInHierarchy && go.transform.m_Parent == null)
-                {
-                    Transform found = go.name == name ? go.transform : go.transform.Find(name);
-                    if (found == null && name.IndexOf('/') < 0) found = FindDeep(go.transform, name);
-                    if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
-                }
-            return null;
-        }
-        static Transform FindDeep(Transform t, string name)
-        {
-            foreach (Transform c in t.m_Children)
-            {
-                if (c.name == name) return c;
-                Transform d = FindDeep(c, name);
-                if (d != null) return d;
-            }
-            return null;
-        }
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.Objects)
-                if (go.activeInHierarchy && go.tag == tag) return go;
-            return null;
         }
     }
 }

@@ -17,15 +17,14 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
-        static Touch[] s_Touches = new Touch[0];
+        static readonly Touch[] s_Touches = new Touch[0];
 
         public static bool multiTouchEnabled { get; set; }
         public static bool GetKey(KeyCode key) { return s_Keys.Contains(key); }
         public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
         public static int touchCount { get { return s_Touches.Length; } }
 
-        // Host side (not Unity): press or release a key, set the touches of the current frame.
+        // Host side (not Unity): press or release a key. There is no touch screen here.
         public static void SetKey(KeyCode key, bool down) { if (down) s_Keys.Add(key); else s_Keys.Remove(key); }
-        public static void SetTouches(params Touch[] touches) { s_Touches = touches; }
     }
 }
