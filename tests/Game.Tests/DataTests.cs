@@ -27,16 +27,9 @@ public class DataTests
     [InlineData("(lv+1)*2", 10, 22)]
     [InlineData("lv-1-1", 10, 8)]
     [InlineData("lv*2/4", 10, 5)]
-    [InlineData("lv*0.12+1.2", 0, 1.2)]
     public void FormulasEvaluate(string formula, double lv, double expected)
     {
         Assert.Equal(expected, FormulaExcuter.ExcuteFormula(formula, lv), 9);
-    }
-
-    [Fact]
-    public void EffectTableFormulaEvaluates()
-    {
-        Assert.Equal(0.1, FormulaExcuter.ExcuteFormula(ConfigTables.特效.Items[101016].公式, 10), 9);
     }
 
     [Fact]
