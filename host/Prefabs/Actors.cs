@@ -62,9 +62,9 @@ namespace Host
             Build.Add<SkeletonAnimation>(go).skeletonDataAsset = Build.Spine(actor, layout);
             Build.Add<MeshRenderer>(go);
             GameObject blood = Build.Go("ActorBlood", go.transform, 0f, height + 2f);
-            ActorBlood bar = Fields(Build.Add<ActorBlood>(blood), "m_ActorGroupIndexLable", Build.Add<TextMesh>(Build.Go("GroupIndex", blood.transform)),
+            ActorBlood bar = Build.Set(Build.Add<ActorBlood>(blood), "m_ActorGroupIndexLable", Build.Add<TextMesh>(Build.Go("GroupIndex", blood.transform)),
                 "m_BloodImg", Build.Add<SpriteRenderer>(blood), "m_BloodSprites", new List<Sprite> { Build.Sprite("Green"), Build.Sprite("Yellow"), Build.Sprite("Red") });
-            return Fields(actor, "m_ConfigID", id, "m_Side", side, "m_ActorBlood", bar,
+            return Build.Set(actor, "m_ConfigID", id, "m_Side", side, "m_ActorBlood", bar,
                 "m_BodyTransform", Point(actor, "Body", 0f, height / 2f), "m_BuffTransform", Point(actor, "Buff", 0f, height));
         }
 
@@ -73,7 +73,7 @@ namespace Host
         static GameObject Warrior(int id, Side side)
         {
             Warrior w = Actor<Warrior>(id, side, 3f, 8f, "m_Attack 0.8 m_AttackEvent@0.4 m_AttackOverEvent@0.8", "m_Stand 0.6 m_StandOverEvent@0.6", "m_PickUp 0.5");
-            return Fields(w, "m_ShieldTransform", Point(w, "Shield", 1f, 4f), "m_UpPoint", Point(w, "ShieldTop", 1f, 7f), "m_DownPoint", Point(w, "ShieldBottom", 1f, 2f),
+            return Build.Set(w, "m_ShieldTransform", Point(w, "Shield", 1f, 4f), "m_UpPoint", Point(w, "ShieldTop", 1f, 7f), "m_DownPoint", Point(w, "ShieldBottom", 1f, 2f),
                 "m_HitPoint", Point(w, "HitPoint", 4f, 4f), "m_AtkHitClip", Build.Clip("AxeHit"), "m_DeadClip", Build.Clip("GoblinDead")).gameObject;
         }
 
@@ -81,7 +81,7 @@ namespace Host
         {
             Archer a = Actor<Archer>(id, side, 3f, 8f, "m_Aim 0.5", "m_Shoot 0.5 m_LaunchOverEvent@0.2", "m_Stand 0.6", "m_PickUp 0.5");
             a.GetComponent<SkeletonAnimation>().skeletonDataAsset.AddBone("ShootTarget");
-            return Fields(a, "m_ShootTarget", "ShootTarget", "m_ShootStartTrsf", Point(a, "ShootStart", 2f, 6f), "m_Accuracy", 100f,
+            return Build.Set(a, "m_ShootTarget", "ShootTarget", "m_ShootStartTrsf", Point(a, "ShootStart", 2f, 6f), "m_Accuracy", 100f,
                 "m_AtkHitClip", Build.Clip("Bow"), "m_DeadClip", Build.Clip("GoblinDead")).gameObject;
         }
 
@@ -91,38 +91,38 @@ namespace Host
             Knight k = Actor<Knight>(id, side, 5f, 10f, "m_Ready 0.5", "m_Hit 0.5");
             GameObject smoke = Build.Go("Smoke", k.transform, -5f, 1f);
             Particles(smoke.transform, "SmokeParticle", true);
-            return Fields(k, "m_SmokeParticle", smoke, "m_AtkHitClip", Build.Clip("Trample"), "m_DeadClip", Build.Clip("GoblinDead")).gameObject;
+            return Build.Set(k, "m_SmokeParticle", smoke, "m_AtkHitClip", Build.Clip("Trample"), "m_DeadClip", Build.Clip("GoblinDead")).gameObject;
         }
 
         static GameObject OrgeWarrior(int id, Side side)
         {
             OrgeWarrior o = Actor<OrgeWarrior>(id, side, 6f, 14f, "m_Attack 1 m_AttackEvent@0.5", "m_BaseballAttackShoot 1 m_BaseballEvent@0.5");
-            return Fields(o, "m_ShootStartTrsf", Point(o, "ShootStart", 4f, 8f), "m_AtkHitClip", Build.Clip("Club")).gameObject;
+            return Build.Set(o, "m_ShootStartTrsf", Point(o, "ShootStart", 4f, 8f), "m_AtkHitClip", Build.Clip("Club")).gameObject;
         }
 
         static GameObject OrgeWizard(int id, Side side)
         {
             OrgeWizard o = Actor<OrgeWizard>(id, side, 6f, 14f, "m_Attack 1 m_AttackEvent@0.5", "m_Chant 1", "m_Release 1 m_SkillEvent@0.5");
-            return Fields(o, "m_AtkHitClip", Build.Clip("Stomp")).gameObject;
+            return Build.Set(o, "m_AtkHitClip", Build.Clip("Stomp")).gameObject;
         }
 
         static GameObject TrollWarrior(int id, Side side)
         {
             TrollWarrior t = Actor<TrollWarrior>(id, side, 4f, 11f, "m_AttackLeft 0.8 m_AttackLeftEvent@0.4", "m_AttackRight 0.8 m_AttackRightEvent@0.4");
-            return Fields(t, "m_HitPoint", Point(t, "HitPoint", 5f, 5f), "m_AtkHitClip", Build.Clip("AxeHit"), "m_DeadClip", Build.Clip("TrollDead")).gameObject;
+            return Build.Set(t, "m_HitPoint", Point(t, "HitPoint", 5f, 5f), "m_AtkHitClip", Build.Clip("AxeHit"), "m_DeadClip", Build.Clip("TrollDead")).gameObject;
         }
 
         static GameObject TrollJavelin(int id, Side side)
         {
             TrollJavelin t = Actor<TrollJavelin>(id, side, 4f, 11f, "m_Throw 0.6 m_AttackEvent@0.3", "m_Take 0.5");
-            return Fields(t, "m_ShootStartTrsf", Point(t, "ShootStart", 2f, 9f), "m_Accuracy", 100f).gameObject;
+            return Build.Set(t, "m_ShootStartTrsf", Point(t, "ShootStart", 2f, 9f), "m_Accuracy", 100f).gameObject;
         }
 
         // The skill's three bolts leave from three points, 0.3 s apart, while m_Release plays.
         static GameObject TrollWizard(int id, Side side)
         {
             TrollWizard t = Actor<TrollWizard>(id, side, 4f, 11f, "m_Attack 1 m_AttackEvent@0.5", "m_Chant 1", "m_Release 1.5 m_SkillEvent@0.3");
-            return Fields(t, "m_ShootPoints", Enumerable.Range(0, 3).Select(i => Point(t, "ShootPoint" + i, 2f, 8f + 2f * i)).ToList(),
+            return Build.Set(t, "m_ShootPoints", Enumerable.Range(0, 3).Select(i => Point(t, "ShootPoint" + i, 2f, 8f + 2f * i)).ToList(),
                 "m_AtkHitClip", Build.Clip("Staff"), "m_SkillClip", Build.Clip("Bolt")).gameObject;
         }
 
@@ -139,9 +139,9 @@ namespace Host
                 Archer rider = Archer(102, Side.Evil).GetComponent<Archer>();
                 rider.transform.SetParent(parent, false);
                 rider.transform.localPosition = new Vector3((i - (archers - 1) / 2f) * 3f, 0f, 0f);
-                riders.Add(Fields(rider, "m_IsMove", false, "m_ParentTransform", parent, "m_LimitX", radius * 2f));
+                riders.Add(Build.Set(rider, "m_IsMove", false, "m_ParentTransform", parent, "m_LimitX", radius * 2f));
             }
-            return Fields(carrier, "m_ActorParent", parent, "m_Children", riders).gameObject;
+            return Build.Set(carrier, "m_ActorParent", parent, "m_Children", riders).gameObject;
         }
 
         // A cage (prisoners of ours, freed when it breaks) or a bush (an enemy ambush that jumps out): the soldier waits inside, inactive.
@@ -152,7 +152,7 @@ namespace Host
             hidden.transform.SetParent(parent, false);
             Actor actor = hidden.GetComponent<Actor>();
             Build.Set(actor, "m_IsAction", false);
-            return Fields(hideout, "m_ActorParent", parent, "m_Children", new List<Actor> { actor }).gameObject;
+            return Build.Set(hideout, "m_ActorParent", parent, "m_Children", new List<Actor> { actor }).gameObject;
         }
 
         // 呆头鸟: flies straight the way its skeleton faces (left unless flipped), at the height the plane flies in at; one flying right
@@ -162,7 +162,7 @@ namespace Host
             EnemyBird bird = Actor<EnemyBird>(201, Side.Neutral, 3f, 4f, "m_GotHit 0.5");
             bird.GetComponent<SkeletonAnimation>().initialFlipX = right;
             bird.transform.position = new Vector3(right ? -250f : 0f, 4f, 0f);
-            return Fields(bird, "m_DeadClip", Build.Clip("BirdDead")).gameObject;
+            return Build.Set(bird, "m_DeadClip", Build.Clip("BirdDead")).gameObject;
         }
     }
 }

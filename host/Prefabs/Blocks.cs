@@ -46,7 +46,7 @@ namespace Host
             GameObject go = Build.Go("SpawnGroup");
             GameObject[] prefabs = units.Select(u => u.StartsWith("Prefabs/") ? Tagged(u) : Units[u]()).ToArray();
             Transform[] points = prefabs.Select((p, i) => Build.Go("Point" + i, go.transform, 8f * i + p.transform.position.x, p.transform.position.y).transform).ToArray();
-            return Fields(Build.Add<SpawnGroup>(go), "m_Prefabs", prefabs, "m_Points", points).gameObject;
+            return Build.Set(Build.Add<SpawnGroup>(go), "m_Prefabs", prefabs, "m_Points", points).gameObject;
         }
 
         static GameObject Tagged(string path)
@@ -83,9 +83,9 @@ namespace Host
                 {
                     Spawner spawner = Build.Add<Spawner>(Build.Go("Spawner", go.transform, 110f + 30f * s, 6f));
                     spawner.GetComponent<BoxCollider>().size = new Vector3(20f, 4f, 1f);
-                    spawners.Add(Fields(spawner, "m_GroupId", waves[w][s], "m_WaveIndex", w + 1));
+                    spawners.Add(Build.Set(spawner, "m_GroupId", waves[w][s], "m_WaveIndex", w + 1));
                 }
-            return Fields(Build.Add<Block>(go), "m_Stational", final, "m_Final", final, "m_WaveCounter", 20f, "m_StationalCounter", 20f,
+            return Build.Set(Build.Add<Block>(go), "m_Stational", final, "m_Final", final, "m_WaveCounter", 20f, "m_StationalCounter", 20f,
                 "m_LeftBorder", BlockLength / 2f, "m_RightBorder", BlockLength / 2f, "m_TotalLength", BlockLength, "m_Cordon", 150f,
                 "m_Spawners", spawners.ToArray()).gameObject;
         }

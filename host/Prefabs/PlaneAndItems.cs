@@ -26,17 +26,10 @@ namespace Host
             Engine.RegisterPrefab(TutorialSlider.tutorialFaultPrefabPath, FaultTutorial);
         }
 
-        /// <summary>Sets serialized fields as the inspector does: pairs of field name and value.</summary>
-        internal static T Fields<T>(T target, params object[] pairs)
-        {
-            for (int i = 0; i < pairs.Length; i += 2) Build.Set(target, (string)pairs[i], pairs[i + 1]);
-            return target;
-        }
-
         // A one-shot effect (a particle system that ends), or a looping one.
         internal static ParticleSystem Particles(Transform parent, string name, bool loop = false)
         {
-            return Fields(Build.Add<ParticleSystem>(Build.Go(name, parent)), "m_Loop", loop, "m_Duration", 0.5f);
+            return Build.Set(Build.Add<ParticleSystem>(Build.Go(name, parent)), "m_Loop", loop, "m_Duration", 0.5f);
         }
 
         static Object BuildPlane()
@@ -56,7 +49,7 @@ namespace Host
             }
             SpriteRenderer flag = Build.Add<SpriteRenderer>(Build.Go("SummonFlag", go.transform, 0f, 6f));
             Func<string, ParticleSystem[]> loops = name => new[] { Particles(go.transform, name + "0", true), Particles(go.transform, name + "1", true) };
-            Fields(plane, "m_SkeletonAnimation", skeleton, "m_Weapons", skins,
+            Build.Set(plane, "m_SkeletonAnimation", skeleton, "m_Weapons", skins,
                 "m_Bullets", new[] { Bomb("Cannonball", 120f, 12f), Pellet(), null, null },
                 "m_ShootPoints", Array.ConvertAll(skins, s => Build.Go(s + "Point", go.transform, 2f, -3f).transform),
                 "m_DefaultWeaponCooldown", 1f, "m_DefaultBullet", Bomb("Bomb", 50f, 8f), "m_DefaultWeaponType", Weapon.Cannon,
@@ -80,7 +73,7 @@ namespace Host
         {
             GameObject go = Build.Go(name);
             Build.Add<SpriteRenderer>(go);
-            Fields(Build.Add<PlaneBullet>(go), "m_Range", range, "m_Speed", 20f, "m_Damage", damage, "m_Force", 30f, "m_Weight", 10f,
+            Build.Set(Build.Add<PlaneBullet>(go), "m_Range", range, "m_Speed", 20f, "m_Damage", damage, "m_Force", 30f, "m_Weight", 10f,
                 "m_LayerMask", Scenes.GroundMask, "m_Explosion", Particles(go.transform, "Explosion"), "m_Trail", Build.Add<TrailRenderer>(go),
                 "m_FallClip", Build.Clip("BombFall"), "m_ExplodeClip", Build.Clip("BombExplode"));
             return go;
@@ -91,7 +84,7 @@ namespace Host
         {
             GameObject go = Build.Go("Pellet");
             Build.Add<SpriteRenderer>(go);
-            Fields(Build.Add<Cobblestone>(go), "m_Speed", 80f, "m_Damage", 30f, "m_Force", 10f, "m_Weight", 2f, "m_LayerMask", Scenes.GroundMask,
+            Build.Set(Build.Add<Cobblestone>(go), "m_Speed", 80f, "m_Damage", 30f, "m_Force", 10f, "m_Weight", 2f, "m_LayerMask", Scenes.GroundMask,
                 "m_Spark", Particles(go.transform, "Spark"), "m_Trail", Build.Add<TrailRenderer>(go), "m_Hit", Build.Clip("PelletHit"));
             return go;
         }
@@ -101,7 +94,7 @@ namespace Host
         {
             GameObject go = Build.Go("Item");
             Build.Add<SpriteRenderer>(go);
-            Fields(Build.Add<Bonus>(go), "m_BonusType", type, "m_ItemId", id, "m_LayerMask", Scenes.GroundMask, "m_Speed", 150f, "m_Amount", amount,
+            Build.Set(Build.Add<Bonus>(go), "m_BonusType", type, "m_ItemId", id, "m_LayerMask", Scenes.GroundMask, "m_Speed", 150f, "m_Amount", amount,
                 "m_Cooldown", cooldown, "m_WeaponType", weapon, "m_Radius", 2f, "m_Height", 3f, "m_AbsorbAudio", Build.Clip("Absorb"));
             return go;
         }
@@ -113,7 +106,7 @@ namespace Host
             Airdrop airdrop = Build.Add<Airdrop>(go);
             SkeletonAnimation skeleton = Build.Add<SkeletonAnimation>(Build.Go("Skeleton", go.transform));
             skeleton.skeletonDataAsset = Build.Spine(airdrop, "m_OpenAnim 0.5", "m_LandAnim 0.5");
-            Fields(airdrop, "m_ItemId", id, "m_SkeletonAnimation", skeleton, "m_DropSpeed", 40f, "m_BuffType", buff, "m_BuffTarget", targets,
+            Build.Set(airdrop, "m_ItemId", id, "m_SkeletonAnimation", skeleton, "m_DropSpeed", 40f, "m_BuffType", buff, "m_BuffTarget", targets,
                 "m_HandleRepetitionPattern", HandleRepetitionPatterns.Refresh, "m_Amount", amount, "m_Duration", duration,
                 "m_LayerMask", Scenes.GroundMask, "m_Height", 4f, "m_Radius", 3f, "m_OpenClip", Build.Clip("AirdropOpen"), "m_AbsorbClip", Build.Clip("AirdropAbsorb"));
             return go;
@@ -128,7 +121,7 @@ namespace Host
                 Build.Text(go.transform, "TutorialText", "A fault! Tap its repair button until the bar is full.").gameObject,
                 Build.Text(go.transform, "TutorialText", "Left alone, a fault gets worse and costs HP.").gameObject,
             };
-            return Fields(Build.Add<TutorialSlider>(go), "m_Pages", pages, "m_NextBtn", Build.Button(go.transform, "Next", null, null, null, 500f, -300f)).gameObject;
+            return Build.Set(Build.Add<TutorialSlider>(go), "m_Pages", pages, "m_NextBtn", Build.Button(go.transform, "Next", null, null, null, 500f, -300f)).gameObject;
         }
     }
 }

@@ -33,16 +33,16 @@ namespace Host
             GameObject airdrops = Build.Ui("AirdropPanel", weapon.transform, -700f, 80f);
             int[] buffs = { 11, 12, 13, 14, 15 };
             Slots(weapon, airdrops.transform, "Airdrop", 5, "m_EmptyItems", "m_BtnItems", "m_BuffGeneratorTransforms", "m_BuffGeneratorImages", "m_BuffGeneratorCounters");
-            Fields(weapon, "m_ShootWeapon", shoot, "m_AirdropPanel", airdrops, "m_BuffBtnSprites", buffs.Select(id => Build.Sprite("AirdropBtn" + id)).ToArray(),
+            Build.Set(weapon, "m_ShootWeapon", shoot, "m_AirdropPanel", airdrops, "m_BuffBtnSprites", buffs.Select(id => Build.Sprite("AirdropBtn" + id)).ToArray(),
                 "m_BuffImageSprites", buffs.Select(id => Build.Sprite("Airdrop" + id)).ToArray(), "m_WeaponSprites", weapons.Select(w => Build.Sprite("Shoot" + w)).ToArray());
 
             // Skills: three slots for the plane's own skills
             BattleSkillPanel skill = Build.Add<BattleSkillPanel>(Build.Ui("SkillPanel", panel.transform));
             Slots(skill, skill.transform, "Skill", 3, "m_EmptyItems", "m_BtnItems", "m_GeneratorTransforms", "m_GeneratorImages", "m_GeneratorTexts");
             int[] skills = { 16, 17, 18, 19, 20 };
-            Fields(skill, "m_SkillBtnSprites", skills.Select(id => Build.Sprite("SkillBtn" + id)).ToArray(), "m_SkillImageSprites", skills.Select(id => Build.Sprite("Skill" + id)).ToArray());
+            Build.Set(skill, "m_SkillBtnSprites", skills.Select(id => Build.Sprite("SkillBtn" + id)).ToArray(), "m_SkillImageSprites", skills.Select(id => Build.Sprite("Skill" + id)).ToArray());
 
-            Fields(panel, "m_StageManager", sm, "m_WeaponPanel", weapon, "m_SkillPanel", skill, "m_FaultPanel", BuildFaultPanel(panel.transform),
+            Build.Set(panel, "m_StageManager", sm, "m_WeaponPanel", weapon, "m_SkillPanel", skill, "m_FaultPanel", BuildFaultPanel(panel.transform),
                 "m_BloodBar", Build.Image(hpFrame.transform, "Hp"), "m_BloodFrame", hpFrame, "m_OilBar", Build.Image(oilFrame.transform, "Oil"), "m_OilFrame", oilFrame,
                 "m_WeaponIcon", Build.Image(bottomRight, "WeaponIcon", -300f, 100f), "m_WeaponCooldown", Build.Image(bottomRight, "WeaponCooldown", -300f, 100f),
                 "m_WeaponAmount", Build.Text(bottomRight, "WeaponAmount", "", -300f, 50f),
@@ -57,7 +57,7 @@ namespace Host
         static void Slots(MonoBehaviour owner, Transform parent, string name, int count, string empty, string buttons, string transforms, string images, string texts)
         {
             Image[] generators = new Image[count];
-            Fields(owner, empty, Enumerable.Range(0, count).Select(i => Build.Image(parent, name + "Empty" + i, 110f * i)).ToArray(),
+            Build.Set(owner, empty, Enumerable.Range(0, count).Select(i => Build.Image(parent, name + "Empty" + i, 110f * i)).ToArray(),
                 buttons, Enumerable.Range(0, count).Select(i => Build.Button(parent, name + i, owner, "OnItem" + (i + 1) + "BtnClick", null, 110f * i).GetComponent<Image>()).ToArray(),
                 images, generators = Enumerable.Range(0, count).Select(i => Build.Image(parent, name + "Generator" + i, 110f * i)).ToArray(),
                 transforms, generators.Select(g => g.transform).ToArray(),
@@ -78,7 +78,7 @@ namespace Host
                 buttons[i] = Build.Button(row, "Repair" + i, fault, "OnBtn" + (i + 1) + "Click", null, 200f);
             }
             string[] faults = { "PrimaryFlightController", "IgnitionCoil", "BlandPipe", "FuelPump", "RadarDomeOcclusion", "LongHorizontalTail" };
-            return Fields(fault, "m_ShortBackgrounds", shorts.Select(b => b[0]).ToArray(), "m_ShortRedBars", shorts.Select(b => b[1]).ToArray(),
+            return Build.Set(fault, "m_ShortBackgrounds", shorts.Select(b => b[0]).ToArray(), "m_ShortRedBars", shorts.Select(b => b[1]).ToArray(),
                 "m_ShortGreenBars", shorts.Select(b => b[2]).ToArray(), "m_ShortFrames", shorts.Select(b => b[3]).ToArray(),
                 "m_LongBackgrounds", longs.Select(b => b[0]).ToArray(), "m_LongRedBars", longs.Select(b => b[1]).ToArray(),
                 "m_LongGreenBars", longs.Select(b => b[2]).ToArray(), "m_LongFrames", longs.Select(b => b[3]).ToArray(),
