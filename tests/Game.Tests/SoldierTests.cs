@@ -121,6 +121,19 @@ public class SoldierTests : IDisposable
         Assert.Equal(3, returns);
     }
 
+    // A soldier the player trained enters battle with the trained figures: the menus save the 特效 table's 6-digit ids, which
+    // reach the soldiers' SetAttribute cases as the 4-digit ids of the same rows.
+    [Fact]
+    public void TrainedSoldiersEnterBattleWithTheirTrainedFigures()
+    {
+        Launch();
+        Run("click Training", "wait 1", "click Train1", "click Hero0", "wait 1", "click HeroTrain0", "click HeroBack", "wait 1", "click Back",
+            "wait 1", "click Battle", "wait 2", "click Stage(Clone)", "wait 6");
+        Warrior w = Object.FindObjectOfType<StageManager>().ActorGroupManager.GetActorList().OfType<Warrior>().First();
+        Assert.Equal(ConfigTables.角色.Items[10101].生命值 + 1.2f, w.Hp, 3);
+        Assert.Equal(0.055f, (float)typeof(Warrior).GetField("mParryTriggerRate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w), 3);
+    }
+
     // Issue 4: an arrow is tested against the other side: ours flies past our archer into theirs, and theirs the other way.
     [Fact]
     public void ArrowsHitOnlyTheOtherSide()

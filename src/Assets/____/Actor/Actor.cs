@@ -393,7 +393,7 @@ public class Actor : AttackableObject
         {
             string formulaStr = ConfigTables.特效.Items[effectId].公式;
             double result = FormulaExcuter.ExcuteFormula(formulaStr, new double[] { effectLv });
-            SetAttribute(effectId, result);
+            SetAttribute(effectId % 100000, result);
         }
     }
     #endregion
