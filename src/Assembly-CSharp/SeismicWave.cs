@@ -85,7 +85,7 @@ public class SeismicWave : MonoBehaviour {
 			}
 			
 			List<AttackableObject> cols = (SeismicWave.owner.Side == Side.Good) ? SeismicWave.stageManager.Enemies : SeismicWave.stageManager.ActorGroupManager.GetActorList();
-			for (int i = 0, l = cols.Count; i < l; i++) {
+			for (int i = 0; i < cols.Count; i++) {
 				AttackableObject col = cols [i];
 				if (col == null || col.dead || !col.IsInit) {
 					continue;

@@ -46,6 +46,22 @@ public class EnemyTests : IDisposable
         Assert.All(placed.OfType<Archer>(), a => Assert.Null(a.ParentTransform));
     }
 
+    // The ogre wizard's wave runs along the ground into our soldiers (given, as a stage's effects would, 100 more wave HP, so that it
+    // goes on after a hit); one it kills leaves the list the wave walks, and the wave goes on over the rest without reading past its end.
+    [Fact]
+    public void TheOgreWizardsWaveKillsTheSoldiersItRunsInto()
+    {
+        StageManager sm = Battlefield.Start();
+        OrgeWizard wizard = (OrgeWizard)Battlefield.Place(sm, "1-11-2", 60f)[0];
+        wizard.Attribute(1126, 10000);
+        Run("wait 0.5");
+        for (int i = 0; i < 300 && Battlefield.State(wizard) != "OrgeWizard:Release"; i++) Engine.Step();
+        List<Actor> troops = sm.ActorGroupManager.GetActorList().Cast<Actor>().ToList();
+        foreach (Actor a in troops) a.CurrentHp = 1f;
+        Run("wait 2");
+        Assert.Contains(troops, a => a.dead);
+    }
+
     // Issue 5: the ogre throws its stone once per life, however often it meets a target (given, as stage effects would, 8000 more HP
     // and a home-run rate over 1); a hit that does not kill lands it back in Walk; a lethal one enters Dead once (one kill, one fall).
     [Fact]
