@@ -14,6 +14,7 @@ namespace Host
         public static bool Run(string line)
         {
             string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length < Arguments(w.Length == 0 ? "" : w[0]) + 1) { Console.WriteLine("Missing argument: " + line); return true; }
             switch (w.Length == 0 ? "" : w[0])
             {
                 case "click": Click(w[1]); break;
@@ -28,11 +29,24 @@ namespace Host
             return true;
         }
 
+        static int Arguments(string command)
+        {
+            switch (command)
+            {
+                case "click": case "wait": return 1;
+                case "hold": case "drag": case "key": return 2;
+                default: return 0;
+            }
+        }
+
         static float Seconds(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
+        // NAME or NAME#N: the Nth active object of that name (from 1, in the order the engine holds them).
         public static GameObject Find(string name)
         {
-            GameObject go = Engine.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+            int hash = name.LastIndexOf('#'), n;
+            if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out n)) { hash = name.Length; n = 1; }
+            GameObject go = Engine.Objects.Where(o => o.name == name.Substring(0, hash) && o.activeInHierarchy).Skip(n - 1).FirstOrDefault();
             if (go == null) Console.WriteLine("No active object named " + name);
             return go;
         }
@@ -71,7 +85,8 @@ namespace Host
 
         static void Key(string key, float seconds)
         {
-            KeyCode code = (KeyCode)Enum.Parse(typeof(KeyCode), key, true);
+            KeyCode code;
+            if (!Enum.TryParse(key, true, out code)) { Console.WriteLine("No key named " + key); return; }
             Input.SetKey(code, true);
             Engine.Run(seconds);
             Input.SetKey(code, false);

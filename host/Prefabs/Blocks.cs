@@ -12,7 +12,8 @@ namespace Host
         const float BlockLength = 200f;
 
         // The special groups (对象组生成 ids) the blocks take in turn: a bird, an ambush, a stake, a barricade, a cage, then the archers'
-        // tower, balloon and platform, and the others.
+        // tower, balloon and platform, and the others; each stage starts one back from the one before (stage 1 at the first), so that
+        // every group stands on some stage.
         static readonly int[] Specials = { 1201, 1211, 1205, 1206, 1221, 1203, 1105, 1202, 1212, 1222, 1204 };
 
         static void RegisterBlocksAndGroups()
@@ -76,7 +77,7 @@ namespace Host
             // 对象组生成 ids: 1 a barrel, 13 a barrel, cannon or cobblestone, 16 a barrel half the time, 2101121 a goblin warrior and archer
             int[][] waves = path.EndsWith("start") ? new[] { new[] { 1, 13 } }
                 : final ? new[] { new[] { kinds[0], kinds[1 % kinds.Length] }, new[] { 2101121, kinds[2 % kinds.Length] } }
-                : new[] { new[] { kinds[i % kinds.Length], Specials[(i - 1) % Specials.Length], 16 } };
+                : new[] { new[] { kinds[i % kinds.Length], Specials[(i + (Specials.Length - 1) * (id / 100)) % Specials.Length], 16 } };
             List<Spawner> spawners = new List<Spawner>();
             for (int w = 0; w < waves.Length; w++)
                 for (int s = 0; s < waves[w].Length; s++)
