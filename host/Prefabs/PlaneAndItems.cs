@@ -16,8 +16,6 @@ namespace Host
             Engine.RegisterPrefab("Prefabs/Items/Barrel", () => Item(100, Bonus.BonusType.Barrel, Weapon.None, 1000f, 0f));
             Engine.RegisterPrefab("Prefabs/Items/Cannon", () => Item(101, Bonus.BonusType.Weapon, Weapon.Cannon, 6f, 0.5f));
             Engine.RegisterPrefab("Prefabs/Items/Cobblestone", () => Item(102, Bonus.BonusType.Weapon, Weapon.CobblestoneMachineGun, 20f, 0.2f));
-            Engine.RegisterPrefab("Prefabs/Items/PaperPlane", () => Item(103, Bonus.BonusType.Weapon, Weapon.PaperPlaneBomb, 6f, 0.5f));
-            Engine.RegisterPrefab("Prefabs/Items/Tyre", () => Item(104, Bonus.BonusType.Weapon, Weapon.ExplosionTyre, 3f, 1f));
             Engine.RegisterPrefab("Prefabs/Items/Airdrop_Invincible", () => Crate(11, BuffTypes.Invincible, BuffTargets.AllSoldiers, 0f, 5f));
             Engine.RegisterPrefab("Prefabs/Items/Airdrop_IncreateForce", () => Crate(12, BuffTypes.IncreaseForce, BuffTargets.GroupSoldiers, 10f, 10f));
             Engine.RegisterPrefab("Prefabs/Items/Airdrop_IncreaseAgility", () => Crate(13, BuffTypes.IncreaseAgility, BuffTargets.GroupSoldiers, 10f, 10f));

@@ -60,27 +60,23 @@ namespace Host
         static void BuildRewards(Transform root, Transform home)
         {
             GoldRewardPanel goldPanel = Build.Add<GoldRewardPanel>(Popup(root, "GoldRewardPanel"));
-            Build.Set(goldPanel, "m_GoldNumLbl", Build.Text(goldPanel.transform, "GoldRewardAmount"));
-            Build.Set(goldPanel, "m_Button", Build.Button(goldPanel.transform, "GoldClaim", null, null, null, 0f, -150f));
+            Build.Set(goldPanel, "m_GoldNumLbl", Build.Text(goldPanel.transform, "GoldRewardAmount"),
+                "m_Button", Build.Button(goldPanel.transform, "GoldClaim", null, null, null, 0f, -150f));
             Button goldButton = Build.Button(home, "GoldReward", null, null, null, 560f, 150f);
-            GoldRewardBtn gold = Build.Add<GoldRewardBtn>(goldButton.gameObject);
-            Build.Set(gold, "m_GoldRewardPanel", goldPanel);
-            Build.Set(gold, "m_TimeOutLbl", Build.Text(goldButton.transform, "GoldTime", "", 0f, -50f));
-            Build.Set(gold, "m_GoldNumLbl", Build.Text(goldButton.transform, "GoldAmount"));
-            Build.Set(gold, "m_Button", goldButton);
+            Build.Set(Build.Add<GoldRewardBtn>(goldButton.gameObject), "m_GoldRewardPanel", goldPanel,
+                "m_TimeOutLbl", Build.Text(goldButton.transform, "GoldTime", "", 0f, -50f),
+                "m_GoldNumLbl", Build.Text(goldButton.transform, "GoldAmount"), "m_Button", goldButton);
 
             CharacterRewardPanel unitPanel = Build.Add<CharacterRewardPanel>(Popup(root, "CharacterRewardPanel"));
-            Build.Set(unitPanel, "m_ActorUnit", UiUnit(unitPanel.transform, "RewardUnit"));
-            Build.Set(unitPanel, "m_CharacterNumLbl", Build.Text(unitPanel.transform, "CharacterRewardAmount", "", 0f, -100f));
-            Build.Set(unitPanel, "m_Button", Build.Button(unitPanel.transform, "CharacterClaim", null, null, null, 0f, -150f));
+            Build.Set(unitPanel, "m_ActorUnit", UiUnit(unitPanel.transform, "RewardUnit"),
+                "m_CharacterNumLbl", Build.Text(unitPanel.transform, "CharacterRewardAmount", "", 0f, -100f),
+                "m_Button", Build.Button(unitPanel.transform, "CharacterClaim", null, null, null, 0f, -150f));
             Button unitButton = Build.Button(home, "CharacterReward", null, null, null, 560f, 0f);
-            CharacterRewardBtn unit = Build.Add<CharacterRewardBtn>(unitButton.gameObject);
-            Build.Set(unit, "m_CharacterRewardPanel", unitPanel);
-            Build.Set(unit, "m_TimeOutLbl", Build.Text(unitButton.transform, "CharacterTime", "", 0f, -50f));
-            Build.Set(unit, "m_CharacterNumLbl", Build.Text(unitButton.transform, "CharacterAmount"));
-            Build.Set(unit, "m_ActorImg", Build.Image(unitButton.transform, "CharacterIcon"));
-            Build.Set(unit, "m_Button", unitButton);
-            Build.Set(unit, "m_Sprites", new List<Sprite>(Array.ConvertAll(new[] { "Warrior", "Archer", "Knight", "TrollWarrior",
+            Build.Set(Build.Add<CharacterRewardBtn>(unitButton.gameObject), "m_CharacterRewardPanel", unitPanel,
+                "m_TimeOutLbl", Build.Text(unitButton.transform, "CharacterTime", "", 0f, -50f),
+                "m_CharacterNumLbl", Build.Text(unitButton.transform, "CharacterAmount"),
+                "m_ActorImg", Build.Image(unitButton.transform, "CharacterIcon"), "m_Button", unitButton,
+                "m_Sprites", new List<Sprite>(Array.ConvertAll(new[] { "Warrior", "Archer", "Knight", "TrollWarrior",
                 "TrollJavalin", "TrollWizard", "OrgeWarrior", "OrgeWizard" }, Build.Sprite)));
         }
 

@@ -54,27 +54,13 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Clone(original, parent, worldPositionStays, null);
-        }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Clone(original, null, false, Tuple.Create(position, rotation));
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, false, Tuple.Create(position, rotation));
-        }
-        public static Object Instantiate(Object original) { return Clone(original, null, false, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Clone(original, null, false, Tuple.Create(position, rotation));
+            return (T)Clone(original, Tuple.Create(position, rotation));
         }
 
-        static Object Clone(Object original, Transform parent, bool worldStays, Tuple<Vector3, Quaternion> placement)
+        static Object Clone(Object original, Tuple<Vector3, Quaternion> placement)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -94,9 +80,8 @@ namespace UnityEngine
                 foreach (var pair in map) CopyFields(pair.Key, pair.Value, map);
                 root.name = srcGo.name + "(Clone)";
                 Transform rt = root.transform, st = srcGo.transform;
-                if (parent != null) rt.SetParent(parent, worldStays);
                 if (placement != null) { rt.position = placement.Item1; rt.rotation = placement.Item2; }
-                else if (parent == null) { rt.position = st.position; rt.rotation = st.rotation; }
+                else { rt.position = st.position; rt.rotation = st.rotation; }
             }
             finally { Engine.s_Suspend--; }
             Engine.RefreshActivation(root);

@@ -14,7 +14,7 @@ public class EnemyTests : IDisposable
         Assert.Empty(Engine.Exceptions);
     }
 
-    // 5: each kind the stages spawn, three groups at a time ahead of our troops:
+    // Each kind the stages spawn, three groups at a time ahead of our troops:
     // ogres and trolls fight, throw and cast; the balloon's and the tower's archers shoot and fall with them; the bird flies into
     // the plane; the bush lets out an ambush; barricades fall; the killed drop coins. First a cage breaks and frees a soldier of ours.
     [Fact]
@@ -62,7 +62,7 @@ public class EnemyTests : IDisposable
         Assert.Contains(troops, a => a.dead);
     }
 
-    // Issue 5: the ogre throws its stone once per life, however often it meets a target (given, as stage effects would, 8000 more HP
+    // The ogre throws its stone once per life, however often it meets a target (given, as stage effects would, 8000 more HP
     // and a home-run rate over 1); a hit that does not kill lands it back in Walk; a lethal one enters Dead once (one kill, one fall).
     [Fact]
     public void TheOgreThrowsOnceGetsUpAndDiesOnce()

@@ -55,8 +55,8 @@ public class SoldierTests : IDisposable
         Assert.Empty(Engine.Exceptions);
     }
 
-    // 4: warriors, archers and knights march with the formation, fight what they meet, fall back to their slots, pick up the two
-    // items on their way and the plane's two airdrops, and die; a blow on a corpse changes nothing.
+    // Warriors, archers and knights march with the formation, fight what they meet, fall back to their slots, pick up the two
+    // items on their way and the plane's two airdrops, and die.
     [Fact]
     public void SoldiersMarchFightPickUpAndDie()
     {
@@ -88,11 +88,9 @@ public class SoldierTests : IDisposable
         int alive = sm.ActorGroupManager.GetActorList().Count;
         Assert.Equal(troops.Count - 3, alive);
         Assert.All(fallen, a => Assert.Equal(a.GetType().Name + ":Dead", Battlefield.State(a)));
-        foreach (Actor a in fallen) a.ApplyDamage(5000, null, 60f);
-        Assert.Equal(alive, sm.ActorGroupManager.GetActorList().Count);
     }
 
-    // Issue 4: a dead soldier stays dead on further hits (the knight's Dead enters once: its fall is not restarted);
+    // A dead soldier stays dead on further hits (the knight's Dead enters once: its fall is not restarted);
     // the knight's GoBack, entered with no param, ends at its formation's x.
     [Fact]
     public void KnightsDieOnceAndGoBackToTheirSlots()
@@ -134,7 +132,7 @@ public class SoldierTests : IDisposable
         Assert.Equal(0.055f, (float)typeof(Warrior).GetField("mParryTriggerRate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w), 3);
     }
 
-    // Issue 4: an arrow is tested against the other side: ours flies past our archer into theirs, and theirs the other way.
+    // An arrow is tested against the other side: ours flies past our archer into theirs, and theirs the other way.
     [Fact]
     public void ArrowsHitOnlyTheOtherSide()
     {

@@ -28,8 +28,6 @@ public class OrgeWarrior : Actor
     [HideInInspector]
     public Transform TargetTransf;
 
-    //美食白日梦触发几率
-    float mDaydreamTriggerRate;
     //全垒打触发几率
     float mBaseballTriggerRate;
 
@@ -202,9 +200,6 @@ public class OrgeWarrior : Actor
     {
         switch (_cfgId)
         {
-            case 1116://美食白日梦触发几率
-                mDaydreamTriggerRate = (float)_value;
-                break;
             case 1117://全垒打触发几率
                 mBaseballTriggerRate = (float)_value;
                 break;
