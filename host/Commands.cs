@@ -14,8 +14,9 @@ namespace Host
         public static bool Run(string line)
         {
             string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-            if (w.Length < Arguments(w.Length == 0 ? "" : w[0]) + 1) { Console.WriteLine("Missing argument: " + line); return true; }
-            switch (w.Length == 0 ? "" : w[0])
+            string command = w.Length == 0 ? "" : w[0];
+            if (w.Length < Arguments(command) + 1) { Console.WriteLine("Missing argument: " + line); return true; }
+            switch (command)
             {
                 case "click": Click(w[1]); break;
                 case "hold": Hold(w[1], Seconds(w[2])); break;
@@ -46,7 +47,8 @@ namespace Host
         {
             int hash = name.LastIndexOf('#'), n;
             if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out n)) { hash = name.Length; n = 1; }
-            GameObject go = Engine.Objects.Where(o => o.name == name.Substring(0, hash) && o.activeInHierarchy).Skip(n - 1).FirstOrDefault();
+            string plain = name.Substring(0, hash);
+            GameObject go = Engine.Objects.Where(o => o.name == plain && o.activeInHierarchy).Skip(n - 1).FirstOrDefault();
             if (go == null) Console.WriteLine("No active object named " + name);
             return go;
         }
