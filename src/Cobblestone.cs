@@ -64,7 +64,7 @@ public class Cobblestone : PlaneShootObject
     public override void Shoot(Vector3 point)
     {
 		float euler = owner.GetEulerRoll ();
-		euler += Random.Range (-6, 6);
+		euler += Random.Range (-6f, 6f);
 
 		float rad = euler * Mathf.Deg2Rad;
 		velocity = new Vector3 (Mathf.Cos (rad), Mathf.Sin (rad), 0) * (owner.Speed + m_Speed);

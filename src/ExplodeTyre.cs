@@ -62,7 +62,9 @@ public class ExplodeTyre : PlaneShootObject
 
     private void Start()
     {
-        // 调试.
+        // 调试: 未由飞机初始化时自行下落.
+        if (owner != null)
+            return;
         Initialize(transform.position, null);
         Shoot(transform.position);
     }

@@ -359,7 +359,7 @@ namespace WarriorStatus
 			}
 
 			CorrectPosition();
-			float timex = (_target.transform.position.x - Warrior.transform.position.x) / speed;
+			float timex = Mathf.Abs(_target.transform.position.x - Warrior.transform.position.x) / speed;
 			if (timex <= 0) {
 				timex = 0.1f;
 			}
@@ -425,6 +425,10 @@ namespace WarriorStatus
 				if (maxDistance == -1f) {
 					Warrior.SetTarget (0, null);
 					Warrior.ChangeStatus (WarriorStates.Walk);
+					return;
+				}
+				if (d * d < maxDistance) {
+					Warrior.ChangeStatus (WarriorStates.Run);
 					return;
 				}
 

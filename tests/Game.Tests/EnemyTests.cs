@@ -46,6 +46,22 @@ public class EnemyTests : IDisposable
         Assert.All(placed.OfType<Archer>(), a => Assert.Null(a.ParentTransform));
     }
 
+    // An archer killed on its balloon falls with the balloon when that is shot down, and once on the ground sinks into it as any
+    // dead archer does.
+    [Fact]
+    public void AnArcherKilledOnItsBalloonFallsWithItAndSinks()
+    {
+        StageManager sm = Battlefield.Start();
+        List<AttackableObject> placed = Battlefield.Place(sm, "1-10-5", 60f);
+        Run("wait 0.5");
+        Archer rider = placed.OfType<Archer>().First();
+        rider.ApplyDamage(20000, null, 1f);
+        Run("wait 1");
+        placed.OfType<EnemyBalloon>().Single().ApplyDamage(200000, null, 60f);
+        Run("wait 3");
+        Assert.True(rider.transform.position.y < -2f);
+    }
+
     // The ogre wizard's wave runs along the ground into our soldiers (given, as a stage's effects would, 100 more wave HP, so that it
     // goes on after a hit); one it kills leaves the list the wave walks, and the wave goes on over the rest without reading past its end.
     [Fact]

@@ -132,6 +132,30 @@ public class SoldierTests : IDisposable
         Assert.Equal(0.055f, (float)typeof(Warrior).GetField("mParryTriggerRate", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w), 3);
     }
 
+    // Our troll hunter, with an enemy closer than its shortest throw (0.3 of its attack radius), aims that short throw ahead of
+    // itself: its spears come down in front of it, at most that far off.
+    [Fact]
+    public void TheTrollHunterThrowsShortAheadAtACloseEnemy()
+    {
+        Launch();
+        Run("click Battle", "wait 2", "click Stage(Clone)");
+        PlayerData.Battle.Group3[10122] = 1;
+        Run("wait 6");
+        StageManager sm = Object.FindObjectOfType<StageManager>();
+        TrollJavelin troll = sm.ActorGroupManager.GetActorList().OfType<TrollJavelin>().Single();
+        AttackableObject ogre = Battlefield.Place(sm, "1-11-1", 60f)[0];
+        for (int i = 0; i < 300 && Battlefield.State(troll) != "TrollJavelin:RunUp"; i++) Engine.Step();
+        for (int i = 0; i < 60 && Battlefield.State(troll) != "TrollJavelin:Take"; i++)
+        {
+            ogre.transform.position = troll.transform.position + new Vector3(20f, 0f, 0f); // it comes close during the run-up
+            Engine.Step();
+        }
+        float x = troll.transform.position.x;
+        Run("wait 1");
+        GameObject spear = Engine.Objects.Single(o => o.name == "Spear(Clone)");
+        Assert.InRange(spear.transform.position.x, x, x + troll.AtkRadius * 0.3f + 2f);
+    }
+
     // An arrow is tested against the other side: ours flies past our archer into theirs, and theirs the other way.
     [Fact]
     public void ArrowsHitOnlyTheOtherSide()

@@ -224,6 +224,7 @@ public class Stone : MonoBehaviour
 
 		public override void Enter(object param)
 		{
+			Stone.isUsing = false;
 			Stone.transform.parent = null;
 			Stone.gameObject.SetActive(false);
 			Stone.spriteRenderer.maskInteraction = SpriteMaskInteraction.None;

@@ -83,7 +83,7 @@ namespace TrollJavelinStatus {
 
             float minDis = this.TrollJavelin.AtkRadius * 0.3f;
             if (Mathf.Abs(target.transform.position.x - this.TrollJavelin.transform.position.x) < minDis) {
-                targetPosition = new Vector3(this.TrollJavelin.transform.position.x - minDis, targetPosition.y, targetPosition.z);
+                targetPosition = new Vector3(this.TrollJavelin.transform.position.x + minDis * this.TrollJavelin.SkeletonAnimation.skeleton.ScaleX, targetPosition.y, targetPosition.z);
             }
 
             Vector3 axisX = Vector3.right * this.TrollJavelin.SkeletonAnimation.skeleton.ScaleX;
@@ -108,7 +108,7 @@ namespace TrollJavelinStatus {
             if (startVector.y < 0) {
                 tempRadian = temp * 90 - (1 + temp) * angle;
                 if (tempRadian < -90) {
-                    tempRadian = UnityEngine.Random.Range(-90, angle);
+                    tempRadian = UnityEngine.Random.Range(-90, -angle);
                     tempForce = force;
                     isLimitAngle = true;
                 }

@@ -382,7 +382,7 @@ namespace TrollWarriorStatus {
 
             //判断是否需要追逐
             float distanceX = target.transform.position.x - this.TrollWarrior.transform.position.x;
-            float time = distanceX / speed;
+            float time = Mathf.Abs(distanceX) / speed;
             if (time <= 0) { time = 0.1f; }
             float distanceZ = Mathf.Abs((target.transform.position.z - this.TrollWarrior.transform.position.z) / time);
             if (distanceZ > speed) {

@@ -307,6 +307,7 @@ namespace KnightStatus
                             {
                                 Knight.StopSmokeParticle();
                                 Knight.ChangeStatus(KnightStates.Dead);
+                                return;
                             }
 
                             float _force = target.Weight / 2f;

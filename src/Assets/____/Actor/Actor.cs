@@ -52,7 +52,7 @@ public class Actor : AttackableObject
     private float mMaxWaitTime;
     private float mAtkTimeOut;
     private float mSkillTimeOut;
-    private float mIsHalfCDTimeOut;
+    private float mIsHalfCDTimeOut = float.MinValue;
 
     private ConfigData.角色Data actorData;
 

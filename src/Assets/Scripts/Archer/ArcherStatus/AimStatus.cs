@@ -85,7 +85,7 @@ namespace ArcherStatus {
 			if (direction.y < 0) {
 				targetShootAngle = randomRate * 90 - (1 + randomRate) * targetAngle;
 				if (targetShootAngle < -90) {
-					targetShootAngle = UnityEngine.Random.Range(-90f, targetAngle);
+					targetShootAngle = UnityEngine.Random.Range(-90f, -targetAngle);
                     realSpeed = maxSqrSpeed;
                     isAngleOverLimit = true;
 				}

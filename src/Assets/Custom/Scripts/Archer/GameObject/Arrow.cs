@@ -293,6 +293,8 @@ public class Arrow : MonoBehaviour
 
         public override void Enter(object param)
         {
+            Arrow.isUsing = false;
+
             // 取消遮罩
             Arrow.transform.parent = null;
 

@@ -47,6 +47,12 @@ namespace TrollWarriorStatus
                     return;
                 }
 
+                if (_maxAtkDistance * _maxAtkDistance < _targetDistance)
+                {
+                    TrollWarrior.ChangeStatus(TrollWarriorStates.Run, null);
+                    return;
+                }
+
                 TrollWarrior.AtkTimeOut = Time.time;
 
                 if (isLeftAtk)

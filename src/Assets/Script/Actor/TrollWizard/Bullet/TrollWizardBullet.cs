@@ -332,6 +332,7 @@ public class TrollWizardBullet : MonoBehaviour
 
         public override void Enter(object param)
         {
+            WizardBullet.isUsing = false;
             WizardBullet.transform.parent=null;
             WizardBullet.gameObject.SetActive(false);
             WizardBullet.spriteRenderer.maskInteraction = SpriteMaskInteraction.None;

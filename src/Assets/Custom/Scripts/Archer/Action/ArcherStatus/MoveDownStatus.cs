@@ -26,6 +26,10 @@ namespace ArcherStatus
                 // 判断是否与地面碰撞
                 isGrounded = Archer.CharacterController.isGrounded;
             }
+            else
+            {
+                Archer.transform.Translate(Vector3.down * Time.deltaTime);        // 下沉
+            }
         }
     }
 }
