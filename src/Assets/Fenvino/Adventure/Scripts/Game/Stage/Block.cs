@@ -404,7 +404,7 @@ public class Block : MonoBehaviour
         {
             enterTime = Time.time;
             lastTime = Time.time;
-            if (Owner.spawners.Count <= Owner.waveIndex)
+            if (Owner.spawners.Count < Owner.waveIndex)
             {
                 counter = Owner.m_StationalCounter;
             }
