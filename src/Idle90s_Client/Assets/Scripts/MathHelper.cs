@@ -142,9 +142,13 @@ public static class MathHelper
     /// <returns>p到线段的最短距离的平方</returns>
     public static double SqrMinDistanceFromPointToSegment(Vector2 a, Vector2 b, Vector2 p)
     {
-        if (a == b || a == p || b == p)
+        if (a == p || b == p)
         {
             return 0;
+        }
+        if (a == b)
+        {
+            return (p - a).SqrMagnitude();
         }
 
         Vector2 ap = p - a;
