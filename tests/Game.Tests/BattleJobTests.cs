@@ -145,6 +145,8 @@ public class BattleJobTests : IDisposable
         Until(() => Ready("Skill0"));
         hp = plane.CurrentHp;
         UseSkill(18, 16);
+        plane.UseSkill(16); // while the shield's icon still rises: the next icon stands in front of it
+        Assert.Equal(-2f, Find("SkillIcon1").transform.localPosition.z);
         Run("key S 1"); // invincible: the ground bounces the plane back at no cost
         Assert.Equal((hp, false), (plane.CurrentHp, plane.dead));
     }

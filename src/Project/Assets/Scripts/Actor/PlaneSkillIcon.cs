@@ -66,6 +66,7 @@ public class PlaneSkillIcon : MonoBehaviour {
         public override void Enter(object param)
         {
 			enterTime = Time.time;
+            Owner.transform.localPosition = new Vector3(-2, 0, Owner.zPos);
             Owner.spriteRenderer.enabled = true;
             Owner.enabled = true;
         }
