@@ -344,6 +344,7 @@ public class CameraController : MonoBehaviour
 
                     if (blockInfo.isInHoles != Owner.isInHoles)
                     {
+                        Owner.isInHoles = blockInfo.isInHoles;
                         if (blockInfo.isInHoles)
                         {
                             Owner.m_StageManager.BackGroundManager.SetFrontsActive(false);
