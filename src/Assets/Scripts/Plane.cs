@@ -1882,7 +1882,7 @@ public class Plane : AttackableObject
         {
             int weight = faultWeightsTmp[type];
             possibility -= weight;
-            if (possibility <= 0)
+            if (possibility < 0)
             {
                 faultType = type;
                 break;

@@ -1291,7 +1291,7 @@ public class StageManager : MonoBehaviour
             {
                 int w = dict[id];
                 index -= w;
-                if (index <= 0)
+                if (index < 0)
                 {
                     m_BattlePanel.WeaponPanel.GeneratorBuff(id);
                     lastBuffId = id;
@@ -1338,7 +1338,7 @@ public class StageManager : MonoBehaviour
             {
                 int w = dict[id];
                 index -= w;
-                if (index <= 0)
+                if (index < 0)
                 {
                     m_BattlePanel.SkillPanel.GeneratorSkill(id);
                     lastSkillId = id;
