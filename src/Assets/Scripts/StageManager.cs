@@ -260,13 +260,13 @@ public class StageManager : MonoBehaviour
             int id;
             if (!int.TryParse(weight[0], out id))
             {
-                Debug.LogError("飞机配置中的士兵道具组解析失败, id格式错误, string = " + weight + ", id = " + m_PlaneId);
+                Debug.LogError("飞机配置中的士兵道具组解析失败, id格式错误, string = " + buffWeightStrings[i] + ", id = " + m_PlaneId);
                 return;
             }
             int w;
             if (!int.TryParse(weight[1], out w))
             {
-                Debug.LogError("飞机配置中的士兵道具组解析失败, weight格式错误, string = " + weight + ", id = " + m_PlaneId);
+                Debug.LogError("飞机配置中的士兵道具组解析失败, weight格式错误, string = " + buffWeightStrings[i] + ", id = " + m_PlaneId);
                 return;
             }
             buffIdWeightDict.Add(id, w);
@@ -288,13 +288,13 @@ public class StageManager : MonoBehaviour
             int id;
             if (!int.TryParse(weight[0], out id))
             {
-                Debug.LogError("飞机配置中的飞机道具组解析失败, id格式错误, string = " + weight + ", id = " + m_PlaneId);
+                Debug.LogError("飞机配置中的飞机道具组解析失败, id格式错误, string = " + buffWeightStrings[i] + ", id = " + m_PlaneId);
                 return;
             }
             int w;
             if (!int.TryParse(weight[1], out w))
             {
-                Debug.LogError("飞机配置中的飞机道具组解析失败, weight格式错误, string = " + weight + ", id = " + m_PlaneId);
+                Debug.LogError("飞机配置中的飞机道具组解析失败, weight格式错误, string = " + buffWeightStrings[i] + ", id = " + m_PlaneId);
                 return;
             }
             skillIdWeightDict.Add(id, w);
@@ -1008,7 +1008,7 @@ public class StageManager : MonoBehaviour
 
                 // 回收组内的死亡士兵
                 List<AttackableObject> deadActors = StageManager.ActorGroupManager.GetDeadActorList();
-                for (int i = 0; i < deadActors.Count; ++i)
+                for (int i = deadActors.Count - 1; i >= 0; --i)
                 {
                     AttackableObject actor = deadActors[i];
                     if (actor.dead)
