@@ -610,8 +610,8 @@ public class Plane : AttackableObject
             }
 
             // 检查是否碰到障碍物
-            float rangeMinX = currentPoint.x - Owner.Radius;
-            float rangeMaxX = destinationPoint.x + Owner.Radius;
+            float rangeMinX = currentPoint.x > destinationPoint.x ? destinationPoint.x - Owner.Radius : currentPoint.x - Owner.Radius;
+            float rangeMaxX = currentPoint.x > destinationPoint.x ? currentPoint.x + Owner.Radius : destinationPoint.x + Owner.Radius;
             float rangeMinY = currentPoint.y > destinationPoint.y ? destinationPoint.y - Owner.Radius : currentPoint.y - Owner.Radius;
             float rangeMaxY = currentPoint.y > destinationPoint.y ? currentPoint.y + Owner.Radius : destinationPoint.y + Owner.Radius;
 
@@ -816,8 +816,8 @@ public class Plane : AttackableObject
             }
 
             // Item collide
-            float rangeMinX = currentPoint.x - Owner.Radius;
-            float rangeMaxX = destinationPoint.x + Owner.Radius;
+            float rangeMinX = currentPoint.x > destinationPoint.x ? destinationPoint.x - Owner.Radius : currentPoint.x - Owner.Radius;
+            float rangeMaxX = currentPoint.x > destinationPoint.x ? currentPoint.x + Owner.Radius : destinationPoint.x + Owner.Radius;
             float rangeMinY = currentPoint.y > destinationPoint.y ? destinationPoint.y - Owner.Radius : currentPoint.y - Owner.Radius;
             float rangeMaxY = currentPoint.y > destinationPoint.y ? currentPoint.y + Owner.Radius : destinationPoint.y + Owner.Radius;
 
