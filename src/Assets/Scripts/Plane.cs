@@ -685,7 +685,10 @@ public class Plane : AttackableObject
             // 强制纠正角度
             Owner.transform.eulerAngles = new Vector3(0, 0, 0);
             // 自动切换待机动画
-            Owner.SkeletonAnimation.AnimationState.SetAnimation(0, Owner.m_IdleAnim, true);
+            if (Owner.SkeletonAnimation.AnimationState.GetCurrent(0).Animation.Name != Owner.m_IdleAnim)
+            {
+                Owner.SkeletonAnimation.AnimationState.SetAnimation(0, Owner.m_IdleAnim, true);
+            }
 
             // 移动并重置角度
             Vector3 currentPoint = Owner.transform.position;
