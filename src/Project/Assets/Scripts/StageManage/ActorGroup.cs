@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class ActorGroup : MonoBehaviour
+public class ActorGroup
 {
     public class GroupInfo
 	{
