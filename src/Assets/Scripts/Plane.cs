@@ -610,8 +610,8 @@ public class Plane : AttackableObject
             }
 
             // 检查是否碰到障碍物
-            float rangeMinX = currentPoint.x - Owner.Radius;
-            float rangeMaxX = destinationPoint.x + Owner.Radius;
+            float rangeMinX = currentPoint.x > destinationPoint.x ? destinationPoint.x - Owner.Radius : currentPoint.x - Owner.Radius;
+            float rangeMaxX = currentPoint.x > destinationPoint.x ? currentPoint.x + Owner.Radius : destinationPoint.x + Owner.Radius;
             float rangeMinY = currentPoint.y > destinationPoint.y ? destinationPoint.y - Owner.Radius : currentPoint.y - Owner.Radius;
             float rangeMaxY = currentPoint.y > destinationPoint.y ? currentPoint.y + Owner.Radius : destinationPoint.y + Owner.Radius;
 
@@ -685,7 +685,10 @@ public class Plane : AttackableObject
             // 强制纠正角度
             Owner.transform.eulerAngles = new Vector3(0, 0, 0);
             // 自动切换待机动画
-            Owner.SkeletonAnimation.AnimationState.SetAnimation(0, Owner.m_IdleAnim, true);
+            if (Owner.SkeletonAnimation.AnimationState.GetCurrent(0).Animation.Name != Owner.m_IdleAnim)
+            {
+                Owner.SkeletonAnimation.AnimationState.SetAnimation(0, Owner.m_IdleAnim, true);
+            }
 
             // 移动并重置角度
             Vector3 currentPoint = Owner.transform.position;
@@ -816,8 +819,8 @@ public class Plane : AttackableObject
             }
 
             // Item collide
-            float rangeMinX = currentPoint.x - Owner.Radius;
-            float rangeMaxX = destinationPoint.x + Owner.Radius;
+            float rangeMinX = currentPoint.x > destinationPoint.x ? destinationPoint.x - Owner.Radius : currentPoint.x - Owner.Radius;
+            float rangeMaxX = currentPoint.x > destinationPoint.x ? currentPoint.x + Owner.Radius : destinationPoint.x + Owner.Radius;
             float rangeMinY = currentPoint.y > destinationPoint.y ? destinationPoint.y - Owner.Radius : currentPoint.y - Owner.Radius;
             float rangeMaxY = currentPoint.y > destinationPoint.y ? currentPoint.y + Owner.Radius : destinationPoint.y + Owner.Radius;
 
@@ -1882,7 +1885,7 @@ public class Plane : AttackableObject
         {
             int weight = faultWeightsTmp[type];
             possibility -= weight;
-            if (possibility <= 0)
+            if (possibility < 0)
             {
                 faultType = type;
                 break;
