@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class ActorGroupManager : MonoBehaviour
+public class ActorGroupManager
 {
     private List<AttackableObject> mActors = new List<AttackableObject>();
     private List<AttackableObject> mDeadActors = new List<AttackableObject>();
