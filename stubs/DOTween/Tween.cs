@@ -96,5 +96,7 @@ namespace DG.Tweening
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T Pause<T>(this T t) where T : Tween { t.m_Playing = false; return t; }
         public static T Play<T>(this T t) where T : Tween { t.m_Playing = true; return t; }
+        // The tween dies with the linked object.
+        public static T SetLink<T>(this T t, GameObject gameObject) where T : Tween { t.m_Target = gameObject; return t; }
     }
 }

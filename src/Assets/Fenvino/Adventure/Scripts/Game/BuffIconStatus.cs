@@ -46,7 +46,7 @@ public class WorkingStatus : BuffIconStatus
         BuffIcon.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
         BuffIcon.transform.localPosition = new Vector3(0, -10, 0);
         BuffIcon.gameObject.SetActive(true);
-        Sequence seq = DOTween.Sequence();
+        Sequence seq = DOTween.Sequence().SetLink(BuffIcon.gameObject);
         seq.Append(BuffIcon.transform.DOLocalMoveY(0, 0.3f));
         seq.Join(BuffIcon.transform.DOScale(1, 0.3f));
         seq.AppendInterval(0.2f);
