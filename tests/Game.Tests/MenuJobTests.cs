@@ -200,9 +200,11 @@ public class MenuJobTests : IDisposable
         Launch(prefs);
         Assert.Equal(player, PlayerData.Account.UUID);
         Assert.Equal(1234, PlayerData.Account.Gold);
-        Run("click DebugClear", "wait 1");
+        Run("click Training", "wait 1", "click DebugClear", "wait 1");
         Assert.NotEqual(player, PlayerData.Account.UUID);
         Assert.Equal(1000, PlayerData.Account.Gold);
         Assert.False(PlayerPrefs.HasKey("AccountInfo"));
+        Run("click Training", "wait 1");
+        Assert.NotNull(Find("TrainingMain"));
     }
 }

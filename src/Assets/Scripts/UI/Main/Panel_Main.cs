@@ -115,7 +115,9 @@ public class Panel_Main : FadeUI {
                 break;
         }
 
-        BtnBack.SetActive(false);
+        if(lastPanel != currPanel) {
+            BtnBack.SetActive(false);
+        }
         if(currPanel == null) {
             Debug.LogError("Wrong panel type = " + type);
             return;
@@ -165,9 +167,12 @@ public class Panel_Main : FadeUI {
         PlayerPrefs.DeleteAll();
         PlayerData.Init(true);
         BtnBack.SetActive(false);
-        lastPanel.GetComponent<FadeUI>().Hide(0.2f, () => {
-            m_Home.GetComponent<FadeUI>().Show(0.2f, null);
-        });
+        if(lastPanel != null) {
+            lastPanel.GetComponent<FadeUI>().Hide(0.2f, () => {
+                m_Home.GetComponent<FadeUI>().Show(0.2f, null);
+            });
+            lastPanel = m_Home;
+        }
     }
 
     public void ShowGoldAni(int _goldCount, bool _isShowReborn = true) {
