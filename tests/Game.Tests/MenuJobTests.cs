@@ -72,6 +72,7 @@ public class MenuJobTests : IDisposable
         Assert.Equal("Ogre Warrior", Text("HeroName0"));
         PlayerData.Training.EffectLevels[101013] = 150;
         Run("click Goblins", "click Train1");
+        Assert.True(Find("Train1Row").GetComponent<UITrainingAttr>().btn_Disable.gameObject.activeInHierarchy); // the MAX look
         Assert.Equal("already max lv", Text("TipText"));
         Assert.Equal(900, PlayerData.Account.Gold);
 

@@ -40,7 +40,7 @@ public class UITrainingAttr : MonoBehaviour
         txt_Gold.text = str_Gold;
         cost = gold;
 
-        btn_Enable.gameObject.SetActive(PlayerData.Account.Gold >= gold);
-        btn_Disable.gameObject.SetActive(PlayerData.Account.Gold < gold);
+        btn_Enable.gameObject.SetActive(gold != -1 && PlayerData.Account.Gold >= gold);
+        btn_Disable.gameObject.SetActive(gold == -1 || PlayerData.Account.Gold < gold);
     }
 }
