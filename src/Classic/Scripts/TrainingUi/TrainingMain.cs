@@ -18,12 +18,15 @@ public class TrainingMain : FadeUI
 
     private List<Vector3> originalTipPos = new List<Vector3>();
 
+    //属性按钮说明所用的效果id, 随当前种族更新
+    private int ids1, ids2, ids3;
+
     private void Start()
     {
         var trainingCfg = ConfigTables.基础训练.Items[(int)currRace];
-        int ids1 = int.Parse(trainingCfg.力量影响效果.Split(';')[0]);
-        int ids2 = int.Parse(trainingCfg.体质影响效果.Split(';')[0]);
-        int ids3 = int.Parse(trainingCfg.敏捷影响效果.Split(';')[0]);
+        ids1 = int.Parse(trainingCfg.力量影响效果.Split(';')[0]);
+        ids2 = int.Parse(trainingCfg.体质影响效果.Split(';')[0]);
+        ids3 = int.Parse(trainingCfg.敏捷影响效果.Split(';')[0]);
 
         //绑定属性按钮任意值.
         Button btn_attr1 = attrs.transform.GetChild(0).GetChild(0).GetComponent<Button>();
@@ -141,9 +144,9 @@ public class TrainingMain : FadeUI
         }
 
         var trainingCfg = ConfigTables.基础训练.Items[(int)currRace];
-        int ids1 = int.Parse(trainingCfg.力量影响效果.Split(';')[0]);
-        int ids2 = int.Parse(trainingCfg.体质影响效果.Split(';')[0]);
-        int ids3 = int.Parse(trainingCfg.敏捷影响效果.Split(';')[0]);
+        ids1 = int.Parse(trainingCfg.力量影响效果.Split(';')[0]);
+        ids2 = int.Parse(trainingCfg.体质影响效果.Split(';')[0]);
+        ids3 = int.Parse(trainingCfg.敏捷影响效果.Split(';')[0]);
 
         int lv1 = PlayerData.Training.EffectLevels.ContainsKey(ids1) ? PlayerData.Training.EffectLevels[ids1] : 0;
         int lv2 = PlayerData.Training.EffectLevels.ContainsKey(ids2) ? PlayerData.Training.EffectLevels[ids2] : 0;

@@ -72,7 +72,7 @@ public class TrainingSub : FadeUI
 
         //特效和关联特效一起升级
         Helper.EffectLvUp(trainings[index].特效, 1);
-        foreach (var item in trainings[index].关联特效.Split(';'))
+        foreach (var item in trainings[index].关联特效.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries))
         {
             Helper.EffectLvUp(int.Parse(item), 1);
         }
