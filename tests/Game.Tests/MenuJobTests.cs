@@ -141,6 +141,15 @@ public class MenuJobTests : IDisposable
         Run("click CharacterReward", "wait 1", "click CharacterClaim");
         Assert.Equal(5, PlayerData.Battle.ReserveUnits[10102]);
         Assert.Equal(2, PlayerData.Reward.ActorRewardNum);
+
+        // the day's third gold reward, claimed; a restart the same day offers no more
+        string prefs = PlayerPrefs.FilePath;
+        Launch(prefs, play: false);
+        PlayerData.Reward.GoldRewardNum = 3;
+        PlayerData.Reward.GoldTime = DateTime.Now.AddSeconds(-1501).Ticks;
+        Run("click Play", "wait 2", "click GoldReward", "wait 1", "click GoldClaim", "wait 2");
+        Launch(prefs);
+        Assert.Null(Find("GoldReward"));
     }
 
     // A battle's end as SaveGroupInfo leaves it: one of three 10101 and none of three 10102 came back; then AfterBattle.

@@ -118,6 +118,7 @@ public class GoldRewardBtn : MonoBehaviour
             if(PlayerData.Reward.GoldRewardNum == 3)
             {
                 PlayerData.Reward.GoldRewardNum++;
+                PlayerData.Reward.Save();
                 gameObject.SetActive(false);
                 return;
             }
