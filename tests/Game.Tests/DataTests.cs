@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -28,6 +29,10 @@ public class DataTests
     public void FormulasEvaluate(string formula, double lv, double expected)
     {
         Assert.Equal(expected, FormulaExcuter.ExcuteFormula(formula, lv), 9);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma for the decimal point
+        try { Assert.Equal(expected, FormulaExcuter.ExcuteFormula(formula, lv), 9); }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

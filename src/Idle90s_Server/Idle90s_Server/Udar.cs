@@ -521,7 +521,7 @@ public static class FormulaExcuter
                 c = charArray[index];
             }
 
-            if (Double.TryParse(sb.ToString(), out double num))
+            if (Double.TryParse(sb.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double num))
             {
                 token = new Token(num);
             }
