@@ -82,10 +82,11 @@ namespace DG.Tweening
             return this;
         }
 
+        // At the sequence's end every item ends too, at its end value (time - Key can fall short of it in float).
         internal override void Apply(float time)
         {
             for (int i = 0; i < m_Items.Count; i++)
-                if (time >= m_Items[i].Key && !m_Items[i].Value.m_Completed) m_Items[i].Value.Goto(time - m_Items[i].Key);
+                if (time >= m_Items[i].Key && !m_Items[i].Value.m_Completed) m_Items[i].Value.Goto(time >= m_Duration ? float.PositiveInfinity : time - m_Items[i].Key);
         }
     }
 

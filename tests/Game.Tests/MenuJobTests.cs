@@ -82,6 +82,9 @@ public class MenuJobTests : IDisposable
         Assert.Equal(1, PlayerData.Training.EffectLevels[101016]);
         Run("click HeroBack", "wait 1");
         Assert.NotNull(Find("TrainingMain"));
+        PlayerData.Account.Gold = 123456789;
+        Run("click Train2", "wait 1");
+        Assert.Equal("123456689", Text("Gold"));
     }
 
     [Fact]

@@ -20,14 +20,15 @@ public class TweenNumber : MonoBehaviour
         if (number == lastValue)
             return;
 
+        long from = lastValue;
         m_Sequence.Append(
             DOTween.To(value => 
             {
-                var intValue = Mathf.Floor(value);
+                var intValue = (long)System.Math.Floor(from + (number - from) * (double)value);
                 GetComponent<Text>().text = intValue + str;
             }, 
-            lastValue, 
-            number, 
+            0f, 
+            1f, 
             0.4f)
         );
 
