@@ -59,5 +59,6 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request) { AdNetwork.Fail(() => OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = AdNetwork.Error })); }
         public void Show() { }
         public void Hide() { }
+        public void Destroy() { }
     }
 }

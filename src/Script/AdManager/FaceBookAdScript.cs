@@ -12,6 +12,7 @@ public class FaceBookAdScript
     private AdPosition currentAdViewPosition;
     private ScreenOrientation currentScreenOrientation;
     private bool isLoaded;
+    private bool isVideoLoaded;
     private bool didClose;
     public string InterstitialId;
     public string VideoId;
@@ -202,7 +203,7 @@ public class FaceBookAdScript
             Debug.Log("RewardedVideo ad loaded.");
             if (rewardedVideoAd.IsValid())
             {
-                isLoaded = true;
+                isVideoLoaded = true;
                 didClose = false;
                 Debug.Log("RewardedVideo ad IsValid.");
                 AdManager.instance.FVideoCallBack(0, "loaded");
@@ -252,9 +253,9 @@ public class FaceBookAdScript
             return false;
         }
         Debug.Log("IsValid--" + rewardedVideoAd.IsValid());
-        if (isLoaded && rewardedVideoAd.IsValid()) {
+        if (isVideoLoaded && rewardedVideoAd.IsValid()) {
             rewardedVideoAd.Show();
-            isLoaded = false;
+            isVideoLoaded = false;
             return true;
         }
         AdManager.instance.FVideoCallBack(1, "not yet");

@@ -23,6 +23,10 @@ public class GoogleAdScript
     public void RequestBanner(AdPosition adPosition)
     {
         bannerLoaded = false;
+        if (bannerView != null)
+        {
+            bannerView.Destroy();
+        }
         bannerView = new BannerView(BannerId, AdSize.Banner, adPosition);
 
         // Set delegates to get notified on changes or when the user interacts with the ad.
