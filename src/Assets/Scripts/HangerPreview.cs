@@ -21,7 +21,7 @@ public class HangerPreview : MonoBehaviour
         else
         {
             ConfigData.飞机武器Data weapon = ConfigTables.飞机武器.Items[weaponId];
-            CurrentWeapon.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = string.Format("{0}({1})", weapon.名称, weapon.Id);
+            CurrentWeapon.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text = string.Format("{0}({1})", Language.GetValue(weapon.名称), weapon.Id);
         }
     }
 }
