@@ -72,6 +72,7 @@ public class MenuJobTests : IDisposable
         Assert.Equal("Ogre Warrior", Text("HeroName0"));
         PlayerData.Training.EffectLevels[101013] = 150;
         Run("click Goblins", "click Train1");
+        Assert.True(Find("Train1Row").GetComponent<UITrainingAttr>().btn_Disable.gameObject.activeInHierarchy); // the MAX look
         Assert.Equal("already max lv", Text("TipText"));
         Assert.Equal(900, PlayerData.Account.Gold);
 
@@ -81,6 +82,9 @@ public class MenuJobTests : IDisposable
         Assert.Equal(1, PlayerData.Training.EffectLevels[101016]);
         Run("click HeroBack", "wait 1");
         Assert.NotNull(Find("TrainingMain"));
+        PlayerData.Account.Gold = 123456789;
+        Run("click Train2", "wait 1");
+        Assert.Equal("123456689", Text("Gold"));
     }
 
     [Fact]
@@ -140,6 +144,15 @@ public class MenuJobTests : IDisposable
         Run("click CharacterReward", "wait 1", "click CharacterClaim");
         Assert.Equal(5, PlayerData.Battle.ReserveUnits[10102]);
         Assert.Equal(2, PlayerData.Reward.ActorRewardNum);
+
+        // the day's third gold reward, claimed; a restart the same day offers no more
+        string prefs = PlayerPrefs.FilePath;
+        Launch(prefs, play: false);
+        PlayerData.Reward.GoldRewardNum = 3;
+        PlayerData.Reward.GoldTime = DateTime.Now.AddSeconds(-1501).Ticks;
+        Run("click Play", "wait 2", "click GoldReward", "wait 1", "click GoldClaim", "wait 2");
+        Launch(prefs);
+        Assert.Null(Find("GoldReward"));
     }
 
     // A battle's end as SaveGroupInfo leaves it: one of three 10101 and none of three 10102 came back; then AfterBattle.
@@ -200,9 +213,11 @@ public class MenuJobTests : IDisposable
         Launch(prefs);
         Assert.Equal(player, PlayerData.Account.UUID);
         Assert.Equal(1234, PlayerData.Account.Gold);
-        Run("click DebugClear", "wait 1");
+        Run("click Training", "wait 1", "click DebugClear", "wait 1");
         Assert.NotEqual(player, PlayerData.Account.UUID);
         Assert.Equal(1000, PlayerData.Account.Gold);
         Assert.False(PlayerPrefs.HasKey("AccountInfo"));
+        Run("click Training", "wait 1");
+        Assert.NotNull(Find("TrainingMain"));
     }
 }
