@@ -128,6 +128,7 @@ public class CharacterRewardBtn : MonoBehaviour
             if (PlayerData.Reward.ActorRewardNum == 3)
             {
                 PlayerData.Reward.ActorRewardNum++;
+                PlayerData.Reward.Save();
                 this.gameObject.SetActive(false);
             }
             else
