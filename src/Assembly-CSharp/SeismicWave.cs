@@ -84,7 +84,7 @@ public class SeismicWave : MonoBehaviour {
 				SeismicWave.transform.rotation = Quaternion.LookRotation (-hitInfo.normal, Vector3.forward);
 			}
 			
-			List<AttackableObject> cols = (SeismicWave.owner.Side == Side.Good) ? SeismicWave.stageManager.Enemies : SeismicWave.stageManager.ActorGroupManager.GetActorList();
+			List<AttackableObject> cols = (SeismicWave.owner.Side == Side.Player) ? SeismicWave.stageManager.Enemies : SeismicWave.stageManager.ActorGroupManager.GetActorList();
 			for (int i = 0; i < cols.Count; i++) {
 				AttackableObject col = cols [i];
 				if (col == null || col.dead || !col.IsInit) {

@@ -295,7 +295,7 @@ namespace EnemyBalloonStatus {
 
             Balloon.CharacterController.Move(Vector3.up * gravity * Time.deltaTime);
 
-            if(!isCreateGold && Balloon.mSide != Side.Hero) {
+            if(!isCreateGold && Balloon.mSide != Side.Player) {
                 isCreateGold = true;
                 Balloon.CreateBonus();
             }

@@ -311,7 +311,7 @@ public class EnemyBird : Actor {
 		public override void Update() {
             EnemyBird.transform.Translate(Vector3.up * -100 * Time.deltaTime);
 
-            if(!isCreateGold && EnemyBird.mSide != Side.Hero) {
+            if(!isCreateGold && EnemyBird.mSide != Side.Player) {
                 isCreateGold = true;
                 EnemyBird.CreateBonus();
             }

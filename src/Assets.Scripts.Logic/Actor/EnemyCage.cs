@@ -172,7 +172,7 @@ public class EnemyCage : Actor {
         }
 
         public override void Update() {
-            if(!isCreateGold && EnemyCage.mSide != Side.Hero) {
+            if(!isCreateGold && EnemyCage.mSide != Side.Player) {
                 isCreateGold = true;
                 EnemyCage.CreateBonus();
             }

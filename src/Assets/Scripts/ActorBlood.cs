@@ -16,7 +16,7 @@ public class ActorBlood : MonoBehaviour {
     public void Init(Actor _actor) {
         mActor = _actor;
         m_BloodImg.sprite = m_BloodSprites[0];
-        if (_actor.Side == Side.Mine)
+        if (_actor.Side == Side.Player)
         {
             m_ActorGroupIndexLable.text = _actor.ActorGroup.GroupIndex.ToString();
             gameObject.SetActive(true);

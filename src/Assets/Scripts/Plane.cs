@@ -1302,7 +1302,7 @@ public class Plane : AttackableObject
 
     public void Initialize(CameraController _cameraController, StageManager _stageManager)
     {
-        InitAttackableObject(m_Radius * 2, m_Radius * 2, m_Radius * 2, Side.Justice);
+        InitAttackableObject(m_Radius * 2, m_Radius * 2, m_Radius * 2, Side.Player);
 
         var template = ConfigTables.飞机.Items[1];
         var template2 = ConfigTables.角色.Items[100];

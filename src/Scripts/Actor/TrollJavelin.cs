@@ -205,7 +205,7 @@ public class TrollJavelin : Actor
             return;
         }
 
-        if (Side == Side.Good)
+        if (Side == Side.Player)
         {
             SetTarget(0, null);
             ChangeStatus(TrollJavelinStatus.TrollJavelinStates.GoBack, false);
@@ -226,7 +226,7 @@ public class TrollJavelin : Actor
             }
         }
 
-        if (_side == Side.Good)
+        if (_side == Side.Player)
         {
             if (_target.transform.position.x < transform.position.x)
             {

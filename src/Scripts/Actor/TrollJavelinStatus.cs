@@ -65,7 +65,7 @@ namespace TrollJavelinStatus
         {
             TrollJavelin.CorrectPosition();
 
-            if (TrollJavelin.Side == Side.Good)
+            if (TrollJavelin.Side == Side.Player)
             {
                 MoveVector = Vector3.right;
             }
@@ -127,7 +127,7 @@ namespace TrollJavelinStatus
 
         public override void Enter(object param)
         {
-            TrollJavelin.SkeletonAnimation.Skeleton.ScaleX = TrollJavelin.Side == Side.Good ? 1 : -1;
+            TrollJavelin.SkeletonAnimation.Skeleton.ScaleX = TrollJavelin.Side == Side.Player ? 1 : -1;
             TrollJavelin.SkeletonAnimation.AnimationState.SetAnimation(0, TrollJavelin.m_Idle, true);
         }
 
@@ -140,7 +140,7 @@ namespace TrollJavelinStatus
 
             base.Update();
 
-            if (TrollJavelin.Side == Side.Good && TrollJavelin.IsFallBehind(true))
+            if (TrollJavelin.Side == Side.Player && TrollJavelin.IsFallBehind(true))
             {
                 return;
             }
@@ -182,7 +182,7 @@ namespace TrollJavelinStatus
         public override void Enter(object param)
         {
             TrollJavelin.SkeletonAnimation.AnimationState.SetAnimation(0, TrollJavelin.m_Run, true);
-            TrollJavelin.SkeletonAnimation.Skeleton.ScaleX = TrollJavelin.Side == Side.Good ? -1 : 1;
+            TrollJavelin.SkeletonAnimation.Skeleton.ScaleX = TrollJavelin.Side == Side.Player ? -1 : 1;
 
             timeScale = TrollJavelin.GetActionTimeScale(1.0f);
             TrollJavelin.SkeletonAnimation.timeScale = timeScale;
@@ -205,14 +205,14 @@ namespace TrollJavelinStatus
 
             base.Update();
 
-            if (TrollJavelin.Side == Side.Good && TrollJavelin.IsFallBehind(true))
+            if (TrollJavelin.Side == Side.Player && TrollJavelin.IsFallBehind(true))
             {
                 return;
             }
 
             CorrectPosition();
 
-            if (TrollJavelin.Side == Side.Good)
+            if (TrollJavelin.Side == Side.Player)
             {
                 MoveVector = new Vector3(-1, MoveVector.y, MoveVector.z);
             }

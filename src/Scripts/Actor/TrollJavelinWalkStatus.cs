@@ -10,14 +10,14 @@ namespace TrollJavelinStatus
 
         public override void Enter(object param)
         {
-            TrollJavelin.SkeletonAnimation.Skeleton.ScaleX = TrollJavelin.Side == Side.Good ? 1 : -1;
+            TrollJavelin.SkeletonAnimation.Skeleton.ScaleX = TrollJavelin.Side == Side.Player ? 1 : -1;
             TrollJavelin.SkeletonAnimation.AnimationState.SetAnimation(0, TrollJavelin.m_Walk, true);
             TrollJavelin.SkeletonAnimation.timeScale = TrollJavelin.GetActionTimeScale(1.0f);
 
             speed = TrollJavelin.Speed;
 
             //当自己的速度大于镜头速度的时候，让自己的速度和镜头速度一样
-            if (TrollJavelin.Side == Side.Good && speed > TrollJavelin.StageManager.CameraController.Speed)
+            if (TrollJavelin.Side == Side.Player && speed > TrollJavelin.StageManager.CameraController.Speed)
             {
                 speed = TrollJavelin.StageManager.CameraController.Speed;
 
@@ -37,7 +37,7 @@ namespace TrollJavelinStatus
 
             base.Update();
 
-            if (TrollJavelin.Side == Side.Good && TrollJavelin.IsFallBehind(true))
+            if (TrollJavelin.Side == Side.Player && TrollJavelin.IsFallBehind(true))
             {
                 return;
             }

@@ -87,7 +87,7 @@ public class Stone : MonoBehaviour
 				}
 			}
 
-			var targets = Stone.owner.Side == Side.Good ? Stone.stageManager.Enemies : Stone.stageManager.ActorGroupManager.GetActorList();
+			var targets = Stone.owner.Side == Side.Player ? Stone.stageManager.Enemies : Stone.stageManager.ActorGroupManager.GetActorList();
 			for (var i = 0; i < targets.Count; ++i)
 			{
 				var target = targets[i];

@@ -314,7 +314,7 @@ public class Airdrop : MonoBehaviour
             }
             else if (m_BuffTarget == BuffTargets.AllSoldiers)
             {
-                if (actor.Side == Side.Good)
+                if (actor.Side == Side.Player)
                 {
                     //给集团添加BUFF状态
                     List<AttackableObject> list = stageManager.ActorGroupManager.GetActorList();
@@ -352,7 +352,7 @@ public class Airdrop : MonoBehaviour
             }
             else if (m_BuffTarget == BuffTargets.GroupSoldiers)
             {
-                if (actor.Side == Side.Good)
+                if (actor.Side == Side.Player)
                 {
                     List<Actor> list = actor.ActorGroup.GetActorList();
 

@@ -101,7 +101,7 @@ public class EnemyRack : Actor
         {
             if (!isCreateGold)
             {
-                if (this.EnemyRack.mSide != Side.Good)
+                if (this.EnemyRack.mSide != Side.Player)
                 {
                     isCreateGold = true;
                     this.EnemyRack.CreateBonus();

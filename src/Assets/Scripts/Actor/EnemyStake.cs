@@ -101,7 +101,7 @@ public class EnemyStake : Actor
         {
             if (!isCreateGold)
             {
-                if (this.EnemyStake.mSide != Side.Good)
+                if (this.EnemyStake.mSide != Side.Player)
                 {
                     isCreateGold = true;
                     this.EnemyStake.CreateBonus();

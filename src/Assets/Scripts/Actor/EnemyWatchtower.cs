@@ -103,7 +103,7 @@ public class EnemyWatchtower : Actor
         {
             if (!isCreateGold)
             {
-                if (this.EnemyWatchtower.mSide != Side.Good)
+                if (this.EnemyWatchtower.mSide != Side.Player)
                 {
                     isCreateGold = true;
                     this.EnemyWatchtower.CreateBonus();

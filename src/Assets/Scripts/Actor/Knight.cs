@@ -231,7 +231,7 @@ public class Knight : Actor
     public AttackableObject FindTarget()
     {
         AttackableObject engageTarget = null;
-        List<AttackableObject> targetList = Side == Side.Good ? StageManager.Enemies : StageManager.ActorGroupManager.GetActorList();
+        List<AttackableObject> targetList = Side == Side.Player ? StageManager.Enemies : StageManager.ActorGroupManager.GetActorList();
 
         Vector3 knightPosition = transform.position;
         float closestDistance = 0;
@@ -261,7 +261,7 @@ public class Knight : Actor
 
     public AttackableObject EnemyFindThreat()
     {
-        if (Side == Side.Good)
+        if (Side == Side.Player)
         {
             return null;
         }
@@ -347,7 +347,7 @@ public class Knight : Actor
     {
         if (currStatus.States != KnightStatus.KnightStates.GoBack)
         {
-            if (mSide == Side.Good)
+            if (mSide == Side.Player)
             {
                 ChangeStatus(KnightStatus.KnightStates.GoBack);
             }

@@ -321,7 +321,7 @@ public class Archer : Actor {
             transform.SetParent(null);
         }
 
-        if (mSide == Side.Mine) {
+        if (mSide == Side.Player) {
             int random_group = UnityEngine.Random.Range(1, 4);
             if (random_group == 1)
                 StageManager.ActorGroupManager.Group1.CreateActor(this);
@@ -365,7 +365,7 @@ public class Archer : Actor {
 
 	public override void ActorGoBack(bool _isAction) {
 		if (currStatus.States != ArcherStates.GoBack && currStatus.States != ArcherStates.GotHit) {
-			if (mSide == Side.Mine) {
+			if (mSide == Side.Player) {
 				SetTarget(0, null);
 				ChangeStatus(ArcherStates.GoBack, _isAction);
 			}
@@ -382,7 +382,7 @@ public class Archer : Actor {
 			}
 		}
 
-		if (_side == Side.Mine) {
+		if (_side == Side.Player) {
 			if (_target.transform.position.x < transform.position.x) {
 				return false;
 			}

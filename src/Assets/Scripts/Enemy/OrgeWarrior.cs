@@ -180,7 +180,7 @@ public class OrgeWarrior : Actor
     {
         if (currStatus.States != OrgeWarriorState.GoBack && currStatus.States != OrgeWarriorState.GotHit)
         {
-            if (mSide == Side.Friendly)
+            if (mSide == Side.Player)
             {
                 ChangeStatus(OrgeWarriorState.GoBack, _isAction);
             }

@@ -105,7 +105,7 @@ namespace KnightStatus
                 return;
 
             base.Update();
-            if (this.Knight.Side == Side.Good)
+            if (this.Knight.Side == Side.Player)
             {
                 if (this.Knight.IsFallBehind(true))
                 {
@@ -150,7 +150,7 @@ namespace KnightStatus
     {
         public ChargeStatus(Knight knight) : base(knight, KnightStates.Charge)
         {
-            MovePos = Knight.Side == Side.Good ? Vector3.right : Vector3.left;
+            MovePos = Knight.Side == Side.Player ? Vector3.right : Vector3.left;
             maxSpeed = Knight.MaxSpeed * 1.5f;
             addSpeedPerSec = (maxSpeed - Knight.Speed) / 1f;
             subSpeedRate = (maxSpeed - minSpeed) / 2f;
@@ -264,7 +264,7 @@ namespace KnightStatus
 
                 Vector3 newPos = Knight.transform.position;
 
-                List<AttackableObject> targetList = Knight.Side == Side.Good ? Knight.StageManager.Enemies : Knight.StageManager.ActorGroupManager.GetActorList();
+                List<AttackableObject> targetList = Knight.Side == Side.Player ? Knight.StageManager.Enemies : Knight.StageManager.ActorGroupManager.GetActorList();
 
                 // 攻击检测
                 for (int i = 0; i < targetList.Count; i++)
@@ -299,7 +299,7 @@ namespace KnightStatus
 
                             target.ApplyDamage((uint)atkResult, Knight, forceSize);
 
-                            Knight.StageManager.ObjectPool.CreateCollisionEffect(newPos, Knight.Side == Side.Good ? 0 : 180);
+                            Knight.StageManager.ObjectPool.CreateCollisionEffect(newPos, Knight.Side == Side.Player ? 0 : 180);
 
                             AudioManager.Instance.PlaySound(Knight.AtkHitClip);
 
@@ -459,7 +459,7 @@ namespace KnightStatus
         public override void Enter(object param)
         {
             Knight.SkeletonAnimation.AnimationState.SetAnimation(0, Knight.m_Walk, true);
-            Knight.SkeletonAnimation.Skeleton.ScaleX = Knight.Side == Side.Good ? 1 : -1;
+            Knight.SkeletonAnimation.Skeleton.ScaleX = Knight.Side == Side.Player ? 1 : -1;
         }
 
         public override void Update()
@@ -468,7 +468,7 @@ namespace KnightStatus
                 return;
 
             base.Update();
-            if (Knight.Side == Side.Good && Knight.IsFallBehind(true))
+            if (Knight.Side == Side.Player && Knight.IsFallBehind(true))
                 return;
 
             MovePos = new Vector3(Knight.SkeletonAnimation.Skeleton.ScaleX, 0, Mathf.Clamp(Knight.PointZ - Knight.transform.position.z, -1f, 1f));
@@ -542,7 +542,7 @@ namespace KnightStatus
         public override void Update()
         {
             base.Update();
-            if (Knight.Side == Side.Good && Knight.IsFallBehind(true))
+            if (Knight.Side == Side.Player && Knight.IsFallBehind(true))
                 return;
 
             if (Time.time >= timeOut)

@@ -269,7 +269,7 @@ public class Warrior : Actor
             transform.SetParent(null);
         }
 
-        if (mSide == Side.Friendly)
+        if (mSide == Side.Player)
         {
             //放入某个group
             int index = Random.Range(1, 4);
@@ -367,7 +367,7 @@ public class Warrior : Actor
             return;
         }
 
-        if (mSide == Side.Friendly)
+        if (mSide == Side.Player)
         {
             SetTarget(0, null);
             ChangeStatus(WarriorStates.GoBack, _isAction);
@@ -484,7 +484,7 @@ public class Warrior : Actor
                 return false;
             }
         }
-        else if (_side == Side.Friendly)
+        else if (_side == Side.Player)
         {
             //前方的怪物往后才算真，反过来是假
             if (_target.transform.position.x < transform.position.x)

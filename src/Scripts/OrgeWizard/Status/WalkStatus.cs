@@ -11,14 +11,14 @@ namespace OrgeWizardStatus
 
 		public override void Enter(object param)
 		{
-			OrgeWizard.SkeletonAnimation.Skeleton.ScaleX = OrgeWizard.Side == Side.Friendly ? 1 : -1;
+			OrgeWizard.SkeletonAnimation.Skeleton.ScaleX = OrgeWizard.Side == Side.Player ? 1 : -1;
 			OrgeWizard.SkeletonAnimation.AnimationState.SetAnimation(0, OrgeWizard.m_Walk, true);
 			OrgeWizard.SkeletonAnimation.timeScale = OrgeWizard.GetActionTimeScale(1f);
 
 			speed = OrgeWizard.Speed;
 
 			//当自己的速度大于镜头速度的时候，让自己的速度和镜头速度一样
-			if (OrgeWizard.Side == Side.Friendly && speed > OrgeWizard.StageManager.CameraController.Speed)
+			if (OrgeWizard.Side == Side.Player && speed > OrgeWizard.StageManager.CameraController.Speed)
 			{
 				speed = OrgeWizard.StageManager.CameraController.Speed;
 
@@ -38,7 +38,7 @@ namespace OrgeWizardStatus
 
 			base.Update();
 
-			if (OrgeWizard.Side == Side.Friendly && OrgeWizard.IsFallBehind(true))
+			if (OrgeWizard.Side == Side.Player && OrgeWizard.IsFallBehind(true))
 			{
 				return;
 			}

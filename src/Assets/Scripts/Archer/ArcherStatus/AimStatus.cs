@@ -40,7 +40,7 @@ namespace ArcherStatus {
 		}
 
 		public void AimBegin() {
-			Archer.SkeletonAnimation.Skeleton.ScaleX = Archer.Side == Side.Mine ? 1 : -1;
+			Archer.SkeletonAnimation.Skeleton.ScaleX = Archer.Side == Side.Player ? 1 : -1;
 			AttackableObject target = Archer.GetTarget();
 			if (target == null || target.dead)
 				return;

@@ -79,7 +79,7 @@ namespace ArcherStatus {
 
 			float distance = Archer.EngageRange;
 
-			if (_side == Side.Mine) {
+			if (_side == Side.Player) {
 				quarry = Archer.StageManager.Enemies;
 			}
 			else if (_side == Side.Evil) {
@@ -117,7 +117,7 @@ namespace ArcherStatus {
 			if (target != null && !target.dead) {
 				Archer.ChangeStatus(ArcherStates.Aim, null);
 			}
-			else if (Archer.mSide == Side.Mine) {
+			else if (Archer.mSide == Side.Player) {
 				Archer.ChangeStatus(ArcherStates.Walk, null);
 			}
 			else if (Archer.mSide == Side.Evil) {

@@ -11,7 +11,7 @@ namespace ArcherStatus{
         public override void Enter(object param)
         {
             Archer.SkeletonAnimation.AnimationState.SetAnimation(0, Archer.m_Idle, true);
-            Archer.SkeletonAnimation.Skeleton.ScaleX = Archer.Side == Side.Mine ? 1 : -1;
+            Archer.SkeletonAnimation.Skeleton.ScaleX = Archer.Side == Side.Player ? 1 : -1;
             grounded = false;
             timeOut = Time.realtimeSinceStartup;
         }
@@ -20,7 +20,7 @@ namespace ArcherStatus{
         {
             if (!Archer.IsGameOver) {
                 Archer.CheckAirdrops();
-                if (Archer.Side == Side.Mine) {
+                if (Archer.Side == Side.Player) {
                     if (Archer.CheckBonus()) {
                         return;
                     }

@@ -11,11 +11,11 @@ namespace ArcherStatus{
         public override void Enter(object param)
         {
             Archer.SkeletonAnimation.AnimationState.SetAnimation(0, Archer.IsMove ? Archer.m_Walk : Archer.m_Idle, true);
-            Archer.SkeletonAnimation.Skeleton.ScaleX = Archer.Side == Side.Mine ? 1 : -1;
+            Archer.SkeletonAnimation.Skeleton.ScaleX = Archer.Side == Side.Player ? 1 : -1;
             Archer.SkeletonAnimation.timeScale = Archer.GetActionTimeScale();
 
             speed = Archer.Speed;
-            if (Archer.Side == Side.Mine && speed > Archer.StageManager.CameraController.Speed) {
+            if (Archer.Side == Side.Player && speed > Archer.StageManager.CameraController.Speed) {
                 speed = Archer.StageManager.CameraController.Speed;
                 if (speed == 0) {
                     Archer.SkeletonAnimation.AnimationState.SetAnimation(0, Archer.m_Idle, true);
@@ -27,7 +27,7 @@ namespace ArcherStatus{
         {
             if (!Archer.IsGameOver) {
                 Archer.CheckAirdrops();
-                if (Archer.Side == Side.Mine) {
+                if (Archer.Side == Side.Player) {
                     if (Archer.CheckBonus()) {
                         return;
                     }
@@ -45,7 +45,7 @@ namespace ArcherStatus{
                 }
                 if (Archer.IsMove) {
                     CorrectPosition();
-                    MoveVector = new Vector3(Archer.Side == Side.Mine ? 1 : -1, MoveVector.y, MoveVector.z);
+                    MoveVector = new Vector3(Archer.Side == Side.Player ? 1 : -1, MoveVector.y, MoveVector.z);
                     Archer.CharacterController.Move(MoveVector * speed * Time.deltaTime);
                 }
                 base.Update();

@@ -18,7 +18,7 @@ namespace OrgeWarriorStatus {
 
         public override void Enter(object param) {
             OrgeWarrior.SkeletonAnimation.AnimationState.SetAnimation(0, OrgeWarrior.m_Walk, true);
-            MoveVector = OrgeWarrior.Side == Side.Friendly ? Vector3.right : Vector3.left;
+            MoveVector = OrgeWarrior.Side == Side.Player ? Vector3.right : Vector3.left;
 
             //先计算走入画面内需要停走的点
             endX = OrgeWarrior.ActorGroup.GetRandomPointX();
@@ -39,7 +39,7 @@ namespace OrgeWarriorStatus {
 
         public override void Update() {
             base.Update();
-            if (OrgeWarrior.Side == Side.Friendly) {
+            if (OrgeWarrior.Side == Side.Player) {
                 currSpeed += 0.2f;
                 if (currSpeed > maxSpeed) {
                     currSpeed = maxSpeed;

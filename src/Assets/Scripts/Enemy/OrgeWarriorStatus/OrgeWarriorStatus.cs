@@ -43,7 +43,7 @@ namespace OrgeWarriorStatus
         {
             OrgeWarrior.CorrectPosition();
 
-            if (OrgeWarrior.mSide == Side.Friendly)
+            if (OrgeWarrior.mSide == Side.Player)
             {
                 MoveVector = Vector3.right;
             }
@@ -110,7 +110,7 @@ namespace OrgeWarriorStatus
 
         public override void Enter(object param)
         {
-            OrgeWarrior.SkeletonAnimation.Skeleton.ScaleX = OrgeWarrior.Side == Side.Friendly ? 1 : -1;
+            OrgeWarrior.SkeletonAnimation.Skeleton.ScaleX = OrgeWarrior.Side == Side.Player ? 1 : -1;
             OrgeWarrior.SkeletonAnimation.AnimationState.SetAnimation(0, OrgeWarrior.m_Idle, true);
 
             if (OrgeWarrior.mSide == Side.Evil)
@@ -128,7 +128,7 @@ namespace OrgeWarriorStatus
 
             base.Update();
 
-            if (OrgeWarrior.mSide == Side.Friendly && OrgeWarrior.IsFallBehind(true))
+            if (OrgeWarrior.mSide == Side.Player && OrgeWarrior.IsFallBehind(true))
             {
                 return;
             }

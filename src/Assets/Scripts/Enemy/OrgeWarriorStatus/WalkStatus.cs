@@ -16,14 +16,14 @@ namespace OrgeWarriorStatus
 
         public override void Enter(object param)
         {
-            OrgeWarrior.SkeletonAnimation.Skeleton.ScaleX = OrgeWarrior.Side == Side.Friendly ? 1 : -1;
+            OrgeWarrior.SkeletonAnimation.Skeleton.ScaleX = OrgeWarrior.Side == Side.Player ? 1 : -1;
             OrgeWarrior.SkeletonAnimation.AnimationState.SetAnimation(0, OrgeWarrior.m_Walk, true);
             OrgeWarrior.SkeletonAnimation.timeScale = OrgeWarrior.GetActionTimeScale(1f);
 
             speed = OrgeWarrior.Speed;
 
             //当自己的速度大于镜头速度的时候，让自己的速度和镜头速度一样
-            if (OrgeWarrior.Side == Side.Friendly && speed > OrgeWarrior.StageManager.CameraController.Speed)
+            if (OrgeWarrior.Side == Side.Player && speed > OrgeWarrior.StageManager.CameraController.Speed)
             {
                 speed = OrgeWarrior.StageManager.CameraController.Speed;
 
@@ -45,7 +45,7 @@ namespace OrgeWarriorStatus
 
             base.Update();
 
-            if (OrgeWarrior.Side == Side.Friendly && OrgeWarrior.IsFallBehind(true))
+            if (OrgeWarrior.Side == Side.Player && OrgeWarrior.IsFallBehind(true))
             {
                 return;
             }

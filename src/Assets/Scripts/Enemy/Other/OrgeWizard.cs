@@ -217,7 +217,7 @@ public class OrgeWizard : Actor
         if (currStatus.States != OrgeWizardStatus.OrgeWizardStates.GoBack&&
             currStatus.States != OrgeWizardStatus.OrgeWizardStates.GotHit)
         {
-            if (mSide == Side.Friendly)
+            if (mSide == Side.Player)
             {
                 ChangeStatus(OrgeWizardStatus.OrgeWizardStates.GoBack,false);
             }
@@ -279,7 +279,7 @@ namespace OrgeWizardStatus
         {
             OrgeWizard.CorrectPosition();
 
-            if (OrgeWizard.mSide == Side.Friendly)
+            if (OrgeWizard.mSide == Side.Player)
             {
                 MoveVector = Vector3.right;
             }
@@ -345,7 +345,7 @@ namespace OrgeWizardStatus
 
         public override void Enter(object param)
         {
-            OrgeWizard.SkeletonAnimation.Skeleton.ScaleX = OrgeWizard.Side == Side.Friendly ? 1 : -1;
+            OrgeWizard.SkeletonAnimation.Skeleton.ScaleX = OrgeWizard.Side == Side.Player ? 1 : -1;
             OrgeWizard.SkeletonAnimation.AnimationState.SetAnimation(0, OrgeWizard.m_Idle, true);
 
             if (OrgeWizard.mSide == Side.Evil)
@@ -363,7 +363,7 @@ namespace OrgeWizardStatus
 
             base.Update();
 
-            if (OrgeWizard.mSide == Side.Friendly)
+            if (OrgeWizard.mSide == Side.Player)
             {
                 if (OrgeWizard.IsFallBehind(true))
                 {
@@ -474,7 +474,7 @@ namespace OrgeWizardStatus
 
         public void Release()
         {
-            SeismicWave.Direction d = OrgeWizard.Side == Side.Friendly ? SeismicWave.Direction.Right : SeismicWave.Direction.Left;
+            SeismicWave.Direction d = OrgeWizard.Side == Side.Player ? SeismicWave.Direction.Right : SeismicWave.Direction.Left;
             int v = 80;
             int distance = 100;
             int v2 = (int)OrgeWizard.AdditionalSkillValue;

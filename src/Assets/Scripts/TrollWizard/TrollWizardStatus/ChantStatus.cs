@@ -10,7 +10,7 @@ namespace TrollWizardStatus
 
         public override void Enter(object param)
         {
-            TrollWizard.SkeletonAnimation.Skeleton.ScaleX = TrollWizard.Side == Side.Friendly ? 1 : -1;
+            TrollWizard.SkeletonAnimation.Skeleton.ScaleX = TrollWizard.Side == Side.Player ? 1 : -1;
             TrollWizard.SkillTimeOut = Time.time;
             TrollWizard.SkeletonAnimation.AnimationState.SetAnimation(0, TrollWizard.m_Chant, false);
             TrollWizard.SkeletonAnimation.timeScale = TrollWizard.GetActionTimeScale();

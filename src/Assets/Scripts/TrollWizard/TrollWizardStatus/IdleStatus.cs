@@ -13,7 +13,7 @@ namespace TrollWizardStatus
 
         public override void Enter(object param)
         {
-            TrollWizard.SkeletonAnimation.Skeleton.ScaleX = TrollWizard.Side == Side.Friendly ? 1 : -1;
+            TrollWizard.SkeletonAnimation.Skeleton.ScaleX = TrollWizard.Side == Side.Player ? 1 : -1;
             TrollWizard.SkeletonAnimation.AnimationState.SetAnimation(0, TrollWizard.m_Idle, true);
 
             if (TrollWizard.mSide == Side.Evil)
@@ -30,7 +30,7 @@ namespace TrollWizardStatus
 
             base.Update();
 
-            if (TrollWizard.mSide == Side.Friendly)
+            if (TrollWizard.mSide == Side.Player)
             {
                 //掉落
                 if (TrollWizard.IsFallBehind(true))

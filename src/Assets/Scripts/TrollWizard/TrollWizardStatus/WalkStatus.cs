@@ -15,7 +15,7 @@ namespace TrollWizardStatus
 
         public override void Enter(object param)
         {
-            TrollWizard.SkeletonAnimation.Skeleton.ScaleX = TrollWizard.Side == Side.Friendly ? 1 : -1;
+            TrollWizard.SkeletonAnimation.Skeleton.ScaleX = TrollWizard.Side == Side.Player ? 1 : -1;
             TrollWizard.SkeletonAnimation.AnimationState.SetAnimation(0, TrollWizard.m_Walk, true);
 
             //获取动作的帧速
@@ -37,7 +37,7 @@ namespace TrollWizardStatus
                 speed = speed * 0.5f;
                 TrollWizard.SkeletonAnimation.timeScale = AniTimeScale * 0.5f;
             }
-            else if (TrollWizard.Side == Side.Friendly)
+            else if (TrollWizard.Side == Side.Player)
             {
                 //当自己的速度大于镜头速度的时候，让自己的速度和镜头速度一样
                 if (speed > TrollWizard.StageManager.CameraController.Speed)
@@ -63,7 +63,7 @@ namespace TrollWizardStatus
 
             base.Update();
 
-            if (TrollWizard.Side == Side.Friendly)
+            if (TrollWizard.Side == Side.Player)
             {
                 //掉落
                 if (TrollWizard.IsFallBehind(true))

@@ -125,7 +125,7 @@ public class Arrow : MonoBehaviour
                 }
             }
 
-            System.Collections.Generic.List<AttackableObject> list = Arrow.owner.Side == Side.Mine ? Arrow.stageManager.Enemies : Arrow.stageManager.ActorGroupManager.GetActorList();
+            System.Collections.Generic.List<AttackableObject> list = Arrow.owner.Side == Side.Player ? Arrow.stageManager.Enemies : Arrow.stageManager.ActorGroupManager.GetActorList();
 
             for (int i = 0; i < list.Count; ++i)
             {

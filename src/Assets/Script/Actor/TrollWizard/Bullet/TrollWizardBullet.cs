@@ -195,7 +195,7 @@ public class TrollWizardBullet : MonoBehaviour
                 }
             }
 
-            System.Collections.Generic.List<AttackableObject> addList = WizardBullet.owner.Side == Side.Good ? WizardBullet.stageManager.Enemies : WizardBullet.stageManager.ActorGroupManager.GetActorList();
+            System.Collections.Generic.List<AttackableObject> addList = WizardBullet.owner.Side == Side.Player ? WizardBullet.stageManager.Enemies : WizardBullet.stageManager.ActorGroupManager.GetActorList();
             for (int i = 0; i < addList.Count; i++)
             {
                 AttackableObject enemy = addList[i];

@@ -40,7 +40,7 @@ namespace TrollWizardStatus
         {
             TrollWizard.CorrectPosition();
 
-            if ((int)TrollWizard.mSide == (int)Side.Good)
+            if ((int)TrollWizard.mSide == (int)Side.Player)
             {
                 MoveVector = Vector3.right;
             }
