@@ -18,7 +18,7 @@ namespace TrollJavelinStatus {
 
         public override void Enter(object param) {
             this.TrollJavelin.SkeletonAnimation.AnimationState.SetAnimation(0, this.TrollJavelin.m_RunUp, true);
-            this.TrollJavelin.SkeletonAnimation.skeleton.ScaleX = (int)this.TrollJavelin.Side == 0 ? 1 : -1;
+            this.TrollJavelin.SkeletonAnimation.skeleton.ScaleX = this.TrollJavelin.Side == Side.Player ? 1 : -1;
 
             this.beginRunTime = Time.time;
             this.runTime = 1;
@@ -61,7 +61,7 @@ namespace TrollJavelinStatus {
 
         public override void Enter(object param) {
             this.TrollJavelin.SkeletonAnimation.AnimationState.SetAnimation(0, this.TrollJavelin.m_Throw, false);
-            this.TrollJavelin.SkeletonAnimation.skeleton.ScaleX = (int)this.TrollJavelin.Side == 0 ? 1 : -1;
+            this.TrollJavelin.SkeletonAnimation.skeleton.ScaleX = this.TrollJavelin.Side == Side.Player ? 1 : -1;
 
             this.TrollJavelin.SkeletonAnimation.timeScale = this.TrollJavelin.GetActionTimeScale(1);
         }
@@ -196,7 +196,7 @@ namespace TrollJavelinStatus {
 
         public override void Enter(object param) {
             this.TrollJavelin.SkeletonAnimation.AnimationState.SetAnimation(0, this.TrollJavelin.m_Take, false);
-            this.TrollJavelin.SkeletonAnimation.skeleton.ScaleX = (int)this.TrollJavelin.Side == 0 ? 1 : -1;
+            this.TrollJavelin.SkeletonAnimation.skeleton.ScaleX = this.TrollJavelin.Side == Side.Player ? 1 : -1;
 
             this.TrollJavelin.SkeletonAnimation.timeScale = this.TrollJavelin.GetActionTimeScale(1);
         }
@@ -206,7 +206,7 @@ namespace TrollJavelinStatus {
         }
 
         public void TakeOver() {
-            if ((int)this.TrollJavelin.Side == 0) {
+            if (this.TrollJavelin.Side == Side.Player) {
                 this.TrollJavelin.ChangeStatus(TrollJavelinStates.GoBack, false);
             }
             else if (this.TrollJavelin.Side == global::Side.Evil) {

@@ -192,7 +192,7 @@ public class TrollWarrior : Actor {
 
     public override void ActorGoBack(bool _isAction) {
         if (currStatus.States != TrollWarriorStatus.TrollWarriorStates.GoBack && currStatus.States != TrollWarriorStatus.TrollWarriorStates.GotHit) {
-            if ((int)mSide == 0) {
+            if (mSide == Side.Player) {
                 SetTarget(0, null);
                 this.ChangeStatus(TrollWarriorStatus.TrollWarriorStates.GoBack, _isAction);
             }
@@ -234,7 +234,7 @@ namespace TrollWarriorStatus {
         public void CorrectPosition() {
             this.TrollWarrior.CorrectPosition();
 
-            if ((int)this.TrollWarrior.mSide == 0) {
+            if (this.TrollWarrior.mSide == Side.Player) {
                 this.MoveVector = Vector3.right;
             }
             else if (this.TrollWarrior.mSide == global::Side.Evil) {
@@ -302,7 +302,7 @@ namespace TrollWarriorStatus {
 
         public override void Enter(object param) {
             this.TrollWarrior.SkeletonAnimation.AnimationState.SetAnimation(0, this.TrollWarrior.m_Idle, true);
-            this.TrollWarrior.SkeletonAnimation.skeleton.ScaleX = (int)this.TrollWarrior.Side == 0 ? 1 : -1;
+            this.TrollWarrior.SkeletonAnimation.skeleton.ScaleX = this.TrollWarrior.Side == Side.Player ? 1 : -1;
 
             if (this.TrollWarrior.mSide == global::Side.Evil) {
                 isGrounded = false;
@@ -316,7 +316,7 @@ namespace TrollWarriorStatus {
 
             base.Update();
 
-            if ((int)this.TrollWarrior.mSide == 0 &&
+            if (this.TrollWarrior.mSide == Side.Player &&
                 (this.TrollWarrior.IsFallBehind(true))) {
                 return;
             }
@@ -346,7 +346,7 @@ namespace TrollWarriorStatus {
 
         public override void Enter(object param) {
             this.TrollWarrior.SkeletonAnimation.AnimationState.SetAnimation(0, this.TrollWarrior.m_Run, true);
-            this.TrollWarrior.SkeletonAnimation.skeleton.ScaleX = (int)this.TrollWarrior.Side == 0 ? 1 : -1;
+            this.TrollWarrior.SkeletonAnimation.skeleton.ScaleX = this.TrollWarrior.Side == Side.Player ? 1 : -1;
 
             this.timeScale = this.TrollWarrior.GetActionTimeScale(1.5f);
             this.TrollWarrior.SkeletonAnimation.timeScale = this.timeScale;
@@ -356,7 +356,7 @@ namespace TrollWarriorStatus {
         }
 
         public override void Update() {
-            if ((int)this.TrollWarrior.Side == 0 &&
+            if (this.TrollWarrior.Side == Side.Player &&
                 (this.TrollWarrior.IsFallBehind(false))) {
                 return;
             }

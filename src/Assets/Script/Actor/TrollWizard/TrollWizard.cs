@@ -207,7 +207,7 @@ public class TrollWizard : Actor
     {
         if (currStatus.States != TrollWizardStatus.TrollWizardStates.GoBack && currStatus.States != TrollWizardStatus.TrollWizardStates.GotHit)
         {
-            if ((int)mSide == (int)Side.Player)
+            if (mSide == Side.Player)
             {
                 ChangeStatus(TrollWizardStatus.TrollWizardStates.GoBack, false);
             }

@@ -449,7 +449,7 @@ public class Arrow : MonoBehaviour
     {
         Vector3 direction = endPoint - startPoint;
 
-        return Physics.Raycast(startPoint, direction.normalized, out hitInfo, direction.magnitude, (int)m_LayerMask);
+        return Physics.Raycast(startPoint, direction.normalized, out hitInfo, direction.magnitude, m_LayerMask);
     }
 
 	/// <summary>

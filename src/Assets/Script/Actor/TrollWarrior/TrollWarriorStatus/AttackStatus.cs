@@ -13,7 +13,7 @@ namespace TrollWarriorStatus
         public override void Enter(object param)
         {
             TrollWarrior.SkeletonAnimation.AnimationState.SetAnimation(0, TrollWarrior.m_Idle, true);
-            TrollWarrior.SkeletonAnimation.Skeleton.ScaleX = (int)TrollWarrior.Side == (int)Side.Player ? 1 : -1;
+            TrollWarrior.SkeletonAnimation.Skeleton.ScaleX = TrollWarrior.Side == Side.Player ? 1 : -1;
             TrollWarrior.SkeletonAnimation.timeScale = TrollWarrior.GetActionTimeScale(1.8f);
         }
 
@@ -21,7 +21,7 @@ namespace TrollWarriorStatus
         {
             base.Update();
 
-            if ((int)TrollWarrior.Side == (int)Side.Player && TrollWarrior.IsFallBehind(false))
+            if (TrollWarrior.Side == Side.Player && TrollWarrior.IsFallBehind(false))
             {
                 return;
             }

@@ -13,13 +13,13 @@ namespace TrollWarriorStatus
         public override void Enter(object param)
         {
             TrollWarrior.SkeletonAnimation.AnimationState.SetAnimation(0, TrollWarrior.m_Run, true);
-            TrollWarrior.SkeletonAnimation.Skeleton.ScaleX = (int)TrollWarrior.Side == (int)Side.Player ? 1 : -1;
+            TrollWarrior.SkeletonAnimation.Skeleton.ScaleX = TrollWarrior.Side == Side.Player ? 1 : -1;
             TrollWarrior.SkeletonAnimation.timeScale = TrollWarrior.GetActionTimeScale(1f);
 
             speed = TrollWarrior.Speed;
 
             //当自己的速度大于镜头速度的时候，让自己的速度和镜头速度一样
-            if ((int)TrollWarrior.Side == (int)Side.Player && speed > TrollWarrior.StageManager.CameraController.Speed)
+            if (TrollWarrior.Side == Side.Player && speed > TrollWarrior.StageManager.CameraController.Speed)
             {
                 speed = TrollWarrior.StageManager.CameraController.Speed;
 
@@ -39,7 +39,7 @@ namespace TrollWarriorStatus
 
             base.Update();
 
-            if ((int)TrollWarrior.Side == (int)Side.Player && TrollWarrior.IsFallBehind(true))
+            if (TrollWarrior.Side == Side.Player && TrollWarrior.IsFallBehind(true))
             {
                 return;
             }

@@ -40,7 +40,7 @@ namespace TrollWizardStatus
         {
             TrollWizard.CorrectPosition();
 
-            if ((int)TrollWizard.mSide == (int)Side.Player)
+            if (TrollWizard.mSide == Side.Player)
             {
                 MoveVector = Vector3.right;
             }
