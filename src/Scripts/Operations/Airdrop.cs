@@ -35,7 +35,7 @@ public class Airdrop : MonoBehaviour
     private PickTargets m_PickTarget = PickTargets.Soldiers;
 
     [SerializeField]
-    private BuffTypes m_BuffType = BuffTypes.None;
+    private BuffTypes m_BuffType = BuffTypes.Unknown;
 
     [SerializeField]
     private BuffTargets m_BuffTarget = BuffTargets.Player;
@@ -285,7 +285,7 @@ public class Airdrop : MonoBehaviour
         //创建BUFF状态
         Buff buff = Buff.CreateBuff(m_BuffType, m_HandleRepetitionPattern, m_Duration, m_Amount);
 
-        if (buff != null && buff.Type != BuffTypes.None)
+        if (buff != null && buff.Type != BuffTypes.Unknown)
         {
             //给玩家添加BUFF状态
             if (m_BuffTarget == BuffTargets.Player)

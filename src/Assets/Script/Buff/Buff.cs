@@ -9,7 +9,6 @@ public enum BuffTypes
     MoraleUp,           // 士气增加
     Recover,            // 在一段时间内回复掉最大血量的百分之多少
     Unknown,
-    None = Unknown
 };
 
 public class Buff
