@@ -4,7 +4,7 @@ namespace TrollWizardStatus
 {
     public class AttackStatus : TrollWizardStatus
     {
-        public AttackStatus(TrollWizard _orgeWizard) : base(_orgeWizard, TrollWizardStates.Attack)
+        public AttackStatus(TrollWizard _trollWizard) : base(_trollWizard, TrollWizardStates.Attack)
         {
         }
 

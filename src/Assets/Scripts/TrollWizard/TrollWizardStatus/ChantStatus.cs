@@ -4,7 +4,7 @@ namespace TrollWizardStatus
 {
     public class ChantStatus : TrollWizardStatus
     {
-        public ChantStatus(TrollWizard _orgeWizard) : base(_orgeWizard, TrollWizardStates.Chant)
+        public ChantStatus(TrollWizard _trollWizard) : base(_trollWizard, TrollWizardStates.Chant)
         {
         }
 

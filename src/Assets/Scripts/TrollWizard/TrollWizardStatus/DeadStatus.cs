@@ -8,7 +8,7 @@ namespace TrollWizardStatus
         private bool isCreateGold;
         private Vector3 velocity;
 
-        public DeadStatus(TrollWizard _orgeWizard) : base(_orgeWizard, TrollWizardStates.Dead)
+        public DeadStatus(TrollWizard _trollWizard) : base(_trollWizard, TrollWizardStates.Dead)
         {
         }
 

@@ -18,7 +18,7 @@ namespace TrollWizardStatus
         private float direction = 1;
         private bool isFindTarger;
 
-        public GoBackStatus(TrollWizard _orgeWizard) : base(_orgeWizard, TrollWizardStates.GoBack)
+        public GoBackStatus(TrollWizard _trollWizard) : base(_trollWizard, TrollWizardStates.GoBack)
         {
 
         }

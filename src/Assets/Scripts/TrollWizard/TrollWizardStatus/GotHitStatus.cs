@@ -7,7 +7,7 @@ namespace TrollWizardStatus
         private bool isGrounded;
         private Vector3 velocity;
 
-        public GotHitStatus(TrollWizard _orgeWizard) : base(_orgeWizard, TrollWizardStates.GotHit)
+        public GotHitStatus(TrollWizard _trollWizard) : base(_trollWizard, TrollWizardStates.GotHit)
         {
         }
 

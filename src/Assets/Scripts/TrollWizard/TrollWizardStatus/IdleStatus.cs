@@ -6,7 +6,7 @@ namespace TrollWizardStatus
     {
         private bool isGrounded;
 
-        public IdleStatus(TrollWizard _orgeWizard) : base(_orgeWizard, TrollWizardStates.Idle)
+        public IdleStatus(TrollWizard _trollWizard) : base(_trollWizard, TrollWizardStates.Idle)
         {
 
         }

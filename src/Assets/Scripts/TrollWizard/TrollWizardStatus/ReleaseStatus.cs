@@ -9,7 +9,7 @@ namespace TrollWizardStatus
         private float shootTime;
         private float shootTimeInterval=0.3f;
 
-        public ReleaseStatus(TrollWizard _orgeWizard) : base(_orgeWizard, TrollWizardStates.Release)
+        public ReleaseStatus(TrollWizard _trollWizard) : base(_trollWizard, TrollWizardStates.Release)
         {
         }
 

@@ -9,7 +9,7 @@ namespace TrollWizardStatus
         private float AniTimeScale;
         private float speed;
 
-        public WalkStatus(TrollWizard _orgeWizard) : base(_orgeWizard, TrollWizardStates.Walk)
+        public WalkStatus(TrollWizard _trollWizard) : base(_trollWizard, TrollWizardStates.Walk)
         {
         }
 

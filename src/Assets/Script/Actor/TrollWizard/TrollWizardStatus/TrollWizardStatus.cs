@@ -4,7 +4,7 @@ namespace TrollWizardStatus
 {
     public class TrollWizardStatus
     {
-        private TrollWizard orgeWizard;
+        private TrollWizard trollWizard;
 
         public Vector3 MoveVector;
 
@@ -12,9 +12,9 @@ namespace TrollWizardStatus
 
         public TrollWizardStates States { get { return states; } }
 
-        public TrollWizardStatus(TrollWizard _orgeWizard, TrollWizardStates _states)
+        public TrollWizardStatus(TrollWizard _trollWizard, TrollWizardStates _states)
         {
-            this.orgeWizard = _orgeWizard;
+            this.trollWizard = _trollWizard;
             this.states = _states;
         }
 
@@ -22,7 +22,7 @@ namespace TrollWizardStatus
         {
             get
             {
-                return orgeWizard;
+                return trollWizard;
             }
         }
 
@@ -71,7 +71,7 @@ namespace TrollWizardStatus
     {
         private bool isGrounded = false;
 
-        public CreateStatus(TrollWizard _orgeWizard) : base(_orgeWizard, TrollWizardStates.Create)
+        public CreateStatus(TrollWizard _trollWizard) : base(_trollWizard, TrollWizardStates.Create)
         {
         }
 
