@@ -118,14 +118,14 @@ namespace OrgeWarriorStatus
             Vector3 velocity = speedVector;
 
             //求方向
-            float dir = OrgeWarrior.ForceValue;
+            float force = OrgeWarrior.ForceValue;
             if (targetPos.x < OrgeWarrior.transform.position.x)
                 //&初始方向向量定义为向左
-                dir *= -1f;
-            float S = OrgeWarrior.AtkValue * OrgeWarrior.ForceValue;
-            S = Mathf.Round(S * UnityEngine.Random.Range(0.8f, 1.2f));
-            OrgeWarrior.StageManager.ObjectPool.CreateOrgeStone((int)S
-               , dir, startPos, rot, velocity, OrgeWarrior.StageManager, OrgeWarrior);
+                force *= -1f;
+            float damage = OrgeWarrior.AtkValue * OrgeWarrior.ForceValue;
+            damage = Mathf.Round(damage * UnityEngine.Random.Range(0.8f, 1.2f));
+            OrgeWarrior.StageManager.ObjectPool.CreateOrgeStone((int)damage
+               , force, startPos, rot, velocity, OrgeWarrior.StageManager, OrgeWarrior);
             #endregion
             AudioManager.Instance.PlaySound(OrgeWarrior.AtkHitClip);
         }

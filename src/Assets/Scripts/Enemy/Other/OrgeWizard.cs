@@ -415,15 +415,15 @@ namespace OrgeWizardStatus
             {
                 AttackableObject enemy = OrgeWizard.mTargetObjs[i];
 
-                float v = OrgeWizard.ForceValue+OrgeWizard.AdditionalForce;
+                float force = OrgeWizard.ForceValue+OrgeWizard.AdditionalForce;
 
                 if (enemy.transform.position.x < OrgeWizard.transform.position.x)
                 {
-                    v *= -1;
+                    force *= -1;
                 }
-                float val = OrgeWizard.AtkValue * OrgeWizard.ForceValue;
-                val = Mathf.Round(val * Random.Range(0.8f, 1.2f));
-                enemy.ApplyDamage((uint)val, OrgeWizard, v);
+                float damage = OrgeWizard.AtkValue * OrgeWizard.ForceValue;
+                damage = Mathf.Round(damage * Random.Range(0.8f, 1.2f));
+                enemy.ApplyDamage((uint)damage, OrgeWizard, force);
                 AudioManager.Instance.PlaySound(OrgeWizard.AtkHitClip);
             }
         }
@@ -474,11 +474,11 @@ namespace OrgeWizardStatus
 
         public void Release()
         {
-            SeismicWave.Direction d = OrgeWizard.Side == Side.Player ? SeismicWave.Direction.Right : SeismicWave.Direction.Left;
-            int v = 80;
-            int distance = 100;
-            int v2 = (int)OrgeWizard.AdditionalSkillValue;
-            OrgeWizard.StageManager.ObjectPool.CreateSeismicWave(v,distance,v2,OrgeWizard.transform.position, d, OrgeWizard.StageManager,OrgeWizard);
+            SeismicWave.Direction direction = OrgeWizard.Side == Side.Player ? SeismicWave.Direction.Right : SeismicWave.Direction.Left;
+            int damage = 80;
+            int force = 100;
+            int addHpValue = (int)OrgeWizard.AdditionalSkillValue;
+            OrgeWizard.StageManager.ObjectPool.CreateSeismicWave(damage,force,addHpValue,OrgeWizard.transform.position, direction, OrgeWizard.StageManager,OrgeWizard);
         }
 
         public void AnimationIsOver()
