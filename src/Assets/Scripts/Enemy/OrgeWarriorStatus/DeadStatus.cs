@@ -29,10 +29,10 @@ namespace OrgeWarriorStatus
         {
             if (!isGrounded)
             {
-                float deltaTime = -100 * Time.deltaTime;
-                Vector3 move = new Vector3(velocity.x, velocity.y + deltaTime * 0.5f, velocity.z);
+                float gravity = -100 * Time.deltaTime;
+                Vector3 move = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 OrgeWarrior.CharacterController.Move(move * Time.deltaTime);
-                velocity = new Vector3(velocity.x, velocity.y + deltaTime, velocity.z);
+                velocity = new Vector3(velocity.x, velocity.y + gravity, velocity.z);
                 isGrounded = OrgeWarrior.CharacterController.isGrounded;
             }
             else if (!isCreateGold && OrgeWarrior.mSide == Side.Evil)

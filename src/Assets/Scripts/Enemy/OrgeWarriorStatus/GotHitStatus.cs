@@ -39,11 +39,11 @@ namespace OrgeWarriorStatus
             //根据玩家击打角度给大食人一个飞行趋势，到地面后执行action;
             if (!isGrounded)
             {
-                float deltaTime = -100 * Time.deltaTime;
-                Vector3 move = new Vector3(velocity.x, velocity.y + deltaTime * 0.5f, velocity.z);
+                float gravity = -100 * Time.deltaTime;
+                Vector3 move = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 Vector3 temp = move * Time.deltaTime;
                 OrgeWarrior.CharacterController.Move(temp);
-                velocity = new Vector3(velocity.x, velocity.y + deltaTime, velocity.z);
+                velocity = new Vector3(velocity.x, velocity.y + gravity, velocity.z);
                 
                 isGrounded = OrgeWarrior.CharacterController.isGrounded;
                 

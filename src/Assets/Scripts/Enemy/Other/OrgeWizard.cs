@@ -516,11 +516,11 @@ namespace OrgeWizardStatus
         {
             if (!isGrounded)
             {
-                float deltaTime = -100 * Time.deltaTime;
-                Vector3 move = new Vector3(velocity.x, velocity.y + deltaTime * 0.5f, velocity.z);
+                float gravity = -100 * Time.deltaTime;
+                Vector3 move = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 Vector3 temp = move * Time.deltaTime;
                 OrgeWizard.CharacterController.Move(temp);
-                velocity = new Vector3(velocity.x, velocity.y + deltaTime, velocity.z);
+                velocity = new Vector3(velocity.x, velocity.y + gravity, velocity.z);
                 isGrounded = OrgeWizard.CharacterController.isGrounded;
             }
             else
@@ -557,11 +557,11 @@ namespace OrgeWizardStatus
         {
             if (!isGrounded)
             {
-                float deltaTime = -100 * Time.deltaTime;
-                Vector3 move = new Vector3(velocity.x, velocity.y + deltaTime * 0.5f, velocity.z);
+                float gravity = -100 * Time.deltaTime;
+                Vector3 move = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 Vector3 temp = move * Time.deltaTime;
                 OrgeWizard.CharacterController.Move(temp);
-                velocity = new Vector3(velocity.x, velocity.y + deltaTime, velocity.z);
+                velocity = new Vector3(velocity.x, velocity.y + gravity, velocity.z);
                 isGrounded = OrgeWizard.CharacterController.isGrounded;
             }
             else if(!isCreateGold&&OrgeWizard.mSide==Side.Evil)
