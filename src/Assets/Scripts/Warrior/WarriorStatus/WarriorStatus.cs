@@ -375,12 +375,12 @@ namespace WarriorStatus
 			MoveVector = new Vector3(MoveVector.x, MoveVector.y, speedz / speed);
 
             Warrior.CharacterController.Move(MoveVector * speed * Time.deltaTime);
-			float d = Warrior.MaxAtkDistance(_target, -1f);
-			float maxDistance = Warrior.GetTargetDistanceSqr(_target);
-			if (maxDistance == -1f) {
+			float maxDistance = Warrior.MaxAtkDistance(_target, -1f);
+			float distanceSqr = Warrior.GetTargetDistanceSqr(_target);
+			if (distanceSqr == -1f) {
 				Warrior.SetTarget (0, null);
 				Warrior.ChangeStatus (WarriorStates.Walk);
-			} else if (d * d >= maxDistance) {
+			} else if (maxDistance * maxDistance >= distanceSqr) {
 				Warrior.ChangeStatus (WarriorStates.Attack);
 			}
 		}
@@ -420,14 +420,14 @@ namespace WarriorStatus
 			}
 
 			if (Warrior.IsAttackTime && _target != null && !_target.dead) {
-				float d = Warrior.MaxAtkDistance(_target, -1f);
-				float maxDistance = Warrior.GetTargetDistanceSqr(_target);
-				if (maxDistance == -1f) {
+				float maxDistance = Warrior.MaxAtkDistance(_target, -1f);
+				float distanceSqr = Warrior.GetTargetDistanceSqr(_target);
+				if (distanceSqr == -1f) {
 					Warrior.SetTarget (0, null);
 					Warrior.ChangeStatus (WarriorStates.Walk);
 					return;
 				}
-				if (d * d < maxDistance) {
+				if (maxDistance * maxDistance < distanceSqr) {
 					Warrior.ChangeStatus (WarriorStates.Run);
 					return;
 				}
