@@ -1095,10 +1095,10 @@ public class Actor : AttackableObject
         }
     }
 
-    public bool PanelInEngageRange()
+    public bool PlaneInEngageRange()
     {
-        Vector3 panelPos = StageManager.Plane.transform.position;
-        float distance = (panelPos - transform.position).sqrMagnitude;
+        Vector3 planePos = StageManager.Plane.transform.position;
+        float distance = (planePos - transform.position).sqrMagnitude;
         if (distance <= EngageRange * EngageRange)
             return true;
         return false;

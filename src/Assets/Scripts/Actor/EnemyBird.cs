@@ -169,14 +169,14 @@ public class EnemyBird : Actor {
 	//飞行状态
 	public class FlyStatus : EnemyBirdStatus {
 		//移动方向
-		Vector3 MoveCector;
+		Vector3 MoveVector;
 
 		public FlyStatus(EnemyBird _enemyBird) : base(_enemyBird, EnemyBirdStates.Fly) {
 
 		}
 		public override void Enter(object param) {
 
-            MoveCector = EnemyBird.SkeletonAnimation.Skeleton.ScaleX > 0 ? Vector3.left : Vector3.right;
+            MoveVector = EnemyBird.SkeletonAnimation.Skeleton.ScaleX > 0 ? Vector3.left : Vector3.right;
     
 
             EnemyBird.SkeletonAnimation.AnimationState.SetAnimation(0, EnemyBird.m_Fly, true);
@@ -188,7 +188,7 @@ public class EnemyBird : Actor {
             float movecoeff = EnemyBird.Speed;
             movecoeff *= Time.deltaTime;
 
-            Vector3 move = MoveCector * movecoeff;
+            Vector3 move = MoveVector * movecoeff;
             Vector3 end = position + move;
 
             //1.与地面碰撞检测

@@ -70,7 +70,7 @@ namespace ArcherStatus {
 		/// 寻找距离rvo最近的目标
 		/// </summary>
 		/// <param name="_side">寻找对象所在的阵型</param>
-		public AttackableObject FineMinDistanceTarget(Side _side) {
+		public AttackableObject FindMinDistanceTarget(Side _side) {
 			AttackableObject target = null;
 			System.Collections.Generic.List<AttackableObject> quarry = null;
 

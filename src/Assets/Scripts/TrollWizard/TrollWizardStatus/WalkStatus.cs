@@ -120,9 +120,9 @@ namespace TrollWizardStatus
                 {
                     direction = -1;
 
-                    bool isPanelInEngage = TrollWizard.PanelInEngageRange();
+                    bool isPlaneInEngage = TrollWizard.PlaneInEngageRange();
 
-                    if (isPanelInEngage == true)
+                    if (isPlaneInEngage == true)
                     {
                         TrollWizard.TargetTransf = TrollWizard.StageManager.Plane.transform;
                         //发动技能
