@@ -195,11 +195,11 @@ public class EnemyBird : Actor {
             Plane plane = EnemyBird.StageManager.Plane;
             if(plane.IsCollided((Vector2)position, (Vector2)end)) {
 
-                float j = EnemyBird.Weight;
-                plane.ApplyDamage((uint)(EnemyBird.AtkValue * j), EnemyBird, j);
+                float hitForce = EnemyBird.Weight;
+                plane.ApplyDamage((uint)(EnemyBird.AtkValue * hitForce), EnemyBird, hitForce);
 
-                float k = plane.Weight * 0.15f;
-                EnemyBird.ApplyDamage((uint)(plane.Attack * k), plane, k);
+                float reboundForce = plane.Weight * 0.15f;
+                EnemyBird.ApplyDamage((uint)(plane.Attack * reboundForce), plane, reboundForce);
                 return;
             }
 
@@ -212,11 +212,11 @@ public class EnemyBird : Actor {
                 if(actor.dead) continue;
 
                 if(actor.IsCollided((Vector2)position, (Vector2)end)) {
-                    float j = EnemyBird.Weight;
-                    actor.ApplyDamage((uint)(EnemyBird.AtkValue * j), EnemyBird, j);
+                    float hitForce = EnemyBird.Weight;
+                    actor.ApplyDamage((uint)(EnemyBird.AtkValue * hitForce), EnemyBird, hitForce);
 
-                    float k = actor.Weight * 0.15f;
-                    EnemyBird.ApplyDamage((uint)(((Actor)actor).AtkValue * k), actor, k);
+                    float reboundForce = actor.Weight * 0.15f;
+                    EnemyBird.ApplyDamage((uint)(((Actor)actor).AtkValue * reboundForce), actor, reboundForce);
                     return;
                 }
             }
@@ -229,11 +229,11 @@ public class EnemyBird : Actor {
                 if(actor.dead) continue;
 
                 if(actor.IsCollided((Vector2)position, (Vector2)end)) {
-                    float j = EnemyBird.Weight;
-                    actor.ApplyDamage((uint)(EnemyBird.AtkValue * j), EnemyBird, j);
+                    float hitForce = EnemyBird.Weight;
+                    actor.ApplyDamage((uint)(EnemyBird.AtkValue * hitForce), EnemyBird, hitForce);
 
-                    float k = actor.Weight * 0.15f;
-                    EnemyBird.ApplyDamage((uint)(((Actor)actor).AtkValue * k), actor, k);
+                    float reboundForce = actor.Weight * 0.15f;
+                    EnemyBird.ApplyDamage((uint)(((Actor)actor).AtkValue * reboundForce), actor, reboundForce);
                     return;
                 }
             }

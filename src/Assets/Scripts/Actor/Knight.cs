@@ -235,7 +235,7 @@ public class Knight : Actor
 
         Vector3 knightPosition = transform.position;
         float closestDistance = 0;
-        float subItem = EngageRange * EngageRange;
+        float engageRangeSqr = EngageRange * EngageRange;
 
         foreach (AttackableObject attackableObj in targetList)
         {
@@ -246,7 +246,7 @@ public class Knight : Actor
                 continue;
 
             float dis = (knightPosition - attackableObj.transform.position).sqrMagnitude;
-            if (dis > subItem)
+            if (dis > engageRangeSqr)
                 continue;
 
             if (null == engageTarget || closestDistance > dis)
@@ -271,8 +271,8 @@ public class Knight : Actor
 
         Vector3 knightPosition = transform.position;
         float closestDistance = 0;
-        float subItem = EngageRange * EngageRange;
-        subItem = subItem / 3;
+        float engageRangeSqr = EngageRange * EngageRange;
+        engageRangeSqr = engageRangeSqr / 3;
         foreach (AttackableObject attackableObj in targetList)
         {
             if (attackableObj.dead)
@@ -282,7 +282,7 @@ public class Knight : Actor
                 continue;
 
             float dis = (knightPosition - attackableObj.transform.position).sqrMagnitude;
-            if (dis > subItem)
+            if (dis > engageRangeSqr)
                 continue;
 
             if (null == engageTarget || closestDistance > dis)

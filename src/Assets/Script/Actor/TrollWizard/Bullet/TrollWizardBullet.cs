@@ -195,10 +195,10 @@ public class TrollWizardBullet : MonoBehaviour
                 }
             }
 
-            System.Collections.Generic.List<AttackableObject> addList = WizardBullet.owner.Side == Side.Player ? WizardBullet.stageManager.Enemies : WizardBullet.stageManager.ActorGroupManager.GetActorList();
-            for (int i = 0; i < addList.Count; i++)
+            System.Collections.Generic.List<AttackableObject> targets = WizardBullet.owner.Side == Side.Player ? WizardBullet.stageManager.Enemies : WizardBullet.stageManager.ActorGroupManager.GetActorList();
+            for (int i = 0; i < targets.Count; i++)
             {
-                AttackableObject enemy = addList[i];
+                AttackableObject enemy = targets[i];
                 if (enemy.dead)
                 {
                     continue;
@@ -234,10 +234,10 @@ public class TrollWizardBullet : MonoBehaviour
                 }
             }
 
-            System.Collections.Generic.List<AttackableObject> ns = WizardBullet.stageManager.Neutrals;
-            for (int i = 0; i < ns.Count; i++)
+            System.Collections.Generic.List<AttackableObject> neutrals = WizardBullet.stageManager.Neutrals;
+            for (int i = 0; i < neutrals.Count; i++)
             {
-                AttackableObject neutral = ns[i];
+                AttackableObject neutral = neutrals[i];
                 if (neutral.dead)
                 {
                     continue;
