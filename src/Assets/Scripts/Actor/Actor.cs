@@ -324,9 +324,7 @@ public class Actor : AttackableObject
         {
             foreach (var kvp in PlayerData.Training.EffectLevels)
             {
-                int _effectId = kvp.Key;
-                int _effectLv = kvp.Value;
-                Attribute(_effectId, _effectLv);
+                Attribute(kvp.Key, kvp.Value);
             }
         }
         else if (_side == Side.Evil)
@@ -373,10 +371,8 @@ public class Actor : AttackableObject
     /// <summary>
     /// 给角色赋值训练成就属性
     /// </summary>
-    public void Attribute(int _effectId, int _effectLv)
+    public void Attribute(int effectId, int effectLv)
     {
-        int effectId = _effectId;
-        int effectLv = _effectLv;
         if (!ConfigTables.特效.Items.ContainsKey(effectId))
         {
             Debug.LogError("特效配置表里没有这个ID:" + effectId);
@@ -908,8 +904,7 @@ public class Actor : AttackableObject
     /// <returns></returns>
     public float GetActionTimeScale(float _nowScale = 1f)
     {
-        float timeScale = m_Agility * 0.01f * _nowScale + _nowScale;
-        return timeScale;
+        return m_Agility * 0.01f * _nowScale + _nowScale;
     }
 
     private void ChangeCurrentHp(uint damage, AttackableObject source)
@@ -978,8 +973,7 @@ public class Actor : AttackableObject
 
         var seq = DOTween.Sequence();
         seq.AppendInterval(0.1f);
-        float _min = 0f;
-        seq.Append(meshRenderer.material.DOFloat(_min, "_FillPhase", 0.2f));
+        seq.Append(meshRenderer.material.DOFloat(0f, "_FillPhase", 0.2f));
     }
 
     /// <summary>

@@ -107,8 +107,7 @@ public class EnemyCage : Actor {
             actor.InitStageData(_stageManager);
         }
 
-        List<Actor> childs = new List<Actor>();
-        return childs;
+        return new List<Actor>();
     }
     #region 附属状态类声明
     public class EnemyCageStutus {

@@ -105,8 +105,7 @@ public class EnemyGrass : Actor {
             actor.InitStageData(_stageManager);
         }
 
-        List<Actor> childs = new List<Actor>();
-        return childs;
+        return new List<Actor>();
     }
 
     public override bool IsCollided(Vector2 startPoint, Vector2 endPoint, float planeRadius, float minx, float miny, float maxx, float maxy) {

@@ -93,9 +93,7 @@ public class TrollWizard : Actor
 
         float color = UnityEngine.Random.Range(200, 255) / 255f;
 
-        Color _color = new Color(color, color, color);
-
-        skeletonAnimation.Skeleton.SetColor(_color);
+        skeletonAnimation.Skeleton.SetColor(new Color(color, color, color));
     }
 
     private void Update()
