@@ -8,7 +8,6 @@ using Spine.Unity;
 
 using Spine;
 using Spine.Unity.Modules;
-using Spine;
 using EnemyBalloonStatus;
 
 public class EnemyBalloon : Actor {

@@ -7,7 +7,6 @@ using Spine.Unity;
 
 using Spine;
 using Spine.Unity.Modules;
-using Spine;
 
 public class EnemyCage : Actor {
 
