@@ -60,8 +60,8 @@ public class Archer : Actor {
 	IdleStatus idleStatus;
 	StandStatus standStatus;
 	WalkStatus walkStatus;
-	AimStatus AimStatus;
-	ShootStatus ShootStatus;
+	AimStatus aimStatus;
+	ShootStatus shootStatus;
 	GotHitStatus gothitStatus;
 	DeadStatus deadStatus;
 	GoBackStatus goBackStatus;
@@ -168,8 +168,8 @@ public class Archer : Actor {
 		idleStatus = new IdleStatus(this);
 		standStatus = new StandStatus(this);
 		walkStatus = new WalkStatus(this);
-		AimStatus = new AimStatus(this);
-		ShootStatus = new ShootStatus(this);
+		aimStatus = new AimStatus(this);
+		shootStatus = new ShootStatus(this);
 		gothitStatus = new GotHitStatus(this);
 		deadStatus = new DeadStatus(this);
 		goBackStatus = new GoBackStatus(this);
@@ -222,10 +222,10 @@ public class Archer : Actor {
 			currStatus = walkStatus;
 			break;
 		case ArcherStates.Aim:
-			currStatus = AimStatus;
+			currStatus = aimStatus;
 			break;
 		case ArcherStates.Shoot:
-			currStatus = ShootStatus;
+			currStatus = shootStatus;
 			break;
 		case ArcherStates.GotHit:
 			currStatus = gothitStatus;
@@ -271,18 +271,18 @@ public class Archer : Actor {
 		}
 		else if(state.Animation.Name == m_Aim)
         {
-            AimStatus.AimEnd(); 
+            aimStatus.AimEnd(); 
 		}
         else if(state.Animation.Name == m_Shoot)
         {
-            ShootStatus.ShootEnd();
+            shootStatus.ShootEnd();
 		}
 	}
 
     //从ArcherStatus状态机中调用 发射箭的行为
 	void HandleAnimationStateEvent(TrackEntry trackEntry, Spine.Event e) {
 		if (launchEventData == e.Data) {
-			ShootStatus.Shoot();
+			shootStatus.Shoot();
 		}
 	}
 	// 骨骼动画事件的处理代码 End
