@@ -171,15 +171,15 @@ namespace TrollJavelinStatus {
             Vector3 shootDirect = shootVelocity;
             Vector3 position = startPosition;
 
-            float force1 = this.TrollJavelin.ForceValue;
+            float hitForce = this.TrollJavelin.ForceValue;
             if (target.transform.position.x < this.TrollJavelin.transform.position.x) {
-                force1 *= -1;
+                hitForce *= -1;
             }
 
-            float damage1 = this.TrollJavelin.AtkValue * this.TrollJavelin.ForceValue;
-            damage1 = Mathf.Round(damage1 * UnityEngine.Random.Range(0.8f, 1.2f));
+            float damage = this.TrollJavelin.AtkValue * this.TrollJavelin.ForceValue;
+            damage = Mathf.Round(damage * UnityEngine.Random.Range(0.8f, 1.2f));
 
-            this.TrollJavelin.StageManager.ObjectPool.CreateSpear((int)damage1, force1, position, shootEulerAngle, shootDirect, this.TrollJavelin.StageManager, this.TrollJavelin);
+            this.TrollJavelin.StageManager.ObjectPool.CreateSpear((int)damage, hitForce, position, shootEulerAngle, shootDirect, this.TrollJavelin.StageManager, this.TrollJavelin);
 
             this.TrollJavelin.AtkTimeOut = Time.time;
             this.TrollJavelin.beginRunTime = Time.time;
