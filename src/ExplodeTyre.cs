@@ -227,7 +227,7 @@ public class ExplodeTyre : PlaneShootObject
 
         public override void Update()
         {
-            float downVelocity = -100f * Time.deltaTime;
+            float downVelocity = Cfg.Gravity * Time.deltaTime;
             Vector3 lastVelocity = Owner.Velocity;
             Vector3 medianVelocity = new Vector3(0, lastVelocity.y + downVelocity * 0.5f, 0);
 
@@ -282,7 +282,7 @@ public class ExplodeTyre : PlaneShootObject
             Vector3 curPos = Owner.transform.position;
 
             // 滚动导致的旋转.
-            float downVelocity = -100f * Time.deltaTime;
+            float downVelocity = Cfg.Gravity * Time.deltaTime;
             Vector3 medianVelocity = new Vector3(lastVelocity.x, lastVelocity.y + downVelocity * 0.5f, lastVelocity.z);
 
             // 图片旋转.
@@ -311,7 +311,7 @@ public class ExplodeTyre : PlaneShootObject
             }
             else
             {
-                Owner.velocity = new Vector3(Owner.m_Speed, lastVelocity.y + -100f * Time.deltaTime, 0);
+                Owner.velocity = new Vector3(Owner.m_Speed, lastVelocity.y + Cfg.Gravity * Time.deltaTime, 0);
             }
 
             // 检查碰撞.

@@ -252,7 +252,7 @@ public class PlaneBullet : PlaneShootObject
 
         public override void Update()
         {
-            float downVelocity = -100f * Time.deltaTime;
+            float downVelocity = Cfg.Gravity * Time.deltaTime;
             Vector3 lastVelocity = PlaneBullet.Velocity;
             Vector3 medianVelocity = new Vector3(lastVelocity.x, lastVelocity.y + downVelocity * 0.5f, lastVelocity.z);
 

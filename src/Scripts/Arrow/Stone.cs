@@ -53,7 +53,7 @@ public class Stone : MonoBehaviour
         public override void Update()
         {
 			var deltaTime = Time.deltaTime;
-			var gravity = -100f * deltaTime;
+			var gravity = Cfg.Gravity * deltaTime;
 			var velocity = new Vector3(Stone.velocity.x, Stone.velocity.y + gravity * 0.5f, Stone.velocity.z);
 			var distance = velocity * deltaTime;
 			var curPosition = Stone.transform.position;

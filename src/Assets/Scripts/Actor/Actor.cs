@@ -411,7 +411,7 @@ public class Actor : AttackableObject
             Debug.LogError("角色id错误, 配置表中找不到id = " + _id + " 的角色");
             return;
         }
-        m_Gravity = -100f;
+        m_Gravity = Cfg.Gravity;
         m_EngageRange = actorData.警戒距离;
         m_AtkRadius = actorData.攻击距离;
         m_AtkValue = actorData.攻击力;

@@ -133,7 +133,7 @@ namespace TrollJavelinStatus {
                     tempForce = force;
                 }
                 else {
-                    tempForce = Mathf.Sqrt(Mathf.Abs(-100 * startVector.x * startVector.x / (2 * denominator)));
+                    tempForce = Mathf.Sqrt(Mathf.Abs(Cfg.Gravity * startVector.x * startVector.x / (2 * denominator)));
                 }
 
                 if (tempForce > force) {
@@ -244,7 +244,7 @@ namespace TrollJavelinStatus {
 
         public override void Update() {
             if (!isGrounded) {
-                float gCode = -100 * Time.deltaTime;
+                float gCode = Cfg.Gravity * Time.deltaTime;
                 Vector3 velocity1 = new Vector3(velocity.x, velocity.y + gCode * 0.5f, velocity.z);
                 Vector3 velocity2 = velocity1 * Time.deltaTime;
                 this.TrollJavelin.CharacterController.Move(velocity2);
@@ -283,7 +283,7 @@ namespace TrollJavelinStatus {
 
         public override void Update() {
             if (!isGrounded) {
-                float gCode = -100 * Time.deltaTime;
+                float gCode = Cfg.Gravity * Time.deltaTime;
                 Vector3 velocity1 = new Vector3(velocity.x, velocity.y + gCode * 0.5f, velocity.z);
                 Vector3 velocity2 = velocity1 * Time.deltaTime;
                 this.TrollJavelin.CharacterController.Move(velocity2);

@@ -386,7 +386,7 @@ namespace KnightStatus
         {
             if (!isGrounded)
             {
-                float G = -100f * Time.deltaTime;
+                float G = Cfg.Gravity * Time.deltaTime;
                 Knight.CharacterController.Move(new Vector3(velocity.x, velocity.y + G * 0.5f, velocity.z) * Time.deltaTime);
                 velocity.y += G;
                 isGrounded = Knight.CharacterController.isGrounded;
@@ -510,7 +510,7 @@ namespace KnightStatus
         {
             if (!isGrounded)
             {
-                float G = -100f * Time.deltaTime;
+                float G = Cfg.Gravity * Time.deltaTime;
                 Knight.CharacterController.Move(new Vector3(velocity.x, velocity.y + G * 0.5f, velocity.z) * Time.deltaTime);
                 velocity.y += G;
                 isGrounded = Knight.CharacterController.isGrounded;

@@ -107,7 +107,7 @@ namespace ArcherStatus {
 	            float a = cos * (cos * direction.y - sin * Mathf.Abs(direction.x));
 
 				if (a != 0)
-	                speedAngle = Mathf.Sqrt(Mathf.Abs(-100f * direction.x * direction.x / (2 * (a))));
+	                speedAngle = Mathf.Sqrt(Mathf.Abs(Cfg.Gravity * direction.x * direction.x / (2 * (a))));
 				else
 					speedAngle = maxSqrSpeed;
 

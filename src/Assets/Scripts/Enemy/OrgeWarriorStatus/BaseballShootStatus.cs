@@ -88,7 +88,7 @@ namespace OrgeWarriorStatus
                 //⑤ d_y = v_y * t + 0.5 * a_y * t^2
                 float sameValue = cosPitch * (cosPitch * lineVec.y - sinPitch * Mathf.Abs(lineVec.x));
                 if (sameValue == 0) k = speed;//切线，防止除0
-                else k = Mathf.Sqrt(Mathf.Abs(-100f * lineVec.x * lineVec.x / (2f * sameValue)));
+                else k = Mathf.Sqrt(Mathf.Abs(Cfg.Gravity * lineVec.x * lineVec.x / (2f * sameValue)));
                 if (k > speed) k = speed;
                 //此处添加精度调整逻辑
                 float min = 0, max = 0;

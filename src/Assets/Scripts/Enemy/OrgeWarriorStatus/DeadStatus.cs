@@ -29,7 +29,7 @@ namespace OrgeWarriorStatus
         {
             if (!isGrounded)
             {
-                float gravity = -100 * Time.deltaTime;
+                float gravity = Cfg.Gravity * Time.deltaTime;
                 Vector3 move = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 OrgeWarrior.CharacterController.Move(move * Time.deltaTime);
                 velocity = new Vector3(velocity.x, velocity.y + gravity, velocity.z);

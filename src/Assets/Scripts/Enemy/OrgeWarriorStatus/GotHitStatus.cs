@@ -39,7 +39,7 @@ namespace OrgeWarriorStatus
             //根据玩家击打角度给大食人一个飞行趋势，到地面后执行action;
             if (!isGrounded)
             {
-                float gravity = -100 * Time.deltaTime;
+                float gravity = Cfg.Gravity * Time.deltaTime;
                 Vector3 move = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 Vector3 temp = move * Time.deltaTime;
                 OrgeWarrior.CharacterController.Move(temp);

@@ -516,7 +516,7 @@ namespace OrgeWizardStatus
         {
             if (!isGrounded)
             {
-                float gravity = -100 * Time.deltaTime;
+                float gravity = Cfg.Gravity * Time.deltaTime;
                 Vector3 move = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 Vector3 temp = move * Time.deltaTime;
                 OrgeWizard.CharacterController.Move(temp);
@@ -557,7 +557,7 @@ namespace OrgeWizardStatus
         {
             if (!isGrounded)
             {
-                float gravity = -100 * Time.deltaTime;
+                float gravity = Cfg.Gravity * Time.deltaTime;
                 Vector3 move = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 Vector3 temp = move * Time.deltaTime;
                 OrgeWizard.CharacterController.Move(temp);

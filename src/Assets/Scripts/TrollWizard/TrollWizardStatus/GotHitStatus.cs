@@ -39,7 +39,7 @@ namespace TrollWizardStatus
             //重力加速度
             if (!isGrounded)
             {
-                float AccelGravity = -100f * Time.deltaTime;
+                float AccelGravity = Cfg.Gravity * Time.deltaTime;
                 Vector3 speed = new Vector3(velocity.x, velocity.y + AccelGravity * 0.5f, velocity.z);
                 Vector3 dis = speed * Time.deltaTime;
 

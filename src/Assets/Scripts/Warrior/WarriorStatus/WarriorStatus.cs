@@ -524,7 +524,7 @@ namespace WarriorStatus
 		public override void Update()
 		{
 			if (!isGrounded) {
-				float G = -100 * Time.deltaTime;
+				float G = Cfg.Gravity * Time.deltaTime;
 				Vector3 v = new Vector3(velocity.x, velocity.y + G * 0.5f, velocity.z);
 
 				Vector3 speed = v * Time.deltaTime;
@@ -579,7 +579,7 @@ namespace WarriorStatus
 		public override void Update()
 		{
 			if (!isGrounded) {
-				float G = -100f * Time.deltaTime;
+				float G = Cfg.Gravity * Time.deltaTime;
 				Vector3 velocity1 = new Vector3(velocity.x, velocity.y + G * 0.5f, velocity.z);
 				Vector3 speed = velocity1 * Time.deltaTime;
 				Warrior.CharacterController.Move (speed);
@@ -740,7 +740,7 @@ namespace WarriorStatus
             if (!isGrounded) {
                 Warrior.CorrectPosition();
 
-                float G = -100 * Time.deltaTime;
+                float G = Cfg.Gravity * Time.deltaTime;
                 Vector3 v = new Vector3(velocity.x, velocity.y + G * 0.5f, velocity.z);
 
                 Vector3 speed = v * Time.deltaTime;

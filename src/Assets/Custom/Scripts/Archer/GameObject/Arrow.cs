@@ -76,7 +76,7 @@ public class Arrow : MonoBehaviour
         public override void Update()
         {
             // 计算加速度
-            float accelerationY = -100f * Time.deltaTime;
+            float accelerationY = Cfg.Gravity * Time.deltaTime;
 
             // 求当前速度 v = vo + at
             Vector3 velocity = new Vector3(

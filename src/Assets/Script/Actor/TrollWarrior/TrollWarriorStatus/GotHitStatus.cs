@@ -41,7 +41,7 @@ namespace TrollWarriorStatus
         {
             if (!isGrounded)
             {
-                float gravity = -100 * Time.deltaTime;
+                float gravity = Cfg.Gravity * Time.deltaTime;
                 Vector3 calVelocity = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 Vector3 translateV3 = calVelocity * Time.deltaTime;
 

@@ -37,7 +37,7 @@ namespace ArcherStatus
                 Archer.CorrectPosition();
 
                 // 计算加速度
-                float accelerationY = -100 * Time.deltaTime;
+                float accelerationY = Cfg.Gravity * Time.deltaTime;
                 // 求当前速度 v = vo + at
                 Vector3 curVelocity = new Vector3(velocity.x, velocity.y + accelerationY * 0.5f, velocity.z);
 
