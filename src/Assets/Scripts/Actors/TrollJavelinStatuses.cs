@@ -235,7 +235,7 @@ namespace TrollJavelinStatus {
 
             this.isGrounded = false;
 
-            float minForce = this.TrollJavelin.GetHitForce(force) * 40;
+            float minForce = this.TrollJavelin.GetHitForce(force) * Cfg.GotHitValue;
 
             velocity = new Vector3(Mathf.Cos(data.radian) * minForce,
                                    (this.TrollJavelin.CharacterController.isGrounded ? Mathf.Abs(Mathf.Sin(data.radian)) : Mathf.Sin(data.radian)) * minForce,
@@ -271,7 +271,7 @@ namespace TrollJavelinStatus {
 
             GotHitData data = (GotHitData)param;
 
-            float force = Mathf.Abs(this.TrollJavelin.GetHitForce(data.force) * 40 * 2);
+            float force = Mathf.Abs(this.TrollJavelin.GetHitForce(data.force) * Cfg.GotHitValue * 2);
 
             velocity = new Vector3(Mathf.Cos(data.radian) * force,
                                    Mathf.Abs(Mathf.Sin(data.radian) * force),

@@ -377,7 +377,7 @@ namespace KnightStatus
             Knight.StopSmokeParticle();
             Knight.SkeletonAnimation.AnimationState.SetAnimation(0, Knight.m_Dead, false);
             float radian = Knight.HitData.radian == 0 ? (Knight.HitData.force > 0 ? Mathf.PI / 4 : Mathf.PI * 3 / 4) : Knight.HitData.radian;
-            float force = Mathf.Abs(Knight.GetHitForce(Knight.HitData.force) * 40f * 2f);
+            float force = Mathf.Abs(Knight.GetHitForce(Knight.HitData.force) * Cfg.GotHitValue * 2f);
             velocity = new Vector3(Mathf.Cos(radian) * force, Mathf.Abs(Mathf.Sin(radian) * force), 0);
             AudioManager.Instance.PlaySound(Knight.DeadClip);
         }
@@ -501,7 +501,7 @@ namespace KnightStatus
 
             Knight.SkeletonAnimation.AnimationState.SetAnimation(0, Knight.m_Idle, false);
             float radian = Knight.HitData.radian == 0 ? (Knight.HitData.force > 0 ? Mathf.PI / 4 : Mathf.PI * 3 / 4) : Knight.HitData.radian;
-            float force = Mathf.Abs(Knight.GetHitForce(Knight.HitData.force) * 40f);
+            float force = Mathf.Abs(Knight.GetHitForce(Knight.HitData.force) * Cfg.GotHitValue);
             velocity = new Vector3(Mathf.Cos(radian) * force, Mathf.Abs(Mathf.Sin(radian)) * force, 0);
             isGrounded = false;
         }

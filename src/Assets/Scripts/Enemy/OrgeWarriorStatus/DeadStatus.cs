@@ -19,7 +19,7 @@ namespace OrgeWarriorStatus
         {
             OrgeWarrior.SkeletonAnimation.AnimationState.SetAnimation(0, OrgeWarrior.m_Dead, false);
             OrgeWarrior.Dead();
-            float force = Mathf.Abs(OrgeWarrior.GetHitForce(OrgeWarrior.HitData.force) * 40 * 2);
+            float force = Mathf.Abs(OrgeWarrior.GetHitForce(OrgeWarrior.HitData.force) * Cfg.GotHitValue * 2);
             velocity = new Vector3(Mathf.Cos(OrgeWarrior.HitData.radian) * force, Mathf.Abs(Mathf.Sin(OrgeWarrior.HitData.radian) * force), 0);
             isGrounded = false;
             isCreateGold = false;

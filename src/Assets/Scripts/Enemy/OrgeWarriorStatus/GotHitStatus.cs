@@ -24,7 +24,7 @@ namespace OrgeWarriorStatus
             {
                 OrgeWarrior.HitData.radian = OrgeWarrior.HitData.force > 0 ? (float) Math.PI/4:(float) Math.PI*3/4;
             }
-            float force = Mathf.Abs(OrgeWarrior.GetHitForce(OrgeWarrior.HitData.force) * 40);
+            float force = Mathf.Abs(OrgeWarrior.GetHitForce(OrgeWarrior.HitData.force) * Cfg.GotHitValue);
             force = OrgeWarrior.dead ? force*2:force;
             float radian = OrgeWarrior.HitData.radian;
             velocity = new Vector3((Mathf.Cos(radian)) * force, (OrgeWarrior.CharacterController.isGrounded

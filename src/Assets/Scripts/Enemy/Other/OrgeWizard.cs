@@ -507,7 +507,7 @@ namespace OrgeWizardStatus
                 return;
             }
             OrgeWizard.SkeletonAnimation.AnimationState.SetAnimation(0, OrgeWizard.m_Idle, false);
-            float force = Mathf.Abs(OrgeWizard.GetHitForce(data.force) * 40);
+            float force = Mathf.Abs(OrgeWizard.GetHitForce(data.force) * Cfg.GotHitValue);
             velocity = new Vector3((Mathf.Cos(data.radian)) * force, (OrgeWizard.CharacterController.isGrounded ? Mathf.Abs(Mathf.Sin(data.radian)) : Mathf.Sin(data.radian)) * force, 0);
             isGrounded = false;
         }
@@ -546,7 +546,7 @@ namespace OrgeWizardStatus
             OrgeWizard.SkeletonAnimation.AnimationState.SetAnimation(0, OrgeWizard.m_Dead, false);
             OrgeWizard.Dead();
             GotHitData data = (GotHitData)param;
-            float force = Mathf.Abs(OrgeWizard.GetHitForce(data.force)*40*2);
+            float force = Mathf.Abs(OrgeWizard.GetHitForce(data.force)*Cfg.GotHitValue*2);
             velocity = new Vector3(Mathf.Cos(data.radian) * force,Mathf.Abs(Mathf.Sin(data.radian) * force), 0);
             isGrounded = false;
             isCreateGold = false;

@@ -19,7 +19,7 @@ namespace TrollWizardStatus
             TrollWizard.Dead();
 
             GotHitData gotHit = (GotHitData)param;
-            float force = Mathf.Abs(TrollWizard.GetHitForce(gotHit.force) * 40*2);
+            float force = Mathf.Abs(TrollWizard.GetHitForce(gotHit.force) * Cfg.GotHitValue*2);
 
             velocity = new Vector3(
                 Mathf.Cos(gotHit.radian) * force,

@@ -23,7 +23,7 @@ namespace TrollWizardStatus
 
             TrollWizard.SkeletonAnimation.AnimationState.SetAnimation(0, TrollWizard.m_Idle, false);
 
-            float force = Mathf.Abs(TrollWizard.GetHitForce(gotHit.force) * 40);
+            float force = Mathf.Abs(TrollWizard.GetHitForce(gotHit.force) * Cfg.GotHitValue);
             velocity = new Vector3(
                 Mathf.Cos(gotHit.radian) * force,
                 (TrollWizard.CharacterController.isGrounded

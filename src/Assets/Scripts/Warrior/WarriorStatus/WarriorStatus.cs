@@ -511,7 +511,7 @@ namespace WarriorStatus
 				return;
 			}
 				
-			float force = Warrior.GetHitForce(value) * 40f;
+			float force = Warrior.GetHitForce(value) * Cfg.GotHitValue;
 			velocity = new Vector3(Mathf.Cos (_data.radian) * force
 				, (Warrior.CharacterController.isGrounded ? Mathf.Abs (Mathf.Sin (_data.radian)) : Mathf.Sin (_data.radian)) * force
 				, 0f);
@@ -563,7 +563,7 @@ namespace WarriorStatus
 			Warrior.Dead ();
 
 			GotHitData _data = (GotHitData)param;
-			float force = Mathf.Abs(Warrior.GetHitForce (_data.force) * 40f * 2f);
+			float force = Mathf.Abs(Warrior.GetHitForce (_data.force) * Cfg.GotHitValue * 2f);
 			velocity = new Vector3(Mathf.Cos (_data.radian) * force
 				, Mathf.Abs (Mathf.Sin (_data.radian) * force)
 				, 0f);

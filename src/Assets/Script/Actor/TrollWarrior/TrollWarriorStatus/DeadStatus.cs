@@ -20,7 +20,7 @@ namespace TrollWarriorStatus
 
             GotHitData hitData = (GotHitData)param;
 
-            float force = Mathf.Abs(TrollWarrior.GetHitForce(hitData.force) * 40 * 2);
+            float force = Mathf.Abs(TrollWarrior.GetHitForce(hitData.force) * Cfg.GotHitValue * 2);
             velocity = new Vector3(Mathf.Cos(hitData.radian) * force, Mathf.Abs(Mathf.Sin(hitData.radian) * force), 0);
             isGrounded = false;
             isCreateGold = false;

@@ -32,7 +32,7 @@ namespace TrollWarriorStatus
                 return;
             }
 
-            float damageForce = TrollWarrior.GetHitForce(force) * 40;
+            float damageForce = TrollWarrior.GetHitForce(force) * Cfg.GotHitValue;
             velocity = new Vector3(Mathf.Cos(hitData.radian) * damageForce, (TrollWarrior.CharacterController.isGrounded ? Mathf.Abs(Mathf.Sin(hitData.radian)) : Mathf.Sin(hitData.radian)) * damageForce, 0);
             isGrounded = false;
         }

@@ -21,7 +21,7 @@ namespace ArcherStatus
 
             GotHitData data = (GotHitData)param;
 
-            float f = Mathf.Abs(Archer.GetHitForce(data.force) * 40f * 2f);
+            float f = Mathf.Abs(Archer.GetHitForce(data.force) * Cfg.GotHitValue * 2f);
 
             velocity = new Vector3(Mathf.Cos(data.radian) * f,
                                     Mathf.Abs(Mathf.Sin(data.radian) * f),

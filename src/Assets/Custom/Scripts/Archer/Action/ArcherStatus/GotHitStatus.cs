@@ -55,7 +55,7 @@ namespace ArcherStatus
             isGrounded = false;
 
             // 受击特效强度
-            float f = Archer.GetHitForce(force) * 40f;
+            float f = Archer.GetHitForce(force) * Cfg.GotHitValue;
 
             // 初始速度的水平分量  
             velocity = new Vector3(Mathf.Cos(data.radian) * f,
