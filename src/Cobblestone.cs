@@ -174,7 +174,7 @@ public class Cobblestone : PlaneShootObject
                 if (enemy.IsCollided(curPos, nextPos, ref isBody))
                 {
                     // 造成伤害.
-                    float damage = Mathf.Round(Random.Range(0.8f, 1.2f) * Owner.m_Damage);
+                    float damage = Mathf.Round(Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate) * Owner.m_Damage);
                     enemy.ApplyArrowDamage((uint)damage, Owner.m_Force, curPos, nextPos, Owner.transform, isBody);
 
                     // 变为爆炸状态.
@@ -195,7 +195,7 @@ public class Cobblestone : PlaneShootObject
                 if (neutral.IsCollided(curPos, nextPos))
                 {
                     // 造成伤害.
-                    float damage = Mathf.Round(Random.Range(0.8f, 1.2f) * Owner.m_Damage);
+                    float damage = Mathf.Round(Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate) * Owner.m_Damage);
                     neutral.ApplyArrowDamage((uint)damage, Owner.m_Force, curPos, nextPos, Owner.transform, false);
 
                     // 变为爆炸状态.

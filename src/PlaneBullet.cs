@@ -137,7 +137,7 @@ public class PlaneBullet : PlaneShootObject
             {
                 if (Mathf.Abs(enemy.transform.position.y - hitPoint.y) <= m_Range)
                 {
-                    enemy.ExplodeDamage((uint)Mathf.Round(m_Damage * Random.Range(0.8f, 1.2f)), m_Force, hitPoint);
+                    enemy.ExplodeDamage((uint)Mathf.Round(m_Damage * Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate)), m_Force, hitPoint);
                 }
             }
         }
@@ -156,12 +156,12 @@ public class PlaneBullet : PlaneShootObject
             {
                 if (Mathf.Abs(neutral.transform.position.y - hitPoint.y) <= m_Range)
                 {
-                    neutral.ExplodeDamage((uint)Mathf.Round(m_Damage * Random.Range(0.8f, 1.2f)), m_Force, hitPoint);
+                    neutral.ExplodeDamage((uint)Mathf.Round(m_Damage * Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate)), m_Force, hitPoint);
                 }
             }
         }
 
-        obj.ExplodeDamage((uint)Mathf.Round(m_Damage * Random.Range(0.8f, 1.2f)), m_Force, hitPoint);
+        obj.ExplodeDamage((uint)Mathf.Round(m_Damage * Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate)), m_Force, hitPoint);
 
         ChangeStatus(PlaneShootObjectStates.Explode);
     }
@@ -184,7 +184,7 @@ public class PlaneBullet : PlaneShootObject
             {
                 if (Mathf.Abs(enemy.transform.position.y - hitPoint.y) <= m_Range)
                 {
-                    enemy.ExplodeDamage((uint)Mathf.Round(m_Damage * Random.Range(0.8f, 1.2f)), m_Force, hitPoint);
+                    enemy.ExplodeDamage((uint)Mathf.Round(m_Damage * Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate)), m_Force, hitPoint);
                 }
             }
         }
@@ -203,7 +203,7 @@ public class PlaneBullet : PlaneShootObject
             {
                 if (Mathf.Abs(neutral.transform.position.y - hitPoint.y) <= m_Range)
                 {
-                    neutral.ExplodeDamage((uint)Mathf.Round(m_Damage * Random.Range(0.8f, 1.2f)), m_Force, hitPoint);
+                    neutral.ExplodeDamage((uint)Mathf.Round(m_Damage * Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate)), m_Force, hitPoint);
                 }
             }
         }

@@ -177,7 +177,7 @@ namespace TrollJavelinStatus {
             }
 
             float damage = this.TrollJavelin.AtkValue * this.TrollJavelin.ForceValue;
-            damage = Mathf.Round(damage * UnityEngine.Random.Range(0.8f, 1.2f));
+            damage = Mathf.Round(damage * UnityEngine.Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
 
             this.TrollJavelin.StageManager.ObjectPool.CreateSpear((int)damage, hitForce, position, shootEulerAngle, shootDirect, this.TrollJavelin.StageManager, this.TrollJavelin);
 

@@ -295,7 +295,7 @@ namespace KnightStatus
 
                             float atkResult = Knight.AtkValue * Mathf.Abs(forceSize);
 
-                            atkResult = Mathf.Round(atkResult * UnityEngine.Random.Range(0.8f, 1.2f));
+                            atkResult = Mathf.Round(atkResult * UnityEngine.Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
 
                             target.ApplyDamage((uint)atkResult, Knight, forceSize);
 

@@ -36,7 +36,7 @@ namespace OrgeWarriorStatus
                 force *= -1;
             }
             float damage = OrgeWarrior.AtkValue * OrgeWarrior.ForceValue;
-            damage = Mathf.Round(damage * Random.Range(0.8f, 1.2f));
+            damage = Mathf.Round(damage * Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
             target.ApplyDamage((uint)damage, OrgeWarrior, force);
             AudioManager.Instance.PlaySound(OrgeWarrior.AtkHitClip);
         }

@@ -123,7 +123,7 @@ namespace OrgeWarriorStatus
                 //&初始方向向量定义为向左
                 force *= -1f;
             float damage = OrgeWarrior.AtkValue * OrgeWarrior.ForceValue;
-            damage = Mathf.Round(damage * UnityEngine.Random.Range(0.8f, 1.2f));
+            damage = Mathf.Round(damage * UnityEngine.Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
             OrgeWarrior.StageManager.ObjectPool.CreateOrgeStone((int)damage
                , force, startPos, rot, velocity, OrgeWarrior.StageManager, OrgeWarrior);
             #endregion

@@ -422,7 +422,7 @@ namespace OrgeWizardStatus
                     force *= -1;
                 }
                 float damage = OrgeWizard.AtkValue * OrgeWizard.ForceValue;
-                damage = Mathf.Round(damage * Random.Range(0.8f, 1.2f));
+                damage = Mathf.Round(damage * Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
                 enemy.ApplyDamage((uint)damage, OrgeWizard, force);
                 AudioManager.Instance.PlaySound(OrgeWizard.AtkHitClip);
             }

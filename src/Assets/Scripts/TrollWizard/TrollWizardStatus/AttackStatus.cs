@@ -37,7 +37,7 @@ namespace TrollWizardStatus
                     forceValue *= -1;
                 }
                 float damage = TrollWizard.AtkValue * TrollWizard.ForceValue;
-                damage = Mathf.Round(damage * Random.Range(0.8f, 1.2f));
+                damage = Mathf.Round(damage * Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
                 target.ApplyDamage((uint)damage, TrollWizard, forceValue);
             }
         }

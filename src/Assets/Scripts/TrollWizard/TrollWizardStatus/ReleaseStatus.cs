@@ -39,7 +39,7 @@ namespace TrollWizardStatus
                     forceValue *= -1;
                 }
                 float damage = TrollWizard.AtkValue * TrollWizard.ForceValue;
-                damage = Mathf.Round(damage* Random.Range(0.8f, 1.2f));
+                damage = Mathf.Round(damage* Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
 
                 Vector3 dir = (TrollWizard.TargetTransf.position - TrollWizard.transform.position).normalized;
                 float radian = Mathf.Atan2(dir.y, dir.x);

@@ -451,7 +451,7 @@ namespace WarriorStatus
 				}
 
 				float value = Warrior.AtkValue * Warrior.ForceValue;
-				value = Mathf.Round (value * Random.Range (0.8f, 1.2f));
+				value = Mathf.Round (value * Random.Range (Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
 				_target.ApplyDamage ((uint)value, Warrior, force);
 
 				Warrior.StageManager.ObjectPool.CreateAxeHit (Warrior.HitPoint.position);

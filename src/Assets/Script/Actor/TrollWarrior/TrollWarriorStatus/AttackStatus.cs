@@ -87,7 +87,7 @@ namespace TrollWarriorStatus
                 }
 
                 float damage = TrollWarrior.AtkValue * TrollWarrior.ForceValue;
-                damage = Mathf.Round(damage * Random.Range(0.8f,1.2f));
+                damage = Mathf.Round(damage * Random.Range(Cfg.RandomAttackMinRate,Cfg.RandomAttackMaxRate));
                 target.ApplyDamage((uint)damage, TrollWarrior, force);
 
                 TrollWarrior.StageManager.ObjectPool.CreateAxeHit(TrollWarrior.HitPoint.position);

@@ -71,7 +71,7 @@ namespace ArcherStatus
             }
             else
             {
-                hurt *= Random.Range(0.8f, 1.2f);       // 80% - 120%
+                hurt *= Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate);       // 80% - 120%
             }
 
             int value = (int)Mathf.Round(hurt);
