@@ -211,7 +211,7 @@ public class Stone : MonoBehaviour
 
         public override void Update()
         {
-			if (Time.realtimeSinceStartup - timeOut > 15)
+			if (Time.realtimeSinceStartup - timeOut > Cfg.ArrowHideDelayTime)
 			{
 				Stone.ChangeStatus(StoneStates.Unused);
 			}

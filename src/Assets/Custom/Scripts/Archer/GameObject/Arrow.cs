@@ -275,7 +275,7 @@ public class Arrow : MonoBehaviour
 
         public override void Update()
         {
-            if(Time.realtimeSinceStartup - timeOut > 15)
+            if(Time.realtimeSinceStartup - timeOut > Cfg.ArrowHideDelayTime)
             {
                 Arrow.ChangeStatus(ArrowStates.Unused);
             }

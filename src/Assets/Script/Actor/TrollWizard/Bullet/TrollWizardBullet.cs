@@ -317,7 +317,7 @@ public class TrollWizardBullet : MonoBehaviour
 
         public override void Update()
         {
-            if (Time.realtimeSinceStartup - timeOut > 15)
+            if (Time.realtimeSinceStartup - timeOut > Cfg.ArrowHideDelayTime)
             {
                 WizardBullet.ChangeStatus(WizardBulletStates.Unused);
             }
