@@ -151,7 +151,7 @@ public class Cobblestone : PlaneShootObject
 
         public override void Update()
         {
-            float downVelocity = -100f * Time.deltaTime;
+            float downVelocity = Cfg.Gravity * Time.deltaTime;
             Vector3 lastVelocity = Owner.Velocity;
             Vector3 medianVelocity = new Vector3(lastVelocity.x, lastVelocity.y + downVelocity * 0.5f, lastVelocity.z);
 
@@ -174,7 +174,7 @@ public class Cobblestone : PlaneShootObject
                 if (enemy.IsCollided(curPos, nextPos, ref isBody))
                 {
                     // 造成伤害.
-                    float damage = Mathf.Round(Random.Range(0.8f, 1.2f) * Owner.m_Damage);
+                    float damage = Mathf.Round(Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate) * Owner.m_Damage);
                     enemy.ApplyArrowDamage((uint)damage, Owner.m_Force, curPos, nextPos, Owner.transform, isBody);
 
                     // 变为爆炸状态.
@@ -195,7 +195,7 @@ public class Cobblestone : PlaneShootObject
                 if (neutral.IsCollided(curPos, nextPos))
                 {
                     // 造成伤害.
-                    float damage = Mathf.Round(Random.Range(0.8f, 1.2f) * Owner.m_Damage);
+                    float damage = Mathf.Round(Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate) * Owner.m_Damage);
                     neutral.ApplyArrowDamage((uint)damage, Owner.m_Force, curPos, nextPos, Owner.transform, false);
 
                     // 变为爆炸状态.

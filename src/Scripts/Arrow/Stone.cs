@@ -53,7 +53,7 @@ public class Stone : MonoBehaviour
         public override void Update()
         {
 			var deltaTime = Time.deltaTime;
-			var gravity = -100f * deltaTime;
+			var gravity = Cfg.Gravity * deltaTime;
 			var velocity = new Vector3(Stone.velocity.x, Stone.velocity.y + gravity * 0.5f, Stone.velocity.z);
 			var distance = velocity * deltaTime;
 			var curPosition = Stone.transform.position;
@@ -87,7 +87,7 @@ public class Stone : MonoBehaviour
 				}
 			}
 
-			var targets = Stone.owner.Side == Side.Good ? Stone.stageManager.Enemies : Stone.stageManager.ActorGroupManager.GetActorList();
+			var targets = Stone.owner.Side == Side.Player ? Stone.stageManager.Enemies : Stone.stageManager.ActorGroupManager.GetActorList();
 			for (var i = 0; i < targets.Count; ++i)
 			{
 				var target = targets[i];
@@ -211,7 +211,7 @@ public class Stone : MonoBehaviour
 
         public override void Update()
         {
-			if (Time.realtimeSinceStartup - timeOut > 15)
+			if (Time.realtimeSinceStartup - timeOut > Cfg.ArrowHideDelayTime)
 			{
 				Stone.ChangeStatus(StoneStates.Unused);
 			}

@@ -35,7 +35,7 @@ public class Airdrop : MonoBehaviour
     private PickTargets m_PickTarget = PickTargets.Soldiers;
 
     [SerializeField]
-    private BuffTypes m_BuffType = BuffTypes.None;
+    private BuffTypes m_BuffType = BuffTypes.Unknown;
 
     [SerializeField]
     private BuffTargets m_BuffTarget = BuffTargets.Player;
@@ -285,7 +285,7 @@ public class Airdrop : MonoBehaviour
         //创建BUFF状态
         Buff buff = Buff.CreateBuff(m_BuffType, m_HandleRepetitionPattern, m_Duration, m_Amount);
 
-        if (buff != null && buff.Type != BuffTypes.None)
+        if (buff != null && buff.Type != BuffTypes.Unknown)
         {
             //给玩家添加BUFF状态
             if (m_BuffTarget == BuffTargets.Player)
@@ -314,7 +314,7 @@ public class Airdrop : MonoBehaviour
             }
             else if (m_BuffTarget == BuffTargets.AllSoldiers)
             {
-                if (actor.Side == Side.Good)
+                if (actor.Side == Side.Player)
                 {
                     //给集团添加BUFF状态
                     List<AttackableObject> list = stageManager.ActorGroupManager.GetActorList();
@@ -352,7 +352,7 @@ public class Airdrop : MonoBehaviour
             }
             else if (m_BuffTarget == BuffTargets.GroupSoldiers)
             {
-                if (actor.Side == Side.Good)
+                if (actor.Side == Side.Player)
                 {
                     List<Actor> list = actor.ActorGroup.GetActorList();
 

@@ -231,11 +231,11 @@ public class Knight : Actor
     public AttackableObject FindTarget()
     {
         AttackableObject engageTarget = null;
-        List<AttackableObject> targetList = Side == Side.Good ? StageManager.Enemies : StageManager.ActorGroupManager.GetActorList();
+        List<AttackableObject> targetList = Side == Side.Player ? StageManager.Enemies : StageManager.ActorGroupManager.GetActorList();
 
         Vector3 knightPosition = transform.position;
         float closestDistance = 0;
-        float subItem = EngageRange * EngageRange;
+        float engageRangeSqr = EngageRange * EngageRange;
 
         foreach (AttackableObject attackableObj in targetList)
         {
@@ -246,7 +246,7 @@ public class Knight : Actor
                 continue;
 
             float dis = (knightPosition - attackableObj.transform.position).sqrMagnitude;
-            if (dis > subItem)
+            if (dis > engageRangeSqr)
                 continue;
 
             if (null == engageTarget || closestDistance > dis)
@@ -261,7 +261,7 @@ public class Knight : Actor
 
     public AttackableObject EnemyFindThreat()
     {
-        if (Side == Side.Good)
+        if (Side == Side.Player)
         {
             return null;
         }
@@ -271,8 +271,8 @@ public class Knight : Actor
 
         Vector3 knightPosition = transform.position;
         float closestDistance = 0;
-        float subItem = EngageRange * EngageRange;
-        subItem = subItem / 3;
+        float engageRangeSqr = EngageRange * EngageRange;
+        engageRangeSqr = engageRangeSqr / 3;
         foreach (AttackableObject attackableObj in targetList)
         {
             if (attackableObj.dead)
@@ -282,7 +282,7 @@ public class Knight : Actor
                 continue;
 
             float dis = (knightPosition - attackableObj.transform.position).sqrMagnitude;
-            if (dis > subItem)
+            if (dis > engageRangeSqr)
                 continue;
 
             if (null == engageTarget || closestDistance > dis)
@@ -347,7 +347,7 @@ public class Knight : Actor
     {
         if (currStatus.States != KnightStatus.KnightStates.GoBack)
         {
-            if (mSide == Side.Good)
+            if (mSide == Side.Player)
             {
                 ChangeStatus(KnightStatus.KnightStates.GoBack);
             }

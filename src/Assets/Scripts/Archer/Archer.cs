@@ -60,8 +60,8 @@ public class Archer : Actor {
 	IdleStatus idleStatus;
 	StandStatus standStatus;
 	WalkStatus walkStatus;
-	AimStatus AimStatus;
-	ShootStatus ShootStatus;
+	AimStatus aimStatus;
+	ShootStatus shootStatus;
 	GotHitStatus gothitStatus;
 	DeadStatus deadStatus;
 	GoBackStatus goBackStatus;
@@ -168,8 +168,8 @@ public class Archer : Actor {
 		idleStatus = new IdleStatus(this);
 		standStatus = new StandStatus(this);
 		walkStatus = new WalkStatus(this);
-		AimStatus = new AimStatus(this);
-		ShootStatus = new ShootStatus(this);
+		aimStatus = new AimStatus(this);
+		shootStatus = new ShootStatus(this);
 		gothitStatus = new GotHitStatus(this);
 		deadStatus = new DeadStatus(this);
 		goBackStatus = new GoBackStatus(this);
@@ -222,10 +222,10 @@ public class Archer : Actor {
 			currStatus = walkStatus;
 			break;
 		case ArcherStates.Aim:
-			currStatus = AimStatus;
+			currStatus = aimStatus;
 			break;
 		case ArcherStates.Shoot:
-			currStatus = ShootStatus;
+			currStatus = shootStatus;
 			break;
 		case ArcherStates.GotHit:
 			currStatus = gothitStatus;
@@ -271,18 +271,18 @@ public class Archer : Actor {
 		}
 		else if(state.Animation.Name == m_Aim)
         {
-            AimStatus.AimEnd(); 
+            aimStatus.AimEnd(); 
 		}
         else if(state.Animation.Name == m_Shoot)
         {
-            ShootStatus.ShootEnd();
+            shootStatus.ShootEnd();
 		}
 	}
 
     //从ArcherStatus状态机中调用 发射箭的行为
 	void HandleAnimationStateEvent(TrackEntry trackEntry, Spine.Event e) {
 		if (launchEventData == e.Data) {
-			ShootStatus.Shoot();
+			shootStatus.Shoot();
 		}
 	}
 	// 骨骼动画事件的处理代码 End
@@ -321,7 +321,7 @@ public class Archer : Actor {
             transform.SetParent(null);
         }
 
-        if (mSide == Side.Mine) {
+        if (mSide == Side.Player) {
             int random_group = UnityEngine.Random.Range(1, 4);
             if (random_group == 1)
                 StageManager.ActorGroupManager.Group1.CreateActor(this);
@@ -365,7 +365,7 @@ public class Archer : Actor {
 
 	public override void ActorGoBack(bool _isAction) {
 		if (currStatus.States != ArcherStates.GoBack && currStatus.States != ArcherStates.GotHit) {
-			if (mSide == Side.Mine) {
+			if (mSide == Side.Player) {
 				SetTarget(0, null);
 				ChangeStatus(ArcherStates.GoBack, _isAction);
 			}
@@ -382,7 +382,7 @@ public class Archer : Actor {
 			}
 		}
 
-		if (_side == Side.Mine) {
+		if (_side == Side.Player) {
 			if (_target.transform.position.x < transform.position.x) {
 				return false;
 			}

@@ -105,7 +105,7 @@ namespace KnightStatus
                 return;
 
             base.Update();
-            if (this.Knight.Side == Side.Good)
+            if (this.Knight.Side == Side.Player)
             {
                 if (this.Knight.IsFallBehind(true))
                 {
@@ -150,7 +150,7 @@ namespace KnightStatus
     {
         public ChargeStatus(Knight knight) : base(knight, KnightStates.Charge)
         {
-            MovePos = Knight.Side == Side.Good ? Vector3.right : Vector3.left;
+            MovePos = Knight.Side == Side.Player ? Vector3.right : Vector3.left;
             maxSpeed = Knight.MaxSpeed * 1.5f;
             addSpeedPerSec = (maxSpeed - Knight.Speed) / 1f;
             subSpeedRate = (maxSpeed - minSpeed) / 2f;
@@ -264,7 +264,7 @@ namespace KnightStatus
 
                 Vector3 newPos = Knight.transform.position;
 
-                List<AttackableObject> targetList = Knight.Side == Side.Good ? Knight.StageManager.Enemies : Knight.StageManager.ActorGroupManager.GetActorList();
+                List<AttackableObject> targetList = Knight.Side == Side.Player ? Knight.StageManager.Enemies : Knight.StageManager.ActorGroupManager.GetActorList();
 
                 // 攻击检测
                 for (int i = 0; i < targetList.Count; i++)
@@ -295,11 +295,11 @@ namespace KnightStatus
 
                             float atkResult = Knight.AtkValue * Mathf.Abs(forceSize);
 
-                            atkResult = Mathf.Round(atkResult * UnityEngine.Random.Range(0.8f, 1.2f));
+                            atkResult = Mathf.Round(atkResult * UnityEngine.Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
 
                             target.ApplyDamage((uint)atkResult, Knight, forceSize);
 
-                            Knight.StageManager.ObjectPool.CreateCollisionEffect(newPos, Knight.Side == Side.Good ? 0 : 180);
+                            Knight.StageManager.ObjectPool.CreateCollisionEffect(newPos, Knight.Side == Side.Player ? 0 : 180);
 
                             AudioManager.Instance.PlaySound(Knight.AtkHitClip);
 
@@ -377,7 +377,7 @@ namespace KnightStatus
             Knight.StopSmokeParticle();
             Knight.SkeletonAnimation.AnimationState.SetAnimation(0, Knight.m_Dead, false);
             float radian = Knight.HitData.radian == 0 ? (Knight.HitData.force > 0 ? Mathf.PI / 4 : Mathf.PI * 3 / 4) : Knight.HitData.radian;
-            float force = Mathf.Abs(Knight.GetHitForce(Knight.HitData.force) * 40f * 2f);
+            float force = Mathf.Abs(Knight.GetHitForce(Knight.HitData.force) * Cfg.GotHitValue * 2f);
             velocity = new Vector3(Mathf.Cos(radian) * force, Mathf.Abs(Mathf.Sin(radian) * force), 0);
             AudioManager.Instance.PlaySound(Knight.DeadClip);
         }
@@ -386,7 +386,7 @@ namespace KnightStatus
         {
             if (!isGrounded)
             {
-                float G = -100f * Time.deltaTime;
+                float G = Cfg.Gravity * Time.deltaTime;
                 Knight.CharacterController.Move(new Vector3(velocity.x, velocity.y + G * 0.5f, velocity.z) * Time.deltaTime);
                 velocity.y += G;
                 isGrounded = Knight.CharacterController.isGrounded;
@@ -459,7 +459,7 @@ namespace KnightStatus
         public override void Enter(object param)
         {
             Knight.SkeletonAnimation.AnimationState.SetAnimation(0, Knight.m_Walk, true);
-            Knight.SkeletonAnimation.Skeleton.ScaleX = Knight.Side == Side.Good ? 1 : -1;
+            Knight.SkeletonAnimation.Skeleton.ScaleX = Knight.Side == Side.Player ? 1 : -1;
         }
 
         public override void Update()
@@ -468,7 +468,7 @@ namespace KnightStatus
                 return;
 
             base.Update();
-            if (Knight.Side == Side.Good && Knight.IsFallBehind(true))
+            if (Knight.Side == Side.Player && Knight.IsFallBehind(true))
                 return;
 
             MovePos = new Vector3(Knight.SkeletonAnimation.Skeleton.ScaleX, 0, Mathf.Clamp(Knight.PointZ - Knight.transform.position.z, -1f, 1f));
@@ -501,7 +501,7 @@ namespace KnightStatus
 
             Knight.SkeletonAnimation.AnimationState.SetAnimation(0, Knight.m_Idle, false);
             float radian = Knight.HitData.radian == 0 ? (Knight.HitData.force > 0 ? Mathf.PI / 4 : Mathf.PI * 3 / 4) : Knight.HitData.radian;
-            float force = Mathf.Abs(Knight.GetHitForce(Knight.HitData.force) * 40f);
+            float force = Mathf.Abs(Knight.GetHitForce(Knight.HitData.force) * Cfg.GotHitValue);
             velocity = new Vector3(Mathf.Cos(radian) * force, Mathf.Abs(Mathf.Sin(radian)) * force, 0);
             isGrounded = false;
         }
@@ -510,7 +510,7 @@ namespace KnightStatus
         {
             if (!isGrounded)
             {
-                float G = -100f * Time.deltaTime;
+                float G = Cfg.Gravity * Time.deltaTime;
                 Knight.CharacterController.Move(new Vector3(velocity.x, velocity.y + G * 0.5f, velocity.z) * Time.deltaTime);
                 velocity.y += G;
                 isGrounded = Knight.CharacterController.isGrounded;
@@ -542,7 +542,7 @@ namespace KnightStatus
         public override void Update()
         {
             base.Update();
-            if (Knight.Side == Side.Good && Knight.IsFallBehind(true))
+            if (Knight.Side == Side.Player && Knight.IsFallBehind(true))
                 return;
 
             if (Time.time >= timeOut)

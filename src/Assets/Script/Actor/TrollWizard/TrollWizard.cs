@@ -93,9 +93,7 @@ public class TrollWizard : Actor
 
         float color = UnityEngine.Random.Range(200, 255) / 255f;
 
-        Color _color = new Color(color, color, color);
-
-        skeletonAnimation.Skeleton.SetColor(_color);
+        skeletonAnimation.Skeleton.SetColor(new Color(color, color, color));
     }
 
     private void Update()
@@ -207,7 +205,7 @@ public class TrollWizard : Actor
     {
         if (currStatus.States != TrollWizardStatus.TrollWizardStates.GoBack && currStatus.States != TrollWizardStatus.TrollWizardStates.GotHit)
         {
-            if ((int)mSide == (int)Side.Good)
+            if (mSide == Side.Player)
             {
                 ChangeStatus(TrollWizardStatus.TrollWizardStates.GoBack, false);
             }

@@ -70,7 +70,7 @@ namespace ArcherStatus {
 		/// 寻找距离rvo最近的目标
 		/// </summary>
 		/// <param name="_side">寻找对象所在的阵型</param>
-		public AttackableObject FineMinDistanceTarget(Side _side) {
+		public AttackableObject FindMinDistanceTarget(Side _side) {
 			AttackableObject target = null;
 			System.Collections.Generic.List<AttackableObject> quarry = null;
 
@@ -79,7 +79,7 @@ namespace ArcherStatus {
 
 			float distance = Archer.EngageRange;
 
-			if (_side == Side.Mine) {
+			if (_side == Side.Player) {
 				quarry = Archer.StageManager.Enemies;
 			}
 			else if (_side == Side.Evil) {
@@ -117,7 +117,7 @@ namespace ArcherStatus {
 			if (target != null && !target.dead) {
 				Archer.ChangeStatus(ArcherStates.Aim, null);
 			}
-			else if (Archer.mSide == Side.Mine) {
+			else if (Archer.mSide == Side.Player) {
 				Archer.ChangeStatus(ArcherStates.Walk, null);
 			}
 			else if (Archer.mSide == Side.Evil) {

@@ -88,7 +88,7 @@ namespace OrgeWarriorStatus
                 //⑤ d_y = v_y * t + 0.5 * a_y * t^2
                 float sameValue = cosPitch * (cosPitch * lineVec.y - sinPitch * Mathf.Abs(lineVec.x));
                 if (sameValue == 0) k = speed;//切线，防止除0
-                else k = Mathf.Sqrt(Mathf.Abs(-100f * lineVec.x * lineVec.x / (2f * sameValue)));
+                else k = Mathf.Sqrt(Mathf.Abs(Cfg.Gravity * lineVec.x * lineVec.x / (2f * sameValue)));
                 if (k > speed) k = speed;
                 //此处添加精度调整逻辑
                 float min = 0, max = 0;
@@ -118,14 +118,14 @@ namespace OrgeWarriorStatus
             Vector3 velocity = speedVector;
 
             //求方向
-            float dir = OrgeWarrior.ForceValue;
+            float force = OrgeWarrior.ForceValue;
             if (targetPos.x < OrgeWarrior.transform.position.x)
                 //&初始方向向量定义为向左
-                dir *= -1f;
-            float S = OrgeWarrior.AtkValue * OrgeWarrior.ForceValue;
-            S = Mathf.Round(S * UnityEngine.Random.Range(0.8f, 1.2f));
-            OrgeWarrior.StageManager.ObjectPool.CreateOrgeStone((int)S
-               , dir, startPos, rot, velocity, OrgeWarrior.StageManager, OrgeWarrior);
+                force *= -1f;
+            float damage = OrgeWarrior.AtkValue * OrgeWarrior.ForceValue;
+            damage = Mathf.Round(damage * UnityEngine.Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
+            OrgeWarrior.StageManager.ObjectPool.CreateOrgeStone((int)damage
+               , force, startPos, rot, velocity, OrgeWarrior.StageManager, OrgeWarrior);
             #endregion
             AudioManager.Instance.PlaySound(OrgeWarrior.AtkHitClip);
         }

@@ -19,7 +19,7 @@ namespace OrgeWarriorStatus
         {
             OrgeWarrior.SkeletonAnimation.AnimationState.SetAnimation(0, OrgeWarrior.m_Dead, false);
             OrgeWarrior.Dead();
-            float force = Mathf.Abs(OrgeWarrior.GetHitForce(OrgeWarrior.HitData.force) * 40 * 2);
+            float force = Mathf.Abs(OrgeWarrior.GetHitForce(OrgeWarrior.HitData.force) * Cfg.GotHitValue * 2);
             velocity = new Vector3(Mathf.Cos(OrgeWarrior.HitData.radian) * force, Mathf.Abs(Mathf.Sin(OrgeWarrior.HitData.radian) * force), 0);
             isGrounded = false;
             isCreateGold = false;
@@ -29,10 +29,10 @@ namespace OrgeWarriorStatus
         {
             if (!isGrounded)
             {
-                float deltaTime = -100 * Time.deltaTime;
-                Vector3 move = new Vector3(velocity.x, velocity.y + deltaTime * 0.5f, velocity.z);
+                float gravity = Cfg.Gravity * Time.deltaTime;
+                Vector3 move = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 OrgeWarrior.CharacterController.Move(move * Time.deltaTime);
-                velocity = new Vector3(velocity.x, velocity.y + deltaTime, velocity.z);
+                velocity = new Vector3(velocity.x, velocity.y + gravity, velocity.z);
                 isGrounded = OrgeWarrior.CharacterController.isGrounded;
             }
             else if (!isCreateGold && OrgeWarrior.mSide == Side.Evil)

@@ -24,7 +24,7 @@ namespace OrgeWarriorStatus
             {
                 OrgeWarrior.HitData.radian = OrgeWarrior.HitData.force > 0 ? (float) Math.PI/4:(float) Math.PI*3/4;
             }
-            float force = Mathf.Abs(OrgeWarrior.GetHitForce(OrgeWarrior.HitData.force) * 40);
+            float force = Mathf.Abs(OrgeWarrior.GetHitForce(OrgeWarrior.HitData.force) * Cfg.GotHitValue);
             force = OrgeWarrior.dead ? force*2:force;
             float radian = OrgeWarrior.HitData.radian;
             velocity = new Vector3((Mathf.Cos(radian)) * force, (OrgeWarrior.CharacterController.isGrounded
@@ -39,11 +39,11 @@ namespace OrgeWarriorStatus
             //根据玩家击打角度给大食人一个飞行趋势，到地面后执行action;
             if (!isGrounded)
             {
-                float deltaTime = -100 * Time.deltaTime;
-                Vector3 move = new Vector3(velocity.x, velocity.y + deltaTime * 0.5f, velocity.z);
+                float gravity = Cfg.Gravity * Time.deltaTime;
+                Vector3 move = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 Vector3 temp = move * Time.deltaTime;
                 OrgeWarrior.CharacterController.Move(temp);
-                velocity = new Vector3(velocity.x, velocity.y + deltaTime, velocity.z);
+                velocity = new Vector3(velocity.x, velocity.y + gravity, velocity.z);
                 
                 isGrounded = OrgeWarrior.CharacterController.isGrounded;
                 

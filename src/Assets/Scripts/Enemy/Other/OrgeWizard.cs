@@ -217,7 +217,7 @@ public class OrgeWizard : Actor
         if (currStatus.States != OrgeWizardStatus.OrgeWizardStates.GoBack&&
             currStatus.States != OrgeWizardStatus.OrgeWizardStates.GotHit)
         {
-            if (mSide == Side.Friendly)
+            if (mSide == Side.Player)
             {
                 ChangeStatus(OrgeWizardStatus.OrgeWizardStates.GoBack,false);
             }
@@ -279,7 +279,7 @@ namespace OrgeWizardStatus
         {
             OrgeWizard.CorrectPosition();
 
-            if (OrgeWizard.mSide == Side.Friendly)
+            if (OrgeWizard.mSide == Side.Player)
             {
                 MoveVector = Vector3.right;
             }
@@ -345,7 +345,7 @@ namespace OrgeWizardStatus
 
         public override void Enter(object param)
         {
-            OrgeWizard.SkeletonAnimation.Skeleton.ScaleX = OrgeWizard.Side == Side.Friendly ? 1 : -1;
+            OrgeWizard.SkeletonAnimation.Skeleton.ScaleX = OrgeWizard.Side == Side.Player ? 1 : -1;
             OrgeWizard.SkeletonAnimation.AnimationState.SetAnimation(0, OrgeWizard.m_Idle, true);
 
             if (OrgeWizard.mSide == Side.Evil)
@@ -363,7 +363,7 @@ namespace OrgeWizardStatus
 
             base.Update();
 
-            if (OrgeWizard.mSide == Side.Friendly)
+            if (OrgeWizard.mSide == Side.Player)
             {
                 if (OrgeWizard.IsFallBehind(true))
                 {
@@ -415,15 +415,15 @@ namespace OrgeWizardStatus
             {
                 AttackableObject enemy = OrgeWizard.mTargetObjs[i];
 
-                float v = OrgeWizard.ForceValue+OrgeWizard.AdditionalForce;
+                float force = OrgeWizard.ForceValue+OrgeWizard.AdditionalForce;
 
                 if (enemy.transform.position.x < OrgeWizard.transform.position.x)
                 {
-                    v *= -1;
+                    force *= -1;
                 }
-                float val = OrgeWizard.AtkValue * OrgeWizard.ForceValue;
-                val = Mathf.Round(val * Random.Range(0.8f, 1.2f));
-                enemy.ApplyDamage((uint)val, OrgeWizard, v);
+                float damage = OrgeWizard.AtkValue * OrgeWizard.ForceValue;
+                damage = Mathf.Round(damage * Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
+                enemy.ApplyDamage((uint)damage, OrgeWizard, force);
                 AudioManager.Instance.PlaySound(OrgeWizard.AtkHitClip);
             }
         }
@@ -474,11 +474,11 @@ namespace OrgeWizardStatus
 
         public void Release()
         {
-            SeismicWave.Direction d = OrgeWizard.Side == Side.Friendly ? SeismicWave.Direction.Right : SeismicWave.Direction.Left;
-            int v = 80;
-            int distance = 100;
-            int v2 = (int)OrgeWizard.AdditionalSkillValue;
-            OrgeWizard.StageManager.ObjectPool.CreateSeismicWave(v,distance,v2,OrgeWizard.transform.position, d, OrgeWizard.StageManager,OrgeWizard);
+            SeismicWave.Direction direction = OrgeWizard.Side == Side.Player ? SeismicWave.Direction.Right : SeismicWave.Direction.Left;
+            int damage = 80;
+            int force = 100;
+            int addHpValue = (int)OrgeWizard.AdditionalSkillValue;
+            OrgeWizard.StageManager.ObjectPool.CreateSeismicWave(damage,force,addHpValue,OrgeWizard.transform.position, direction, OrgeWizard.StageManager,OrgeWizard);
         }
 
         public void AnimationIsOver()
@@ -507,7 +507,7 @@ namespace OrgeWizardStatus
                 return;
             }
             OrgeWizard.SkeletonAnimation.AnimationState.SetAnimation(0, OrgeWizard.m_Idle, false);
-            float force = Mathf.Abs(OrgeWizard.GetHitForce(data.force) * 40);
+            float force = Mathf.Abs(OrgeWizard.GetHitForce(data.force) * Cfg.GotHitValue);
             velocity = new Vector3((Mathf.Cos(data.radian)) * force, (OrgeWizard.CharacterController.isGrounded ? Mathf.Abs(Mathf.Sin(data.radian)) : Mathf.Sin(data.radian)) * force, 0);
             isGrounded = false;
         }
@@ -516,11 +516,11 @@ namespace OrgeWizardStatus
         {
             if (!isGrounded)
             {
-                float deltaTime = -100 * Time.deltaTime;
-                Vector3 move = new Vector3(velocity.x, velocity.y + deltaTime * 0.5f, velocity.z);
+                float gravity = Cfg.Gravity * Time.deltaTime;
+                Vector3 move = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 Vector3 temp = move * Time.deltaTime;
                 OrgeWizard.CharacterController.Move(temp);
-                velocity = new Vector3(velocity.x, velocity.y + deltaTime, velocity.z);
+                velocity = new Vector3(velocity.x, velocity.y + gravity, velocity.z);
                 isGrounded = OrgeWizard.CharacterController.isGrounded;
             }
             else
@@ -546,7 +546,7 @@ namespace OrgeWizardStatus
             OrgeWizard.SkeletonAnimation.AnimationState.SetAnimation(0, OrgeWizard.m_Dead, false);
             OrgeWizard.Dead();
             GotHitData data = (GotHitData)param;
-            float force = Mathf.Abs(OrgeWizard.GetHitForce(data.force)*40*2);
+            float force = Mathf.Abs(OrgeWizard.GetHitForce(data.force)*Cfg.GotHitValue*2);
             velocity = new Vector3(Mathf.Cos(data.radian) * force,Mathf.Abs(Mathf.Sin(data.radian) * force), 0);
             isGrounded = false;
             isCreateGold = false;
@@ -557,11 +557,11 @@ namespace OrgeWizardStatus
         {
             if (!isGrounded)
             {
-                float deltaTime = -100 * Time.deltaTime;
-                Vector3 move = new Vector3(velocity.x, velocity.y + deltaTime * 0.5f, velocity.z);
+                float gravity = Cfg.Gravity * Time.deltaTime;
+                Vector3 move = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 Vector3 temp = move * Time.deltaTime;
                 OrgeWizard.CharacterController.Move(temp);
-                velocity = new Vector3(velocity.x, velocity.y + deltaTime, velocity.z);
+                velocity = new Vector3(velocity.x, velocity.y + gravity, velocity.z);
                 isGrounded = OrgeWizard.CharacterController.isGrounded;
             }
             else if(!isCreateGold&&OrgeWizard.mSide==Side.Evil)

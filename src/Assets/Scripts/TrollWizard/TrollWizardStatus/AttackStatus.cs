@@ -4,7 +4,7 @@ namespace TrollWizardStatus
 {
     public class AttackStatus : TrollWizardStatus
     {
-        public AttackStatus(TrollWizard _orgeWizard) : base(_orgeWizard, TrollWizardStates.Attack)
+        public AttackStatus(TrollWizard _trollWizard) : base(_trollWizard, TrollWizardStates.Attack)
         {
         }
 
@@ -12,7 +12,7 @@ namespace TrollWizardStatus
 
         public override void Enter(object param)
         {
-            TrollWizard.SkeletonAnimation.Skeleton.ScaleX = TrollWizard.Side == Side.Friendly ? 1 : -1;
+            TrollWizard.SkeletonAnimation.Skeleton.ScaleX = TrollWizard.Side == Side.Player ? 1 : -1;
             TrollWizard.AtkTimeOut = Time.time;
             TrollWizard.SkeletonAnimation.AnimationState.SetAnimation(0, TrollWizard.m_Attack,false);
             TrollWizard.SkeletonAnimation.timeScale = TrollWizard.GetActionTimeScale();
@@ -37,7 +37,7 @@ namespace TrollWizardStatus
                     forceValue *= -1;
                 }
                 float damage = TrollWizard.AtkValue * TrollWizard.ForceValue;
-                damage = Mathf.Round(damage * Random.Range(0.8f, 1.2f));
+                damage = Mathf.Round(damage * Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
                 target.ApplyDamage((uint)damage, TrollWizard, forceValue);
             }
         }

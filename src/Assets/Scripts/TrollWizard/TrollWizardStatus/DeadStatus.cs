@@ -8,7 +8,7 @@ namespace TrollWizardStatus
         private bool isCreateGold;
         private Vector3 velocity;
 
-        public DeadStatus(TrollWizard _orgeWizard) : base(_orgeWizard, TrollWizardStates.Dead)
+        public DeadStatus(TrollWizard _trollWizard) : base(_trollWizard, TrollWizardStates.Dead)
         {
         }
 
@@ -19,7 +19,7 @@ namespace TrollWizardStatus
             TrollWizard.Dead();
 
             GotHitData gotHit = (GotHitData)param;
-            float force = Mathf.Abs(TrollWizard.GetHitForce(gotHit.force) * 40*2);
+            float force = Mathf.Abs(TrollWizard.GetHitForce(gotHit.force) * Cfg.GotHitValue*2);
 
             velocity = new Vector3(
                 Mathf.Cos(gotHit.radian) * force,
@@ -34,7 +34,7 @@ namespace TrollWizardStatus
         {
             if (!isGrounded)
             {
-                float AccelGravity = -100f * Time.deltaTime;
+                float AccelGravity = Cfg.Gravity * Time.deltaTime;
                 Vector3 speed = new Vector3(velocity.x, velocity.y + AccelGravity * 0.5f, velocity.z);
                 Vector3 dis = speed * Time.deltaTime;
 

@@ -7,7 +7,7 @@ namespace TrollWizardStatus
         private bool isGrounded;
         private Vector3 velocity;
 
-        public GotHitStatus(TrollWizard _orgeWizard) : base(_orgeWizard, TrollWizardStates.GotHit)
+        public GotHitStatus(TrollWizard _trollWizard) : base(_trollWizard, TrollWizardStates.GotHit)
         {
         }
 
@@ -23,7 +23,7 @@ namespace TrollWizardStatus
 
             TrollWizard.SkeletonAnimation.AnimationState.SetAnimation(0, TrollWizard.m_Idle, false);
 
-            float force = Mathf.Abs(TrollWizard.GetHitForce(gotHit.force) * 40);
+            float force = Mathf.Abs(TrollWizard.GetHitForce(gotHit.force) * Cfg.GotHitValue);
             velocity = new Vector3(
                 Mathf.Cos(gotHit.radian) * force,
                 (TrollWizard.CharacterController.isGrounded
@@ -39,7 +39,7 @@ namespace TrollWizardStatus
             //重力加速度
             if (!isGrounded)
             {
-                float AccelGravity = -100f * Time.deltaTime;
+                float AccelGravity = Cfg.Gravity * Time.deltaTime;
                 Vector3 speed = new Vector3(velocity.x, velocity.y + AccelGravity * 0.5f, velocity.z);
                 Vector3 dis = speed * Time.deltaTime;
 

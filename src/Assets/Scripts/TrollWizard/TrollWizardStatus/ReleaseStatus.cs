@@ -9,7 +9,7 @@ namespace TrollWizardStatus
         private float shootTime;
         private float shootTimeInterval=0.3f;
 
-        public ReleaseStatus(TrollWizard _orgeWizard) : base(_orgeWizard, TrollWizardStates.Release)
+        public ReleaseStatus(TrollWizard _trollWizard) : base(_trollWizard, TrollWizardStates.Release)
         {
         }
 
@@ -39,7 +39,7 @@ namespace TrollWizardStatus
                     forceValue *= -1;
                 }
                 float damage = TrollWizard.AtkValue * TrollWizard.ForceValue;
-                damage = Mathf.Round(damage* Random.Range(0.8f, 1.2f));
+                damage = Mathf.Round(damage* Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
 
                 Vector3 dir = (TrollWizard.TargetTransf.position - TrollWizard.transform.position).normalized;
                 float radian = Mathf.Atan2(dir.y, dir.x);

@@ -9,13 +9,13 @@ namespace TrollWizardStatus
         private float AniTimeScale;
         private float speed;
 
-        public WalkStatus(TrollWizard _orgeWizard) : base(_orgeWizard, TrollWizardStates.Walk)
+        public WalkStatus(TrollWizard _trollWizard) : base(_trollWizard, TrollWizardStates.Walk)
         {
         }
 
         public override void Enter(object param)
         {
-            TrollWizard.SkeletonAnimation.Skeleton.ScaleX = TrollWizard.Side == Side.Friendly ? 1 : -1;
+            TrollWizard.SkeletonAnimation.Skeleton.ScaleX = TrollWizard.Side == Side.Player ? 1 : -1;
             TrollWizard.SkeletonAnimation.AnimationState.SetAnimation(0, TrollWizard.m_Walk, true);
 
             //获取动作的帧速
@@ -37,7 +37,7 @@ namespace TrollWizardStatus
                 speed = speed * 0.5f;
                 TrollWizard.SkeletonAnimation.timeScale = AniTimeScale * 0.5f;
             }
-            else if (TrollWizard.Side == Side.Friendly)
+            else if (TrollWizard.Side == Side.Player)
             {
                 //当自己的速度大于镜头速度的时候，让自己的速度和镜头速度一样
                 if (speed > TrollWizard.StageManager.CameraController.Speed)
@@ -63,7 +63,7 @@ namespace TrollWizardStatus
 
             base.Update();
 
-            if (TrollWizard.Side == Side.Friendly)
+            if (TrollWizard.Side == Side.Player)
             {
                 //掉落
                 if (TrollWizard.IsFallBehind(true))
@@ -120,9 +120,9 @@ namespace TrollWizardStatus
                 {
                     direction = -1;
 
-                    bool isPanelInEngage = TrollWizard.PanelInEngageRange();
+                    bool isPlaneInEngage = TrollWizard.PlaneInEngageRange();
 
-                    if (isPanelInEngage == true)
+                    if (isPlaneInEngage == true)
                     {
                         TrollWizard.TargetTransf = TrollWizard.StageManager.Plane.transform;
                         //发动技能

@@ -76,7 +76,7 @@ public class Arrow : MonoBehaviour
         public override void Update()
         {
             // 计算加速度
-            float accelerationY = -100f * Time.deltaTime;
+            float accelerationY = Cfg.Gravity * Time.deltaTime;
 
             // 求当前速度 v = vo + at
             Vector3 velocity = new Vector3(
@@ -125,7 +125,7 @@ public class Arrow : MonoBehaviour
                 }
             }
 
-            System.Collections.Generic.List<AttackableObject> list = Arrow.owner.Side == Side.Mine ? Arrow.stageManager.Enemies : Arrow.stageManager.ActorGroupManager.GetActorList();
+            System.Collections.Generic.List<AttackableObject> list = Arrow.owner.Side == Side.Player ? Arrow.stageManager.Enemies : Arrow.stageManager.ActorGroupManager.GetActorList();
 
             for (int i = 0; i < list.Count; ++i)
             {
@@ -275,7 +275,7 @@ public class Arrow : MonoBehaviour
 
         public override void Update()
         {
-            if(Time.realtimeSinceStartup - timeOut > 15)
+            if(Time.realtimeSinceStartup - timeOut > Cfg.ArrowHideDelayTime)
             {
                 Arrow.ChangeStatus(ArrowStates.Unused);
             }
@@ -449,7 +449,7 @@ public class Arrow : MonoBehaviour
     {
         Vector3 direction = endPoint - startPoint;
 
-        return Physics.Raycast(startPoint, direction.normalized, out hitInfo, direction.magnitude, (int)m_LayerMask);
+        return Physics.Raycast(startPoint, direction.normalized, out hitInfo, direction.magnitude, m_LayerMask);
     }
 
 	/// <summary>

@@ -55,7 +55,7 @@ namespace ArcherStatus
             isGrounded = false;
 
             // 受击特效强度
-            float f = Archer.GetHitForce(force) * 40f;
+            float f = Archer.GetHitForce(force) * Cfg.GotHitValue;
 
             // 初始速度的水平分量  
             velocity = new Vector3(Mathf.Cos(data.radian) * f,
@@ -69,7 +69,7 @@ namespace ArcherStatus
             if (!isGrounded)            // 如果没有落地
             {
                 // 计算加速度
-                float accelerationY = -100 * Time.deltaTime;
+                float accelerationY = Cfg.Gravity * Time.deltaTime;
                 // 求当前速度 v = vo + at
                 Vector3 curVelocity = new Vector3(velocity.x, velocity.y + accelerationY * 0.5f, velocity.z);
 

@@ -20,7 +20,7 @@ namespace TrollWarriorStatus
 
             GotHitData hitData = (GotHitData)param;
 
-            float force = Mathf.Abs(TrollWarrior.GetHitForce(hitData.force) * 40 * 2);
+            float force = Mathf.Abs(TrollWarrior.GetHitForce(hitData.force) * Cfg.GotHitValue * 2);
             velocity = new Vector3(Mathf.Cos(hitData.radian) * force, Mathf.Abs(Mathf.Sin(hitData.radian) * force), 0);
             isGrounded = false;
             isCreateGold = false;
@@ -30,7 +30,7 @@ namespace TrollWarriorStatus
         {
             if (!isGrounded)
             {
-                float gravity = -100 * Time.deltaTime;
+                float gravity = Cfg.Gravity * Time.deltaTime;
                 Vector3 calVelocity = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 Vector3 translateV3 = calVelocity * Time.deltaTime;
 

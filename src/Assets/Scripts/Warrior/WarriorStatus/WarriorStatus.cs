@@ -375,12 +375,12 @@ namespace WarriorStatus
 			MoveVector = new Vector3(MoveVector.x, MoveVector.y, speedz / speed);
 
             Warrior.CharacterController.Move(MoveVector * speed * Time.deltaTime);
-			float d = Warrior.MaxAtkDistance(_target, -1f);
-			float maxDistance = Warrior.GetTargetDistanceSqr(_target);
-			if (maxDistance == -1f) {
+			float maxDistance = Warrior.MaxAtkDistance(_target, -1f);
+			float distanceSqr = Warrior.GetTargetDistanceSqr(_target);
+			if (distanceSqr == -1f) {
 				Warrior.SetTarget (0, null);
 				Warrior.ChangeStatus (WarriorStates.Walk);
-			} else if (d * d >= maxDistance) {
+			} else if (maxDistance * maxDistance >= distanceSqr) {
 				Warrior.ChangeStatus (WarriorStates.Attack);
 			}
 		}
@@ -420,14 +420,14 @@ namespace WarriorStatus
 			}
 
 			if (Warrior.IsAttackTime && _target != null && !_target.dead) {
-				float d = Warrior.MaxAtkDistance(_target, -1f);
-				float maxDistance = Warrior.GetTargetDistanceSqr(_target);
-				if (maxDistance == -1f) {
+				float maxDistance = Warrior.MaxAtkDistance(_target, -1f);
+				float distanceSqr = Warrior.GetTargetDistanceSqr(_target);
+				if (distanceSqr == -1f) {
 					Warrior.SetTarget (0, null);
 					Warrior.ChangeStatus (WarriorStates.Walk);
 					return;
 				}
-				if (d * d < maxDistance) {
+				if (maxDistance * maxDistance < distanceSqr) {
 					Warrior.ChangeStatus (WarriorStates.Run);
 					return;
 				}
@@ -451,7 +451,7 @@ namespace WarriorStatus
 				}
 
 				float value = Warrior.AtkValue * Warrior.ForceValue;
-				value = Mathf.Round (value * Random.Range (0.8f, 1.2f));
+				value = Mathf.Round (value * Random.Range (Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
 				_target.ApplyDamage ((uint)value, Warrior, force);
 
 				Warrior.StageManager.ObjectPool.CreateAxeHit (Warrior.HitPoint.position);
@@ -511,7 +511,7 @@ namespace WarriorStatus
 				return;
 			}
 				
-			float force = Warrior.GetHitForce(value) * 40f;
+			float force = Warrior.GetHitForce(value) * Cfg.GotHitValue;
 			velocity = new Vector3(Mathf.Cos (_data.radian) * force
 				, (Warrior.CharacterController.isGrounded ? Mathf.Abs (Mathf.Sin (_data.radian)) : Mathf.Sin (_data.radian)) * force
 				, 0f);
@@ -524,7 +524,7 @@ namespace WarriorStatus
 		public override void Update()
 		{
 			if (!isGrounded) {
-				float G = -100 * Time.deltaTime;
+				float G = Cfg.Gravity * Time.deltaTime;
 				Vector3 v = new Vector3(velocity.x, velocity.y + G * 0.5f, velocity.z);
 
 				Vector3 speed = v * Time.deltaTime;
@@ -563,7 +563,7 @@ namespace WarriorStatus
 			Warrior.Dead ();
 
 			GotHitData _data = (GotHitData)param;
-			float force = Mathf.Abs(Warrior.GetHitForce (_data.force) * 40f * 2f);
+			float force = Mathf.Abs(Warrior.GetHitForce (_data.force) * Cfg.GotHitValue * 2f);
 			velocity = new Vector3(Mathf.Cos (_data.radian) * force
 				, Mathf.Abs (Mathf.Sin (_data.radian) * force)
 				, 0f);
@@ -579,7 +579,7 @@ namespace WarriorStatus
 		public override void Update()
 		{
 			if (!isGrounded) {
-				float G = -100f * Time.deltaTime;
+				float G = Cfg.Gravity * Time.deltaTime;
 				Vector3 velocity1 = new Vector3(velocity.x, velocity.y + G * 0.5f, velocity.z);
 				Vector3 speed = velocity1 * Time.deltaTime;
 				Warrior.CharacterController.Move (speed);
@@ -740,7 +740,7 @@ namespace WarriorStatus
             if (!isGrounded) {
                 Warrior.CorrectPosition();
 
-                float G = -100 * Time.deltaTime;
+                float G = Cfg.Gravity * Time.deltaTime;
                 Vector3 v = new Vector3(velocity.x, velocity.y + G * 0.5f, velocity.z);
 
                 Vector3 speed = v * Time.deltaTime;

@@ -18,7 +18,7 @@ namespace TrollJavelinStatus {
 
         public override void Enter(object param) {
             this.TrollJavelin.SkeletonAnimation.AnimationState.SetAnimation(0, this.TrollJavelin.m_RunUp, true);
-            this.TrollJavelin.SkeletonAnimation.skeleton.ScaleX = (int)this.TrollJavelin.Side == 0 ? 1 : -1;
+            this.TrollJavelin.SkeletonAnimation.skeleton.ScaleX = this.TrollJavelin.Side == Side.Player ? 1 : -1;
 
             this.beginRunTime = Time.time;
             this.runTime = 1;
@@ -61,7 +61,7 @@ namespace TrollJavelinStatus {
 
         public override void Enter(object param) {
             this.TrollJavelin.SkeletonAnimation.AnimationState.SetAnimation(0, this.TrollJavelin.m_Throw, false);
-            this.TrollJavelin.SkeletonAnimation.skeleton.ScaleX = (int)this.TrollJavelin.Side == 0 ? 1 : -1;
+            this.TrollJavelin.SkeletonAnimation.skeleton.ScaleX = this.TrollJavelin.Side == Side.Player ? 1 : -1;
 
             this.TrollJavelin.SkeletonAnimation.timeScale = this.TrollJavelin.GetActionTimeScale(1);
         }
@@ -133,7 +133,7 @@ namespace TrollJavelinStatus {
                     tempForce = force;
                 }
                 else {
-                    tempForce = Mathf.Sqrt(Mathf.Abs(-100 * startVector.x * startVector.x / (2 * denominator)));
+                    tempForce = Mathf.Sqrt(Mathf.Abs(Cfg.Gravity * startVector.x * startVector.x / (2 * denominator)));
                 }
 
                 if (tempForce > force) {
@@ -171,15 +171,15 @@ namespace TrollJavelinStatus {
             Vector3 shootDirect = shootVelocity;
             Vector3 position = startPosition;
 
-            float force1 = this.TrollJavelin.ForceValue;
+            float hitForce = this.TrollJavelin.ForceValue;
             if (target.transform.position.x < this.TrollJavelin.transform.position.x) {
-                force1 *= -1;
+                hitForce *= -1;
             }
 
-            float damage1 = this.TrollJavelin.AtkValue * this.TrollJavelin.ForceValue;
-            damage1 = Mathf.Round(damage1 * UnityEngine.Random.Range(0.8f, 1.2f));
+            float damage = this.TrollJavelin.AtkValue * this.TrollJavelin.ForceValue;
+            damage = Mathf.Round(damage * UnityEngine.Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate));
 
-            this.TrollJavelin.StageManager.ObjectPool.CreateSpear((int)damage1, force1, position, shootEulerAngle, shootDirect, this.TrollJavelin.StageManager, this.TrollJavelin);
+            this.TrollJavelin.StageManager.ObjectPool.CreateSpear((int)damage, hitForce, position, shootEulerAngle, shootDirect, this.TrollJavelin.StageManager, this.TrollJavelin);
 
             this.TrollJavelin.AtkTimeOut = Time.time;
             this.TrollJavelin.beginRunTime = Time.time;
@@ -196,7 +196,7 @@ namespace TrollJavelinStatus {
 
         public override void Enter(object param) {
             this.TrollJavelin.SkeletonAnimation.AnimationState.SetAnimation(0, this.TrollJavelin.m_Take, false);
-            this.TrollJavelin.SkeletonAnimation.skeleton.ScaleX = (int)this.TrollJavelin.Side == 0 ? 1 : -1;
+            this.TrollJavelin.SkeletonAnimation.skeleton.ScaleX = this.TrollJavelin.Side == Side.Player ? 1 : -1;
 
             this.TrollJavelin.SkeletonAnimation.timeScale = this.TrollJavelin.GetActionTimeScale(1);
         }
@@ -206,7 +206,7 @@ namespace TrollJavelinStatus {
         }
 
         public void TakeOver() {
-            if ((int)this.TrollJavelin.Side == 0) {
+            if (this.TrollJavelin.Side == Side.Player) {
                 this.TrollJavelin.ChangeStatus(TrollJavelinStates.GoBack, false);
             }
             else if (this.TrollJavelin.Side == global::Side.Evil) {
@@ -235,7 +235,7 @@ namespace TrollJavelinStatus {
 
             this.isGrounded = false;
 
-            float minForce = this.TrollJavelin.GetHitForce(force) * 40;
+            float minForce = this.TrollJavelin.GetHitForce(force) * Cfg.GotHitValue;
 
             velocity = new Vector3(Mathf.Cos(data.radian) * minForce,
                                    (this.TrollJavelin.CharacterController.isGrounded ? Mathf.Abs(Mathf.Sin(data.radian)) : Mathf.Sin(data.radian)) * minForce,
@@ -244,7 +244,7 @@ namespace TrollJavelinStatus {
 
         public override void Update() {
             if (!isGrounded) {
-                float gCode = -100 * Time.deltaTime;
+                float gCode = Cfg.Gravity * Time.deltaTime;
                 Vector3 velocity1 = new Vector3(velocity.x, velocity.y + gCode * 0.5f, velocity.z);
                 Vector3 velocity2 = velocity1 * Time.deltaTime;
                 this.TrollJavelin.CharacterController.Move(velocity2);
@@ -271,7 +271,7 @@ namespace TrollJavelinStatus {
 
             GotHitData data = (GotHitData)param;
 
-            float force = Mathf.Abs(this.TrollJavelin.GetHitForce(data.force) * 40 * 2);
+            float force = Mathf.Abs(this.TrollJavelin.GetHitForce(data.force) * Cfg.GotHitValue * 2);
 
             velocity = new Vector3(Mathf.Cos(data.radian) * force,
                                    Mathf.Abs(Mathf.Sin(data.radian) * force),
@@ -283,7 +283,7 @@ namespace TrollJavelinStatus {
 
         public override void Update() {
             if (!isGrounded) {
-                float gCode = -100 * Time.deltaTime;
+                float gCode = Cfg.Gravity * Time.deltaTime;
                 Vector3 velocity1 = new Vector3(velocity.x, velocity.y + gCode * 0.5f, velocity.z);
                 Vector3 velocity2 = velocity1 * Time.deltaTime;
                 this.TrollJavelin.CharacterController.Move(velocity2);

@@ -7,7 +7,6 @@ using Spine.Unity;
 
 using Spine;
 using Spine.Unity.Modules;
-using Spine;
 
 public class EnemyCage : Actor {
 
@@ -107,8 +106,7 @@ public class EnemyCage : Actor {
             actor.InitStageData(_stageManager);
         }
 
-        List<Actor> childs = new List<Actor>();
-        return childs;
+        return new List<Actor>();
     }
     #region 附属状态类声明
     public class EnemyCageStutus {
@@ -172,7 +170,7 @@ public class EnemyCage : Actor {
         }
 
         public override void Update() {
-            if(!isCreateGold && EnemyCage.mSide != Side.Hero) {
+            if(!isCreateGold && EnemyCage.mSide != Side.Player) {
                 isCreateGold = true;
                 EnemyCage.CreateBonus();
             }

@@ -7,7 +7,6 @@ using Spine.Unity;
 
 using Spine;
 using Spine.Unity.Modules;
-using Spine;
 
 public class EnemyGrass : Actor {
 
@@ -105,8 +104,7 @@ public class EnemyGrass : Actor {
             actor.InitStageData(_stageManager);
         }
 
-        List<Actor> childs = new List<Actor>();
-        return childs;
+        return new List<Actor>();
     }
 
     public override bool IsCollided(Vector2 startPoint, Vector2 endPoint, float planeRadius, float minx, float miny, float maxx, float maxy) {

@@ -169,14 +169,14 @@ public class EnemyBird : Actor {
 	//飞行状态
 	public class FlyStatus : EnemyBirdStatus {
 		//移动方向
-		Vector3 MoveCector;
+		Vector3 MoveVector;
 
 		public FlyStatus(EnemyBird _enemyBird) : base(_enemyBird, EnemyBirdStates.Fly) {
 
 		}
 		public override void Enter(object param) {
 
-            MoveCector = EnemyBird.SkeletonAnimation.Skeleton.ScaleX > 0 ? Vector3.left : Vector3.right;
+            MoveVector = EnemyBird.SkeletonAnimation.Skeleton.ScaleX > 0 ? Vector3.left : Vector3.right;
     
 
             EnemyBird.SkeletonAnimation.AnimationState.SetAnimation(0, EnemyBird.m_Fly, true);
@@ -188,18 +188,18 @@ public class EnemyBird : Actor {
             float movecoeff = EnemyBird.Speed;
             movecoeff *= Time.deltaTime;
 
-            Vector3 move = MoveCector * movecoeff;
+            Vector3 move = MoveVector * movecoeff;
             Vector3 end = position + move;
 
             //1.与地面碰撞检测
             Plane plane = EnemyBird.StageManager.Plane;
             if(plane.IsCollided((Vector2)position, (Vector2)end)) {
 
-                float j = EnemyBird.Weight;
-                plane.ApplyDamage((uint)(EnemyBird.AtkValue * j), EnemyBird, j);
+                float hitForce = EnemyBird.Weight;
+                plane.ApplyDamage((uint)(EnemyBird.AtkValue * hitForce), EnemyBird, hitForce);
 
-                float k = plane.Weight * 0.15f;
-                EnemyBird.ApplyDamage((uint)(plane.Attack * k), plane, k);
+                float reboundForce = plane.Weight * 0.15f;
+                EnemyBird.ApplyDamage((uint)(plane.Attack * reboundForce), plane, reboundForce);
                 return;
             }
 
@@ -212,11 +212,11 @@ public class EnemyBird : Actor {
                 if(actor.dead) continue;
 
                 if(actor.IsCollided((Vector2)position, (Vector2)end)) {
-                    float j = EnemyBird.Weight;
-                    actor.ApplyDamage((uint)(EnemyBird.AtkValue * j), EnemyBird, j);
+                    float hitForce = EnemyBird.Weight;
+                    actor.ApplyDamage((uint)(EnemyBird.AtkValue * hitForce), EnemyBird, hitForce);
 
-                    float k = actor.Weight * 0.15f;
-                    EnemyBird.ApplyDamage((uint)(((Actor)actor).AtkValue * k), actor, k);
+                    float reboundForce = actor.Weight * 0.15f;
+                    EnemyBird.ApplyDamage((uint)(((Actor)actor).AtkValue * reboundForce), actor, reboundForce);
                     return;
                 }
             }
@@ -229,11 +229,11 @@ public class EnemyBird : Actor {
                 if(actor.dead) continue;
 
                 if(actor.IsCollided((Vector2)position, (Vector2)end)) {
-                    float j = EnemyBird.Weight;
-                    actor.ApplyDamage((uint)(EnemyBird.AtkValue * j), EnemyBird, j);
+                    float hitForce = EnemyBird.Weight;
+                    actor.ApplyDamage((uint)(EnemyBird.AtkValue * hitForce), EnemyBird, hitForce);
 
-                    float k = actor.Weight * 0.15f;
-                    EnemyBird.ApplyDamage((uint)(((Actor)actor).AtkValue * k), actor, k);
+                    float reboundForce = actor.Weight * 0.15f;
+                    EnemyBird.ApplyDamage((uint)(((Actor)actor).AtkValue * reboundForce), actor, reboundForce);
                     return;
                 }
             }
@@ -311,7 +311,7 @@ public class EnemyBird : Actor {
 		public override void Update() {
             EnemyBird.transform.Translate(Vector3.up * -100 * Time.deltaTime);
 
-            if(!isCreateGold && EnemyBird.mSide != Side.Hero) {
+            if(!isCreateGold && EnemyBird.mSide != Side.Player) {
                 isCreateGold = true;
                 EnemyBird.CreateBonus();
             }

@@ -32,7 +32,7 @@ namespace TrollWarriorStatus
                 return;
             }
 
-            float damageForce = TrollWarrior.GetHitForce(force) * 40;
+            float damageForce = TrollWarrior.GetHitForce(force) * Cfg.GotHitValue;
             velocity = new Vector3(Mathf.Cos(hitData.radian) * damageForce, (TrollWarrior.CharacterController.isGrounded ? Mathf.Abs(Mathf.Sin(hitData.radian)) : Mathf.Sin(hitData.radian)) * damageForce, 0);
             isGrounded = false;
         }
@@ -41,7 +41,7 @@ namespace TrollWarriorStatus
         {
             if (!isGrounded)
             {
-                float gravity = -100 * Time.deltaTime;
+                float gravity = Cfg.Gravity * Time.deltaTime;
                 Vector3 calVelocity = new Vector3(velocity.x, velocity.y + gravity * 0.5f, velocity.z);
                 Vector3 translateV3 = calVelocity * Time.deltaTime;
 

@@ -8,7 +8,6 @@ using Spine.Unity;
 
 using Spine;
 using Spine.Unity.Modules;
-using Spine;
 using EnemyBalloonStatus;
 
 public class EnemyBalloon : Actor {
@@ -295,7 +294,7 @@ namespace EnemyBalloonStatus {
 
             Balloon.CharacterController.Move(Vector3.up * gravity * Time.deltaTime);
 
-            if(!isCreateGold && Balloon.mSide != Side.Hero) {
+            if(!isCreateGold && Balloon.mSide != Side.Player) {
                 isCreateGold = true;
                 Balloon.CreateBonus();
             }

@@ -1,0 +1,9 @@
+/// <summary>
+/// 阵营
+/// </summary>
+public enum Side
+{
+    Player = 0,
+    Evil = 1,
+    Neutral = 2,
+}
