@@ -36,13 +36,6 @@ public class Plane : AttackableObject
         Fire = 1 << 3,
         Broken = 1 << 4,
         LoseControl = 1 << 5,
-        // 故障界面(FaultPanel)中的部件名
-        FuelPump = LeakOil,
-        LongHorizontalTail = WingSmoke,
-        RadarDomeOcclusion = WeaponSmoke,
-        IgnitionCoil = Fire,
-        BlandPipe = Broken,
-        PrimaryFlightController = LoseControl,
     }
 
     public class PlaneFault

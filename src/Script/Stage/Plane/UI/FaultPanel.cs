@@ -163,12 +163,12 @@ public class FaultPanel : MonoBehaviour
 
     Dictionary<Plane.FaultTypes, int> faultTypeIndexDict = new Dictionary<Plane.FaultTypes, int>()
     {
-        { Plane.FaultTypes.FuelPump, 3},
-        { Plane.FaultTypes.BlandPipe, 2},
-        { Plane.FaultTypes.IgnitionCoil, 1},
-        { Plane.FaultTypes.RadarDomeOcclusion, 4},
-        { Plane.FaultTypes.LongHorizontalTail, 5},
-        { Plane.FaultTypes.PrimaryFlightController, 0}
+        { Plane.FaultTypes.LeakOil, 3},
+        { Plane.FaultTypes.Broken, 2},
+        { Plane.FaultTypes.Fire, 1},
+        { Plane.FaultTypes.WeaponSmoke, 4},
+        { Plane.FaultTypes.WingSmoke, 5},
+        { Plane.FaultTypes.LoseControl, 0}
     };
 
     FaultHandler[] faultHandlers = new FaultHandler[3];
