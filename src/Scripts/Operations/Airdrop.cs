@@ -570,7 +570,6 @@ public class Airdrop : MonoBehaviour
         Soldiers,
         Enemies,
         All,
-        My = Soldiers,
     }
 
 }

@@ -622,7 +622,7 @@ public class Actor : AttackableObject
             {
                 continue;
             }
-            if (airdrop.PickTarget == Airdrop.PickTargets.My && Side != Side.Player)
+            if (airdrop.PickTarget == Airdrop.PickTargets.Soldiers && Side != Side.Player)
             {
                 continue;
             }
