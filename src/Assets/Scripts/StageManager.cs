@@ -701,8 +701,8 @@ public class StageManager : MonoBehaviour
                 if (request.isDone)
                 {
                     base_progress += status_unit_progress;
-                    LoadingResource resources = this.resources[current_index];
-                    loadingStatus.StageManager.ActorPrefabs[resources.id] = request.asset as GameObject;
+                    LoadingResource resource = this.resources[current_index];
+                    loadingStatus.StageManager.ActorPrefabs[resource.id] = request.asset as GameObject;
 
                     current_index += 1;
                     if (current_index >= this.resources.Count)
@@ -743,8 +743,8 @@ public class StageManager : MonoBehaviour
                 if (request.isDone)
                 {
                     base_progress += status_unit_progress;
-                    LoadingResource resources = this.resources[current_index];
-                    loadingStatus.groundBlockPrefabDict[resources.id] = request.asset as GameObject;
+                    LoadingResource resource = this.resources[current_index];
+                    loadingStatus.groundBlockPrefabDict[resource.id] = request.asset as GameObject;
 
                     current_index += 1;
                     if (current_index >= this.resources.Count)
@@ -802,11 +802,11 @@ public class StageManager : MonoBehaviour
                 current_index += 1;
                 if (current_index >= blocksList.Count)
                 {
-                    foreach (int blockID in loadingStatus.StageManager.EnemyPrefabs.Keys)
+                    foreach (int groupId in loadingStatus.StageManager.EnemyPrefabs.Keys)
                     {
-                        if (ConfigTables.对象组路径.Items.ContainsKey(blockID))
+                        if (ConfigTables.对象组路径.Items.ContainsKey(groupId))
                         {
-                            loadingStatus.loadEnemiesSubStatus.resources.Add(new LoadingResource() { type = LoadingResourceTypes.Enemies, id = blockID, path = ConfigTables.对象组路径.Items[blockID].对象组路径 });
+                            loadingStatus.loadEnemiesSubStatus.resources.Add(new LoadingResource() { type = LoadingResourceTypes.Enemies, id = groupId, path = ConfigTables.对象组路径.Items[groupId].对象组路径 });
                         }
                     }
                     loadingStatus.ChangeStatus(LoadingStatusStates.LoadEnemies);
@@ -841,9 +841,9 @@ public class StageManager : MonoBehaviour
                 {
                     base_progress += status_unit_progress;
 
-                    LoadingResource resources = this.resources[current_index];
+                    LoadingResource resource = this.resources[current_index];
                     GameObject prefab = request.asset as GameObject;
-                    loadingStatus.StageManager.EnemyPrefabs[resources.id] = prefab;
+                    loadingStatus.StageManager.EnemyPrefabs[resource.id] = prefab;
                     current_index += 1;
                     if (current_index >= this.resources.Count)
                     {
@@ -856,16 +856,16 @@ public class StageManager : MonoBehaviour
                         }
 
                         // 需要加载的奖励
-                        foreach (GameObject prefab1 in loadingStatus.StageManager.EnemyPrefabs.Values)
+                        foreach (GameObject groupPrefab in loadingStatus.StageManager.EnemyPrefabs.Values)
                         {
-                            SpawnGroup group = prefab1.GetComponent<SpawnGroup>();
+                            SpawnGroup group = groupPrefab.GetComponent<SpawnGroup>();
                             for (int i = 0; i < group.m_Prefabs.Length; ++i)
                             {
                                 Actor actor = group.m_Prefabs[i].GetComponent<Actor>();
                                 if (actor != null)
                                 {
-                                    int ashaId = actor.ConfigID;
-                                    int dropGroupId = ConfigTables.角色.Items[ashaId].金币掉落;
+                                    int actorId = actor.ConfigID;
+                                    int dropGroupId = ConfigTables.角色.Items[actorId].金币掉落;
                                     if (dropGroupId != 0)
                                     {
                                         string[] dropGroups = ConfigTables.掉落组.Items[dropGroupId].掉落组.Split(';');
@@ -933,9 +933,9 @@ public class StageManager : MonoBehaviour
                 {
                     base_progress += status_unit_progress;
 
-                    LoadingResource resources = this.resources[current_index];
+                    LoadingResource resource = this.resources[current_index];
                     GameObject prefab = request.asset as GameObject;
-                    loadingStatus.StageManager.BonusPrefabs[resources.id] = prefab;
+                    loadingStatus.StageManager.BonusPrefabs[resource.id] = prefab;
                     current_index += 1;
                     if (current_index >= this.resources.Count)
                     {
