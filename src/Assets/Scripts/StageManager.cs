@@ -966,7 +966,7 @@ public class StageManager : MonoBehaviour
             {
 
                 // 生成飞机
-                GameObject plane = GameObject.Instantiate(StageManager.PlanePrefab, new Vector3(-110, 10, 0), Quaternion.identity) as GameObject;
+                GameObject plane = GameObject.Instantiate(StageManager.PlanePrefab, new Vector3(-110, 10, 0), Quaternion.identity);
                 StageManager.planeTransform = plane.transform;
                 StageManager.plane = plane.GetComponent<Plane>();
                 StageManager.plane.Initialize(StageManager.CameraController, StageManager);

@@ -73,13 +73,12 @@ public class ActorGroup
             Random.Range(actorGroupManager.StageManager.FrontLimitation,
             actorGroupManager.StageManager.BackLimitation);
 
-        Actor _actorTmp = _actor;
-        _actorTmp.ActorGroup = this;
-        _actorTmp.StageManager = actorGroupManager.StageManager;
-        _actorTmp.PointZ = pointZ;
-        _actorTmp.isSummonActor = true;
-        mActors.Add(_actorTmp);
-        actorGroupManager.PushActorList(_actorTmp);
+        _actor.ActorGroup = this;
+        _actor.StageManager = actorGroupManager.StageManager;
+        _actor.PointZ = pointZ;
+        _actor.isSummonActor = true;
+        mActors.Add(_actor);
+        actorGroupManager.PushActorList(_actor);
         maxActorCount++;
     }
 
