@@ -84,14 +84,13 @@ public class Spawner : MonoBehaviour
     {
         if (totalWeight == 0) return 0;
         int weight = UnityEngine.Random.Range(0, totalWeight);
-        int GroupIdTemp = 0;
-        foreach (int GroupId in groupIdWeightsDict.Keys)
+        int groupId = 0;
+        foreach (int id in groupIdWeightsDict.Keys)
         {
-            GroupIdTemp = GroupId;
-            int temp = groupIdWeightsDict[GroupId];
-            weight -= temp;
+            groupId = id;
+            weight -= groupIdWeightsDict[id];
             if (weight < 0) break;
         }
-        return GroupIdTemp;
+        return groupId;
     }
 }
