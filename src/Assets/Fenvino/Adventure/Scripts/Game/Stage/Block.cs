@@ -253,8 +253,8 @@ public class Block : MonoBehaviour
 
         public override void Update()
         {
-            float cost = Owner.transform.position.x - Owner.cameraController.transform.position.x;
-            if (cost < Owner.m_Cordon)
+            float distance = Owner.transform.position.x - Owner.cameraController.transform.position.x;
+            if (distance < Owner.m_Cordon)
             {
                 Owner.ChangeStatus(BlockStates.Generate);
             }
