@@ -55,7 +55,7 @@ public class Bonus : MonoBehaviour {
 
 	class AnimatingStatus : BonusStatus
 	{
-		private float gravity = -100f;
+		private float gravity = Cfg.Gravity;
 
 		public AnimatingStatus(Bonus _owner) : base(_owner, Bonus.BonusStates.Animating)
 		{
@@ -131,7 +131,7 @@ public class Bonus : MonoBehaviour {
 
 	class ThrowingStatus : BonusStatus
 	{
-		private float gravity = -100f;
+		private float gravity = Cfg.Gravity;
 
 		public ThrowingStatus(Bonus _owner) : base(_owner, Bonus.BonusStates.Throwing)
 		{
@@ -177,7 +177,7 @@ public class Bonus : MonoBehaviour {
 
 	class RisingStatus : BonusStatus
 	{
-		private float gravity = -100f;
+		private float gravity = Cfg.Gravity;
 
 		public RisingStatus(Bonus _owner) : base(_owner, Bonus.BonusStates.Rising)
 		{
@@ -432,7 +432,7 @@ public class Bonus : MonoBehaviour {
 	public bool Pick(Actor actor)
 	{
 		if (m_BonusType == BonusType.Weapon || m_BonusType == BonusType.Barrel) {
-			ChangeStatus (BonusStates.Throwing, (Vector3.up * 100f));
+			ChangeStatus (BonusStates.Throwing, (Vector3.up * Cfg.ThrowingInitSpeed));
 			return true;
 		}
 		return false;
