@@ -633,10 +633,10 @@ public class Plane : AttackableObject
 
             if (target != null)
             {
-                float weaponForce = Owner.Weight * 0.15f;
+                float weaponForce = Owner.Weight * Cfg.CollisionRatio;
                 target.ApplyDamage((uint) (Owner.Attack * weaponForce), Owner, weaponForce);
 
-                float bodyForce = target.Weight * 0.15f;
+                float bodyForce = target.Weight * Cfg.CollisionRatio;
                 Owner.ApplyDamage((uint) (((Actor)target).AtkValue * bodyForce), target, bodyForce);
 
                 AudioManager.Instance.PlaySound(Owner.m_Hit);
@@ -912,7 +912,7 @@ public class Plane : AttackableObject
                 {
                     if (Mathf.Abs(p.transform.position.y - Owner.transform.position.y) <= Owner.m_ExplosionRange)
                     {
-                        p.ExplodeDamage((uint)Mathf.Round(Owner.m_ExplosionDamage * UnityEngine.Random.Range(0.8f,1.2f)), Owner.m_ExplosionForce, Owner.transform.position);
+                        p.ExplodeDamage((uint)Mathf.Round(Owner.m_ExplosionDamage * UnityEngine.Random.Range(Cfg.RandomAttackMinRate, Cfg.RandomAttackMaxRate)), Owner.m_ExplosionForce, Owner.transform.position);
                     }
                 }
             }
@@ -988,22 +988,22 @@ public class Plane : AttackableObject
             // 纵向回正
             float shiftY = 0;
             Vector3 currentPoint = Owner.transform.position;
-            if (currentPoint.y > 10f)
+            if (currentPoint.y > Cfg.PlaneMiddleLine)
             {
                 shiftY = -Owner.m_Gravity * Time.deltaTime;
 
-                if (currentPoint.y + shiftY < 10f)
+                if (currentPoint.y + shiftY < Cfg.PlaneMiddleLine)
                 {
-                    shiftY = 10f - currentPoint.y;
+                    shiftY = Cfg.PlaneMiddleLine - currentPoint.y;
                 }
             }
-            else if (currentPoint.y < 10f)
+            else if (currentPoint.y < Cfg.PlaneMiddleLine)
             {
                 shiftY = Owner.m_Gravity * Time.deltaTime;
 
-                if (currentPoint.y + shiftY > 10f)
+                if (currentPoint.y + shiftY > Cfg.PlaneMiddleLine)
                 {
-                    shiftY = 10f - currentPoint.y;
+                    shiftY = Cfg.PlaneMiddleLine - currentPoint.y;
                 }
             }
 
@@ -1447,13 +1447,13 @@ public class Plane : AttackableObject
 
                 GotHitShiftInfo info = new GotHitShiftInfo();
 
-                info.magnitude = Mathf.Abs(_force) * 1f * 0.15f;
+                info.magnitude = Mathf.Abs(_force) * Cfg.PlaneImpactRatio * Cfg.CollisionRatio;
                 info.direction = Vector3.up;
 
                 if (source == null)
                 {
                     // 强制反弹方向
-                    float dis = 10 - transform.position.y;
+                    float dis = Cfg.PlaneMiddleLine - transform.position.y;
 
                     if (dis < 0)
                     {
@@ -1515,7 +1515,7 @@ public class Plane : AttackableObject
 
                 GotHitShiftInfo info = new GotHitShiftInfo();
 
-                info.magnitude = Mathf.Abs(_force) * 1f * 0.15f;
+                info.magnitude = Mathf.Abs(_force) * Cfg.PlaneImpactRatio * Cfg.CollisionRatio;
                 info.direction = Vector3.up;
                 info.direction = (endPoint - startPoint).normalized;
                 ChangeStatus(PlaneStates.GotHit, info);
@@ -1531,13 +1531,13 @@ public class Plane : AttackableObject
     {
         if (invincible == false)
         {
-            CurrentHp -= 1000;
+            CurrentHp -= Cfg.PlaneHitGroundDamage;
         }
 
         if (CurrentHp > 0)
         {
             // 规定摔落后反弹回10高度
-            float height = 10 - transform.position.y;
+            float height = Cfg.PlaneMiddleLine - transform.position.y;
 
             stageManager.BattlePanel.SetBloodBar(CurrentHp / Hp);
             ChangeStatus(PlaneStates.Bounce, height);
