@@ -1071,7 +1071,7 @@ public class StageManager : MonoBehaviour
                     int dir = obj.GetDirection();
                     bool exceededLeftScreen = dir == 1 && cameraX - objX >= Cfg.ScreenUnitsWidth * 2;
 
-                    if (cameraX - objX >= Cfg.HalfScreenUnitsWidth + obj.Radius || exceededLeftScreen || posY < -(54 + obj.Height))
+                    if (cameraX - objX >= Cfg.HalfScreenUnitsWidth + obj.Radius || exceededLeftScreen || posY < -(Cfg.HalfScreenUnitsHeight + obj.Height))
                     {
                         obj.DestroyObj();
                         Helper.SwapRemoveAt<AttackableObject>(objs, i);

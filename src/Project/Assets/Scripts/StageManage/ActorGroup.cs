@@ -91,7 +91,7 @@ public class ActorGroup
         StartX = CameraX - Cfg.HalfScreenUnitsWidth;
     }
 
-    public float GroupWidth { get { return mActors.Count + 12; } }
+    public float GroupWidth { get { return mActors.Count + Cfg.FormationMinWidth; } }
 
     public virtual float GetRandomPointX()
 	{
@@ -99,16 +99,16 @@ public class ActorGroup
 		switch (mGroupIndex)
 		{
             case 1:
-                Xpos = 10 + Random.Range(0, GroupWidth);
+                Xpos = Cfg.MinPlaneSpace + Random.Range(0, GroupWidth);
                 break;
             case 2:
-                float g1X = this.ActorGroupManager.Group1.GroupWidth + 8;
-                Xpos = 10 + g1X + Random.Range(0, GroupWidth);
+                float g1X = this.ActorGroupManager.Group1.GroupWidth + Cfg.FormationSpace;
+                Xpos = Cfg.MinPlaneSpace + g1X + Random.Range(0, GroupWidth);
                 break;
             case 3:
-                float g1X2 = this.ActorGroupManager.Group1.GroupWidth + 8;
-                float g2X = this.ActorGroupManager.Group2.GroupWidth + 8;
-                Xpos = 10 + g1X2 + g2X + Random.Range(0, GroupWidth);
+                float g1X2 = this.ActorGroupManager.Group1.GroupWidth + Cfg.FormationSpace;
+                float g2X = this.ActorGroupManager.Group2.GroupWidth + Cfg.FormationSpace;
+                Xpos = Cfg.MinPlaneSpace + g1X2 + g2X + Random.Range(0, GroupWidth);
                 break;
         }
         return Xpos;
@@ -139,16 +139,16 @@ public class ActorGroup
         switch (mGroupIndex)
         {
             case 1:
-                xPos = pointX - 10;
+                xPos = pointX - Cfg.MinPlaneSpace;
                 break;
             case 2:
-                float g1X = this.ActorGroupManager.Group1.GroupWidth + 8;
-                xPos = pointX - 10 - g1X;
+                float g1X = this.ActorGroupManager.Group1.GroupWidth + Cfg.FormationSpace;
+                xPos = pointX - Cfg.MinPlaneSpace - g1X;
                 break;
             case 3:
-                float g1X2 = this.ActorGroupManager.Group1.GroupWidth + 8;
-                float g2X = this.ActorGroupManager.Group2.GroupWidth + 8;
-                xPos = pointX - 10 - g1X2 - g2X;
+                float g1X2 = this.ActorGroupManager.Group1.GroupWidth + Cfg.FormationSpace;
+                float g2X = this.ActorGroupManager.Group2.GroupWidth + Cfg.FormationSpace;
+                xPos = pointX - Cfg.MinPlaneSpace - g1X2 - g2X;
                 break;
         }
 
