@@ -92,16 +92,16 @@ public class ObjectPool : MonoBehaviour
             }
         }
         GameObject go = GameObject.Instantiate<GameObject>(stageManager.BonusPrefabs[_id]);
-        Airdrop newBonus = go.GetComponent<Airdrop>();
-        newBonus.Initialize(stageManager);
-        airdropPool.Add(newBonus);
-        stageManager.Airdrops.Add(newBonus);
-        return newBonus;
+        Airdrop newAirdrop = go.GetComponent<Airdrop>();
+        newAirdrop.Initialize(stageManager);
+        airdropPool.Add(newAirdrop);
+        stageManager.Airdrops.Add(newAirdrop);
+        return newAirdrop;
     }
 
     public void CreateArrow(int _damage, float _force, Vector3 _position, Vector3 _rotation, Vector3 _velocity, StageManager _stageManager, Actor _owner)
     {
-        bool newArrow = false;
+        bool reused = false;
         if (arrowPool.Count > 0)
         {
             for (int i = 0; i < arrowPool.Count; i++)
@@ -111,24 +111,24 @@ public class ObjectPool : MonoBehaviour
                 {
                     arrow.transform.eulerAngles = _rotation;
                     arrow.Reuse(_damage, _force, _position, _velocity, _owner);
-                    newArrow = true;
+                    reused = true;
                     break;
                 }
             }
         }
-        if (!newArrow)
+        if (!reused)
         {
             GameObject go = Instantiate<GameObject>(m_ArrowPrefab);
             go.transform.eulerAngles = _rotation;
-            Arrow newArrow2 = go.GetComponent<Arrow>();
-            newArrow2.Initialize(_damage, _force, _position, _velocity, _stageManager, _owner);
-            arrowPool.Add(newArrow2);
+            Arrow newArrow = go.GetComponent<Arrow>();
+            newArrow.Initialize(_damage, _force, _position, _velocity, _stageManager, _owner);
+            arrowPool.Add(newArrow);
         }
     }
 
     public void CreateSpear(int _damage, float _force, Vector3 _position, Vector3 _rotation, Vector3 _velocity, StageManager _stageManager, Actor _owner)
     {
-        bool newArrow = false;
+        bool reused = false;
         if (spearPool.Count > 0)
         {
             for (int i = 0; i < spearPool.Count; i++)
@@ -138,18 +138,18 @@ public class ObjectPool : MonoBehaviour
                 {
                     arrow.transform.eulerAngles = _rotation;
                     arrow.Reuse(_damage, _force, _position, _velocity, _owner);
-                    newArrow = true;
+                    reused = true;
                     break;
                 }
             }
         }
-        if (!newArrow)
+        if (!reused)
         {
             GameObject go = Instantiate<GameObject>(m_SpearPrefab);
             go.transform.eulerAngles = _rotation;
-            Arrow newArrow2 = go.GetComponent<Arrow>();
-            newArrow2.Initialize(_damage, _force, _position, _velocity, _stageManager, _owner);
-            spearPool.Add(newArrow2);
+            Arrow newArrow = go.GetComponent<Arrow>();
+            newArrow.Initialize(_damage, _force, _position, _velocity, _stageManager, _owner);
+            spearPool.Add(newArrow);
         }
     }
 
@@ -268,59 +268,59 @@ public class ObjectPool : MonoBehaviour
 
     public void CreateOrgeStone(int _damage, float _force, Vector3 _position, Vector3 _rotation, Vector3 _velocity, StageManager _stageManager, Actor _owner)
     {
-        bool newArrow = false;
+        bool reused = false;
         if (orgeStonePool.Count > 0)
         {
             for (int i = 0; i < orgeStonePool.Count; i++)
             {
-                Stone arrow = orgeStonePool[i];
-                if (arrow.States == Stone.StoneStates.Unused)
+                Stone stone = orgeStonePool[i];
+                if (stone.States == Stone.StoneStates.Unused)
                 {
-                    arrow.transform.eulerAngles = _rotation;
-                    arrow.Reuse(_damage, _force, _position, _velocity, _owner);
-                    newArrow = true;
+                    stone.transform.eulerAngles = _rotation;
+                    stone.Reuse(_damage, _force, _position, _velocity, _owner);
+                    reused = true;
                     break;
                 }
             }
         }
-        if (!newArrow)
+        if (!reused)
         {
             GameObject go = Instantiate<GameObject>(m_OrgeWarriorStonePrefab);
             go.transform.eulerAngles = _rotation;
-            Stone newArrow2 = go.GetComponent<Stone>();
-            newArrow2.Initialize(_damage, _force, _position, _velocity, _stageManager, _owner);
-            orgeStonePool.Add(newArrow2);
+            Stone newStone = go.GetComponent<Stone>();
+            newStone.Initialize(_damage, _force, _position, _velocity, _stageManager, _owner);
+            orgeStonePool.Add(newStone);
         }
     }
 
     public void CreateTrollWizardStone(int _damage, float _force, Vector3 _position, Vector3 _velocity, StageManager _stageManager, Actor _owner)
     {
-        bool newArrow = false;
+        bool reused = false;
         if (TrollWizardStonePool.Count > 0)
         {
             for (int i = 0; i < TrollWizardStonePool.Count; i++)
             {
-                TrollWizardBullet arrow = TrollWizardStonePool[i];
-                if (arrow.States == TrollWizardBullet.WizardBulletStates.Unused)
+                TrollWizardBullet bullet = TrollWizardStonePool[i];
+                if (bullet.States == TrollWizardBullet.WizardBulletStates.Unused)
                 {
-                    arrow.Reuse(_damage, _force, _position, _velocity, _owner);
-                    newArrow = true;
+                    bullet.Reuse(_damage, _force, _position, _velocity, _owner);
+                    reused = true;
                     break;
                 }
             }
         }
-        if (!newArrow)
+        if (!reused)
         {
             GameObject go = Instantiate<GameObject>(m_TrollWizardStonePrefab);
-            TrollWizardBullet newArrow2 = go.GetComponent<TrollWizardBullet>();
-            newArrow2.Initialize(_damage, _force, _position, _velocity, _stageManager, _owner);
-            TrollWizardStonePool.Add(newArrow2);
+            TrollWizardBullet newBullet = go.GetComponent<TrollWizardBullet>();
+            newBullet.Initialize(_damage, _force, _position, _velocity, _stageManager, _owner);
+            TrollWizardStonePool.Add(newBullet);
         }
     }
 
     public void CreateSeismicWave(int _damage, float _force, int _addHpValue, Vector3 _position, SeismicWave.Direction _direction, StageManager _stageManager, Actor _owner)
     {
-        bool newObj = false;
+        bool reused = false;
         if (seismicWavePool.Count > 0)
         {
             for (int i = 0; i < seismicWavePool.Count; i++)
@@ -329,17 +329,17 @@ public class ObjectPool : MonoBehaviour
                 if (item.States == SeismicWave.SeismicWaveStates.Unused)
                 {
                     item.Reuse(_damage, _force, _addHpValue, _position, _direction, _owner);
-                    newObj = true;
+                    reused = true;
                     break;
                 }
             }
         }
-        if (!newObj)
+        if (!reused)
         {
             GameObject go = Instantiate<GameObject>(m_SeismicWavePrefab);
-            SeismicWave newObj2 = go.GetComponent<SeismicWave>();
-            newObj2.Initialize(_damage, _force, _addHpValue, _position, _direction, _stageManager, _owner);
-            seismicWavePool.Add(newObj2);
+            SeismicWave newWave = go.GetComponent<SeismicWave>();
+            newWave.Initialize(_damage, _force, _addHpValue, _position, _direction, _stageManager, _owner);
+            seismicWavePool.Add(newWave);
         }
     }
 }
