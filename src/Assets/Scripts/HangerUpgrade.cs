@@ -15,10 +15,10 @@ public class HangerUpgrade : MonoBehaviour
     {
         foreach (ConfigData.飞机武器Data weapon in ConfigTables.飞机武器.Items.Values)
         {
-            GameObject num = GameObject.Instantiate(WeaponSlotPrefab);
-            num.transform.SetParent(WeaponListContent.transform);
+            GameObject slot = GameObject.Instantiate(WeaponSlotPrefab);
+            slot.transform.SetParent(WeaponListContent.transform);
 
-            num.GetComponent<HangerWeaponSlot>().Init(weapon.Id, this);
+            slot.GetComponent<HangerWeaponSlot>().Init(weapon.Id, this);
         }
     }
 
