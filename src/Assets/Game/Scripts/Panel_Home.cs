@@ -75,7 +75,7 @@ public class Panel_Home : FadeUI
             AllWidth = 1200f;
         }
         ActorPositionX = AllWidth * 0.5f;
-        ActorSpace = AllWidth / (float)troop;
+        ActorSpace = AllWidth / troop;
 
         foreach(var kvp in PlayerData.Battle.Group1) {
             SetActorInfo(kvp.Key, kvp.Value);
