@@ -14,7 +14,6 @@ public class GoldRewardBtn : MonoBehaviour
     [SerializeField]
     private Button m_Button;
 
-    private int TimeValue = 10000000;
     private long Tick;
     private long TimeOut;
     private bool isReceive;
@@ -60,7 +59,7 @@ public class GoldRewardBtn : MonoBehaviour
 
                 long time = info.Time;
 
-                long needTick = time * TimeValue;
+                long needTick = time * TimeSpan.TicksPerSecond;
                 if (offTick >= needTick)
                 {
                     isReceive = true;
@@ -83,7 +82,7 @@ public class GoldRewardBtn : MonoBehaviour
         long offTick = currTick - Tick;
         offTick = offTick < 0 ? 0 : offTick;
 
-        long needTick = TimeOut * TimeValue;
+        long needTick = TimeOut * TimeSpan.TicksPerSecond;
         
         if (offTick >= needTick)
         {
@@ -92,7 +91,7 @@ public class GoldRewardBtn : MonoBehaviour
         }
         else
         {
-            long overSec = (needTick - offTick) / TimeValue;
+            long overSec = (needTick - offTick) / TimeSpan.TicksPerSecond;
             long minute = overSec / 60;
             long second = overSec % 60;
 

@@ -19,8 +19,6 @@ public class CharacterRewardBtn : MonoBehaviour
     [SerializeField]
     private List<Sprite> m_Sprites = new List<Sprite>();
 
-    private int TimeValue = 10000000;
-
     private long Tick;
     private long TimeOut;
     private bool isReceive;
@@ -62,7 +60,7 @@ public class CharacterRewardBtn : MonoBehaviour
                 m_ActorImg.sprite = GetSprite((ActorType)PlayerData.Reward.ActorType);
 
                 long _time = _info.Time;
-                long timeout = _time * TimeValue;
+                long timeout = _time * TimeSpan.TicksPerSecond;
                 if (_diff >= timeout)
                 {
                     isReceive = true;
@@ -89,7 +87,7 @@ public class CharacterRewardBtn : MonoBehaviour
         {
             _diff = 0;
         }
-        long timeout = TimeOut * TimeValue;
+        long timeout = TimeOut * TimeSpan.TicksPerSecond;
         if (_diff >= timeout)
         {
             isReceive = true;
@@ -97,7 +95,7 @@ public class CharacterRewardBtn : MonoBehaviour
         }
         else
         {
-            long _diffTime = (timeout - _diff) / TimeValue;
+            long _diffTime = (timeout - _diff) / TimeSpan.TicksPerSecond;
 
             long _min = _diffTime / 60;
             long _sec = _diffTime % 60;
