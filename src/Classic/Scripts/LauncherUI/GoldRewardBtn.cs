@@ -95,10 +95,10 @@ public class GoldRewardBtn : MonoBehaviour
             long minute = overSec / 60;
             long second = overSec % 60;
 
-            string stmp1 = minute > 9 ?  minute + "" : "0" + minute;
-            string stmp2 = second > 9 ?  second + "" : "0" + second;
+            string minuteText = minute > 9 ?  minute + "" : "0" + minute;
+            string secondText = second > 9 ?  second + "" : "0" + second;
 
-            m_TimeOutLbl.text =  stmp1 +":"+ stmp2;
+            m_TimeOutLbl.text =  minuteText +":"+ secondText;
         }
     }
 
