@@ -196,7 +196,7 @@ public static class FormulaExcuter
                     int count = 1;
                     bool existComplexCal = false;
 
-                    //target: 从左括号开始遍历, 将其所属的括号视为一个数, 遇到右括号终止
+                    //从左括号开始遍历, 将其所属的括号视为一个数, 遇到右括号终止
 
                     if (i == tokens.Count) //最后一个token是左括号, 错误
                         return false;

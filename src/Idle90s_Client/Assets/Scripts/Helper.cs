@@ -33,11 +33,11 @@ public static class Helper
         var nextLv = currentLv + 1;
         if (nextLv > max)
         {
-            return -1; //target: -1为超出训练等级上限
+            return -1; //-1为超出训练等级上限
         }
 
         var costCurrency = (long)System.Math.Floor(ConfigTables.训练营消耗.Items[nextLv].消耗 * rate);
-        //target: 向下取整
+        //向下取整
         return costCurrency;
     }
 
@@ -64,25 +64,25 @@ public static class Helper
 
         switch (actorId)
         {
-            case 10101://target: 吉姆
+            case 10101://吉姆
                 name = "attack";
                 break;
-            case 10102://target: 尤里
+            case 10102://尤里
                 name = "Aim";
                 break;
-            case 10103://target: 妹子
+            case 10103://妹子
                 name = "charge";
                 break;
-            case 10111://target: 李老头
+            case 10111://李老头
                 name = "attack";
                 break;
-            case 10112://target: 阿忠
+            case 10112://阿忠
                 name = "attack";
                 break;
-            case 10121://target: 亮
+            case 10121://亮
                 name = "attack1";
                 break;
-            case 10122://target: 阿雄
+            case 10122://阿雄
                 name = "throw";
                 break;
         }
@@ -92,7 +92,7 @@ public static class Helper
 
     public static string GetDeadAnimationName(int actorId)
     {
-        if (actorId == 10111 || actorId == 10123) //target李老头与蒂娜
+        if (actorId == 10111 || actorId == 10123) //李老头与蒂娜
         {
             return "died";
         }
