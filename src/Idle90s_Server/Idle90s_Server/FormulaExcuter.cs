@@ -321,8 +321,8 @@ public static class FormulaExcuter
         }
 
         //处理*和/
-        Stack<Double> o = new Stack<Double>();
-        var os = new Stack<OperationTypes>();
+        Stack<Double> operands = new Stack<Double>();
+        var operations = new Stack<OperationTypes>();
         int j = 0;
         while (j < tokens.Count)
         {
@@ -331,17 +331,17 @@ public static class FormulaExcuter
 
             if (token.Type == TokenTypes.Operand)
             {
-                o.Push(token.Operand);
+                operands.Push(token.Operand);
                 continue;
             }
 
             if (token.Operation == OperationTypes.MUL || token.Operation == OperationTypes.DIV)
             {
                 var operand = tokens[j];
-                var leftOperand = o.Pop();
+                var leftOperand = operands.Pop();
                 if (Operate(token.Operation, leftOperand, operand.Operand, out var tempResult))
                 {
-                    o.Push(tempResult);
+                    operands.Push(tempResult);
                     j++;
                     continue;
                 }
@@ -351,24 +351,24 @@ public static class FormulaExcuter
                 }
             }
 
-            os.Push(token.Operation);
+            operations.Push(token.Operation);
         }
 
-        if (os.Count >= o.Count)
+        if (operations.Count >= operands.Count)
         {
             return false;
         }
         //处理加减法, 从左到右计算
-        o = new Stack<Double>(o);
-        os = new Stack<OperationTypes>(os);
-        while (os.Count > 0)
+        operands = new Stack<Double>(operands);
+        operations = new Stack<OperationTypes>(operations);
+        while (operations.Count > 0)
         {
-            var operation = os.Pop();
-            var leftOperand = o.Pop();
-            var rightOperand = o.Pop();
+            var operation = operations.Pop();
+            var leftOperand = operands.Pop();
+            var rightOperand = operands.Pop();
             if (Operate(operation, leftOperand, rightOperand, out var tempResult))
             {
-                o.Push(tempResult);
+                operands.Push(tempResult);
             }
             else
             {
@@ -376,7 +376,7 @@ public static class FormulaExcuter
             }
         }
 
-        result = o.Pop();
+        result = operands.Pop();
         return true;
     }
 
