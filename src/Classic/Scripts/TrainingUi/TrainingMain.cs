@@ -19,32 +19,32 @@ public class TrainingMain : FadeUI
     private List<Vector3> originalTipPos = new List<Vector3>();
 
     //属性按钮说明所用的效果id, 随当前种族更新
-    private int ids1, ids2, ids3;
+    private int effectId1, effectId2, effectId3;
 
     private void Start()
     {
         var trainingCfg = ConfigTables.基础训练.Items[(int)currRace];
-        ids1 = int.Parse(trainingCfg.力量影响效果.Split(';')[0]);
-        ids2 = int.Parse(trainingCfg.体质影响效果.Split(';')[0]);
-        ids3 = int.Parse(trainingCfg.敏捷影响效果.Split(';')[0]);
+        effectId1 = int.Parse(trainingCfg.力量影响效果.Split(';')[0]);
+        effectId2 = int.Parse(trainingCfg.体质影响效果.Split(';')[0]);
+        effectId3 = int.Parse(trainingCfg.敏捷影响效果.Split(';')[0]);
 
         //绑定属性按钮任意值.
         Button btn_attr1 = attrs.transform.GetChild(0).GetChild(0).GetComponent<Button>();
         btn_attr1.onClick.AddListener(() =>
         {
-            UIManager.ShowTips(Language.GetValue(ConfigTables.特效.Items[ids1].说明));
+            UIManager.ShowTips(Language.GetValue(ConfigTables.特效.Items[effectId1].说明));
         });
 
         Button btn_attr2 = attrs.transform.GetChild(1).GetChild(0).GetComponent<Button>();
         btn_attr2.onClick.AddListener(() =>
         {
-            UIManager.ShowTips(Language.GetValue(ConfigTables.特效.Items[ids2].说明));
+            UIManager.ShowTips(Language.GetValue(ConfigTables.特效.Items[effectId2].说明));
         });
 
         Button btn_attr3 = attrs.transform.GetChild(2).GetChild(0).GetComponent<Button>();
         btn_attr3.onClick.AddListener(() =>
         {
-            UIManager.ShowTips(Language.GetValue(ConfigTables.特效.Items[ids3].说明));
+            UIManager.ShowTips(Language.GetValue(ConfigTables.特效.Items[effectId3].说明));
         });
 
         ShowRaceUnits();
@@ -144,17 +144,17 @@ public class TrainingMain : FadeUI
         }
 
         var trainingCfg = ConfigTables.基础训练.Items[(int)currRace];
-        ids1 = int.Parse(trainingCfg.力量影响效果.Split(';')[0]);
-        ids2 = int.Parse(trainingCfg.体质影响效果.Split(';')[0]);
-        ids3 = int.Parse(trainingCfg.敏捷影响效果.Split(';')[0]);
+        effectId1 = int.Parse(trainingCfg.力量影响效果.Split(';')[0]);
+        effectId2 = int.Parse(trainingCfg.体质影响效果.Split(';')[0]);
+        effectId3 = int.Parse(trainingCfg.敏捷影响效果.Split(';')[0]);
 
-        int lv1 = PlayerData.Training.EffectLevels.ContainsKey(ids1) ? PlayerData.Training.EffectLevels[ids1] : 0;
-        int lv2 = PlayerData.Training.EffectLevels.ContainsKey(ids2) ? PlayerData.Training.EffectLevels[ids2] : 0;
-        int lv3 = PlayerData.Training.EffectLevels.ContainsKey(ids3) ? PlayerData.Training.EffectLevels[ids3] : 0;
+        int lv1 = PlayerData.Training.EffectLevels.ContainsKey(effectId1) ? PlayerData.Training.EffectLevels[effectId1] : 0;
+        int lv2 = PlayerData.Training.EffectLevels.ContainsKey(effectId2) ? PlayerData.Training.EffectLevels[effectId2] : 0;
+        int lv3 = PlayerData.Training.EffectLevels.ContainsKey(effectId3) ? PlayerData.Training.EffectLevels[effectId3] : 0;
 
-        string name1 = Language.GetValue(ConfigTables.特效.Items[ids1].名称);
-        string name2 = Language.GetValue(ConfigTables.特效.Items[ids2].名称);
-        string name3 = Language.GetValue(ConfigTables.特效.Items[ids3].名称);
+        string name1 = Language.GetValue(ConfigTables.特效.Items[effectId1].名称);
+        string name2 = Language.GetValue(ConfigTables.特效.Items[effectId2].名称);
+        string name3 = Language.GetValue(ConfigTables.特效.Items[effectId3].名称);
 
 
         attrs.transform.GetChild(0).GetComponent<UITrainingAttr>().SetAttrData(name1, lv1, Helper.GetEffectUpgradeCost(lv1, 1f));
@@ -185,17 +185,17 @@ public class TrainingMain : FadeUI
         }
 
         var trainingCfg = ConfigTables.基础训练.Items[(int)currRace];
-        int ids1 = int.Parse(trainingCfg.力量影响效果.Split(';')[0]);
-        int ids2 = int.Parse(trainingCfg.体质影响效果.Split(';')[0]);
-        int ids3 = int.Parse(trainingCfg.敏捷影响效果.Split(';')[0]);
+        int effectId1 = int.Parse(trainingCfg.力量影响效果.Split(';')[0]);
+        int effectId2 = int.Parse(trainingCfg.体质影响效果.Split(';')[0]);
+        int effectId3 = int.Parse(trainingCfg.敏捷影响效果.Split(';')[0]);
 
         string effectIds = string.Empty;
 
         string tip = string.Empty;
 
-        string name1 = Language.GetValue(ConfigTables.特效.Items[ids1].名称);
-        string name2 = Language.GetValue(ConfigTables.特效.Items[ids2].名称);
-        string name3 = Language.GetValue(ConfigTables.特效.Items[ids3].名称);
+        string name1 = Language.GetValue(ConfigTables.特效.Items[effectId1].名称);
+        string name2 = Language.GetValue(ConfigTables.特效.Items[effectId2].名称);
+        string name3 = Language.GetValue(ConfigTables.特效.Items[effectId3].名称);
 
         switch (index)
         {
