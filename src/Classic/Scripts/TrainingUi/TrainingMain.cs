@@ -64,27 +64,27 @@ public class TrainingMain : FadeUI
         }
 
         var unitIds = ConfigTables.基础训练.Items[(int)currRace].兵种;
-        var brr = unitIds.Split(';');
+        var heroIds = unitIds.Split(';');
 
         int count = 0;
 
-        foreach (var item in brr)
+        foreach (var item in heroIds)
         {
             int heroId = int.Parse(item);
             string aniName = Helper.GetTrainningAnimationName(heroId);
 
-            Transform go = actorTypes.transform.GetChild(count);
-            go.gameObject.SetActive(true);
+            Transform slot = actorTypes.transform.GetChild(count);
+            slot.gameObject.SetActive(true);
 
-            Transform unit = go.GetChild(1);
+            Transform unit = slot.GetChild(1);
             unit.GetComponent<UIAnimateUnit>().SetCharacter(heroId, -1, aniName);
 
-            var t = go.GetChild(0).GetChild(0).GetComponent<Text>();
-            t.text = Language.GetValue(ConfigTables.角色.Items[heroId].角色);
+            var nameText = slot.GetChild(0).GetChild(0).GetComponent<Text>();
+            nameText.text = Language.GetValue(ConfigTables.角色.Items[heroId].角色);
 
             animationUnits.Add(unit.gameObject);
 
-            var btn = go.GetChild(2).GetComponent<Button>();
+            var btn = slot.GetChild(2).GetComponent<Button>();
             btn.onClick.RemoveAllListeners();
 
             btn.onClick.AddListener(() =>
@@ -93,7 +93,7 @@ public class TrainingMain : FadeUI
             });
 
             //init tips
-            GameObject tipGo = go.GetChild(3).gameObject;
+            GameObject tipGo = slot.GetChild(3).gameObject;
             tipGo.SetActive(false);
 
             if (!tips.Contains(tipGo))

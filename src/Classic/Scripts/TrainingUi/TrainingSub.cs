@@ -40,8 +40,8 @@ public class TrainingSub : FadeUI
 
         for (int i = 0; i < attrs.transform.childCount; i++)
         {
-            Transform go = attrs.transform.GetChild(i);
-            go.gameObject.SetActive(i < trainings.Count);
+            Transform attr = attrs.transform.GetChild(i);
+            attr.gameObject.SetActive(i < trainings.Count);
             if (i >= trainings.Count)
             {
                 continue;
@@ -50,7 +50,7 @@ public class TrainingSub : FadeUI
             int id = trainings[i].特效;
             int lv = PlayerData.Training.EffectLevels.ContainsKey(id) ? PlayerData.Training.EffectLevels[id] : 0;
             string name = Language.GetValue(ConfigTables.特效.Items[id].名称);
-            go.GetComponent<UITrainingAttr>().SetAttrData(name, lv, Helper.GetEffectUpgradeCost(lv, trainings[i].倍率));
+            attr.GetComponent<UITrainingAttr>().SetAttrData(name, lv, Helper.GetEffectUpgradeCost(lv, trainings[i].倍率));
         }
     }
 
