@@ -17,7 +17,7 @@ public class Panel_StageList : FadeUI
     [SerializeField]
     private Button m_PreviousBtn;
 
-    private int MaxValue = 5;
+    private int ItemsPerPage = 5;
     private int PageIndex = 1;
 
     private List<StageItem> mStageItems = new List<StageItem>();
@@ -27,7 +27,7 @@ public class Panel_StageList : FadeUI
         if (m_ItemGroupTransf.childCount == 0)
         {
             mStageItems.Clear();
-            int count = m_StageCount > MaxValue ? MaxValue : m_StageCount;
+            int count = m_StageCount > ItemsPerPage ? ItemsPerPage : m_StageCount;
             for (int i = 0; i < count; i++)
             {
                 GameObject obj = Instantiate(m_ItemObj);
@@ -53,9 +53,9 @@ public class Panel_StageList : FadeUI
         int stageLv = PlayerData.Account.StageLv;
         stageLv = stageLv >= m_StageCount ? m_StageCount - 1 : stageLv;
 
-        PageIndex = 1 + stageLv / MaxValue;
+        PageIndex = 1 + stageLv / ItemsPerPage;
         m_PreviousBtn.gameObject.SetActive(PageIndex > 1);
-        m_NextBtn.gameObject.SetActive(m_StageCount > MaxValue * PageIndex);
+        m_NextBtn.gameObject.SetActive(m_StageCount > ItemsPerPage * PageIndex);
 
         SetPageInfo(StageItemTweenType.None);
     }
@@ -67,12 +67,12 @@ public class Panel_StageList : FadeUI
             mStageItems[i].gameObject.SetActive(false);
         }
 
-        int iStart = (PageIndex - 1) * MaxValue;
-        int iEnd = iStart + MaxValue;
+        int iStart = (PageIndex - 1) * ItemsPerPage;
+        int iEnd = iStart + ItemsPerPage;
         iEnd = iEnd > m_StageCount ? m_StageCount : iEnd;
         for (int i = iStart; i < iEnd; i++)
         {
-            StageItem stageItem = mStageItems[i%MaxValue];
+            StageItem stageItem = mStageItems[i%ItemsPerPage];
             stageItem.UpdateInfo(i, _type);
             stageItem.gameObject.SetActive(true);
         }
@@ -100,7 +100,7 @@ public class Panel_StageList : FadeUI
     {
         PageIndex++;
         m_PreviousBtn.gameObject.SetActive(true);
-        if(PageIndex * MaxValue >= m_StageCount)
+        if(PageIndex * ItemsPerPage >= m_StageCount)
         {
             m_NextBtn.gameObject.SetActive(false);
         }
