@@ -114,13 +114,13 @@ public class PanelBarracks : FadeUI
         string[] strPair = strItem.Split(',');
         wieghtMgr.AddItem(int.Parse(strPair[0]), int.Parse(strPair[1]));
       }
-      string[] max = stageData.兵种上限修改.Split(';');
-      foreach (string strItem in max)
+      string[] limits = stageData.兵种上限修改.Split(';');
+      foreach (string strItem in limits)
       {
         string[] strPair = strItem.Split(',');
         int type = int.Parse(strPair[0]);
-        int max0 = int.Parse(strPair[1]);
-        if (ActorNumbers.ContainsKey(type) && ActorNumbers[type] >= max0)
+        int limit = int.Parse(strPair[1]);
+        if (ActorNumbers.ContainsKey(type) && ActorNumbers[type] >= limit)
         {
           wieghtMgr.RemoveItem(type);
         }
