@@ -108,8 +108,7 @@ public static class PlayerData
         FieldInfo[] fields = typeof(PlayerData).GetFields();
         foreach (FieldInfo info in fields)
         {
-            object obj = info.GetValue(null);
-            ISaveable saveable = obj as ISaveable;
+            ISaveable saveable = info.GetValue(null) as ISaveable;
             if (saveable != null)
             {
                 saveable.Save();
