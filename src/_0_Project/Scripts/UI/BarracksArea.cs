@@ -89,8 +89,7 @@ public class BarracksArea : MonoBehaviour
 
   private UIAnimateUnit GetFreePrefab()
   {
-    UIAnimateUnit unit = null;
-    unit = UIManager.CreateUIAnimationUnit();
+    UIAnimateUnit unit = UIManager.CreateUIAnimationUnit();
     unit.transform.SetParent(transform);
     unit.transform.localPosition = new Vector3(0, 0, 0);
     unit.SetLayers(transform, PanelBarracks.DragLayer.transform);
