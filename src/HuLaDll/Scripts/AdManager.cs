@@ -138,9 +138,9 @@ public class AdManager : IAdManager
 
     public void ShowBannerIsLoad()
     {
-        var fb = googleAd.ShowBanner()||facebookAd.ShowBanner(FaceBookBannerPosition());
+        var show = googleAd.ShowBanner()||facebookAd.ShowBanner(FaceBookBannerPosition());
         bannerLoad = false;
-        Debug.Log("banner is show:"+fb);
+        Debug.Log("banner is show:"+show);
     }
 
     public void HideBanner()
