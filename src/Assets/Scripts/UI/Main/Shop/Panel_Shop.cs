@@ -85,7 +85,7 @@ public class Panel_Shop : FadeUI {
             var btn = trans.GetComponent<Button>();
             btn.onClick.RemoveAllListeners();
             btn.onClick.AddListener(() => {
-                OnItemClick(2, data); ;
+                OnItemClick(2, data);
             });
         }
 
