@@ -104,8 +104,7 @@ public class SDKContent {
         float width = 100;
         float height = 80;
         screeny = screeny + height + 20;
-        var bol= GUI.Button(new Rect(screenx, screeny, width, height), name);
-        return bol;
+        return GUI.Button(new Rect(screenx, screeny, width, height), name);
     }
 
     public static string GetBoard()
